@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class BlinkLabelOnOff : MonoBehaviour 
+{
+	public UILabel label;
+	public float blinkDelay;
+	
+	bool toggleOn;
+	float timer;
+	bool disable;
+	
+
+	// Use this for initialization
+	void Start () 
+	{
+		toggleOn = true;
+	}
+	
+	public void TurnOff()
+	{
+		disable = true;
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		// The timer starts at zero, so the first frame hides the label and later frames toggle
+		// every blinkDelay seconds.
+		if(timer < Time.time && !disable)
+		{
+			timer = Time.time + blinkDelay;
+			
+			if(toggleOn)
+			{
+				label.enabled = false;
+				toggleOn = false;
+			}
+			else if(!toggleOn)
+			{
+				label.enabled = true;
+				toggleOn = true;
+			}
+		}
+		else if(disable)
+		{
+			// After TurnOff the label stays hidden every frame, even if something else enables it.
+			label.enabled = false;
+		}
+	}
+}

@@ -1,0 +1,106 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Collections;
+using System;
+using System.Globalization;
+
+public class VersionManager : MonoBehaviour
+{
+	static private	VersionManager	instance;
+
+	public TextAsset				versionCodeFile;
+	public TextAsset				versionStringFile;
+	public TextAsset				versionNameFile;
+	private int						currentVersionCode;
+	private string					currentVersionString;
+	private string					currentVersionName;
+
+	static public VersionManager	GetInstance()
+	{
+		return (instance);
+	}
+
+	public int Version
+	{
+		get
+		{
+			return (currentVersionCode);
+		}
+	}
+
+	public string VersionString
+	{
+		get
+		{
+			return (currentVersionString);
+		}
+	}
+
+	public string VersionName
+	{
+		get
+		{
+			return (currentVersionName);
+		}
+	}
+
+	void Awake()
+	{
+		Logger.Assert(instance == null, "Can't allocate two instances of a singleton!");
+
+		instance = this;
+
+		// Throws if the file text is not an integer. Surrounding whitespace is accepted.
+		currentVersionCode = Int32.Parse(versionCodeFile.text);
+		currentVersionString = versionStringFile.text;
+		currentVersionName = versionNameFile.text;
+
+		Statistics.GetInstance().RegisterConfigChangedCallback(ConfigChanged);
+
+		// Handles any config already present at startup as well as later changes.
+		ConfigChanged(Statistics.GetInstance().GetConfig());
+	}
+
+	void ConfigChanged(Dictionary<string,object> newState)
+	{
+		if (newState.ContainsKey("version"))
+		{
+			string serverVersionString = newState["version"].ToString();
+			// Versions are compared as numbers, so "1.7" beats "1.6". Invariant culture keeps the
+			// '.' separator on every device locale.
+			float serverVersionFloat = float.Parse(serverVersionString, CultureInfo.InvariantCulture);
+			float clientVersionFloat = float.Parse(currentVersionString, CultureInfo.InvariantCulture);
+
+			if (serverVersionFloat > clientVersionFloat)
+			{
+				StartCoroutine(ShowUpdateMessage());
+			}
+		}
+	}
+
+	IEnumerator ShowUpdateMessage()
+	{
+		// The dialog appears at the earliest one frame later, and waits until every notification
+		// is allowed.
+		yield return null;
+
+		while (GameFlowController.GetInstance().NotificationsAllowed != GameFlowController.NotificationLevel.Everything)
+		{
+			yield return null;
+		}
+
+		Localization loc = Localization.instance;
+		string message = loc.Get("NewVersionAvailableDialog");
+
+		ConfirmationDialog.GetInstance().Show(message,
+		                                      loc.Get("NewVersionAvailableDialogAccept"),
+		                                      loc.Get("NewVersionAvailableDialogCancel"),
+		                                      delegate(bool accepted)
+		                                      {
+			if (accepted)
+			{
+				ExternalInterface.Instance.GoToAppStore();
+			}
+		});
+	}
+}
