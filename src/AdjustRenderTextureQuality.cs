@@ -20,8 +20,8 @@ public class AdjustRenderTextureQuality : MonoBehaviour
         {
 			width /= 2;
 		}
-		// Medium quality has 1/4 of the textures
-		else if (quality == QualityControlManager.DeviceQuality.Medium)
+		// Very low quality has 1/4 of the textures
+		else if (quality == QualityControlManager.DeviceQuality.VeryLow)
         {
 			width /= 4;
 		}

@@ -18,7 +18,7 @@ public class ColumnAnimator : MonoBehaviour
 
         // On low quality the lanes are flattened once and the component removes itself, so columns
         // stay still until it is added again.
-        if (QualityControlManager.GetInstance().Quality == QualityControlManager.QualityEnum.Low)
+        if (QualityControlManager.GetInstance().Quality == QualityControlManager.DeviceQuality.Low)
         {
             for (int i = 0; i < lanes.Length; ++i)
             {

@@ -18,31 +18,31 @@ public class DisplayLastModeStat : DisplayStat
 		// value.
 		switch(newAmount)
 		{
-			case (int)(GameFlowController.GameModeType.NormalPuzzle):
+			case (int)(GameFlowController.GameModeType.Normal):
 				amountLabel.text = Localization.instance.Get("NormalModeStat");
 				break;
-            case (int)(GameFlowController.GameModeType.TimedPuzzle):
+            case (int)(GameFlowController.GameModeType.Timed):
                 amountLabel.text = Localization.instance.Get("TimedModeStat");
                 break;
-            case (int)(GameFlowController.GameModeType.SkullPuzzle):
+            case (int)(GameFlowController.GameModeType.Survival):
                 amountLabel.text = Localization.instance.Get("SkullModeStat");
                 break;
-			case (int)(GameFlowController.GameModeType.TutorialPuzzle):
+			case (int)(GameFlowController.GameModeType.Tutorial):
 				amountLabel.text = Localization.instance.Get("TutorialModeStat");
 				break;
-			case (int)(GameFlowController.GameModeType.EasyPuzzle):
+			case (int)(GameFlowController.GameModeType.Easy):
 				amountLabel.text = Localization.instance.Get("EasyModeStat");
 				break;
-			case (int)(GameFlowController.GameModeType.ZenPuzzle):
+			case (int)(GameFlowController.GameModeType.Zen):
 				amountLabel.text = Localization.instance.Get("ZenModeStat");
 				break;
-            case (int)(GameFlowController.GameModeType.QuickplayModePuzzle):
+            case (int)(GameFlowController.GameModeType.Quickplay):
                 amountLabel.text = Localization.instance.Get("QuickplayModeStat");
                 break;
-            case (int)(GameFlowController.GameModeType.FungusModePuzzle):
+            case (int)(GameFlowController.GameModeType.Fungus):
                 amountLabel.text = Localization.instance.Get("FungusModeStat");
                 break;
-			case (int)(GameFlowController.GameModeType.CupcakeModePuzzle):
+			case (int)(GameFlowController.GameModeType.Cupcake):
 				amountLabel.text = Localization.instance.Get("CupcakeModeStat");
 				break;
 			// None and any unknown value show the tutorial text.

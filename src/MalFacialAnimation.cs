@@ -117,7 +117,7 @@ public class MalFacialAnimation : MonoBehaviour
 
         // Highest occupied row over all lanes. It stays 0 when there are no lanes.
         int highest = 0;
-        Lane[] lanes = puzzle.Lanes;
+        Transform[] lanes = puzzle.Lanes;
         for (int i = 0, n = lanes.Length; i < n; ++i)
         {
             int occupied = puzzle.GetHighestOccupiedRow(i);

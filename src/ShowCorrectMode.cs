@@ -50,8 +50,8 @@ public class ShowCorrectMode : MonoBehaviour
             case GameFlowController.GameModeType.Quickplay:
                 textLabel.text = Localization.instance.Get("Quickplay");
                 break;
-            // Unknown and any unlisted mode leave the label empty rather than showing a key.
-            case GameFlowController.GameModeType.Unknown:
+            // None and any unlisted mode leave the label empty rather than showing a key.
+            case GameFlowController.GameModeType.None:
             default:
                 textLabel.text = string.Empty;
                 break;

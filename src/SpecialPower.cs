@@ -39,7 +39,7 @@ public class SpecialPower : MonoBehaviour {
 
 	public virtual void Activate(Puzzle puzzle, int row, int column){
 		// Click effects are skipped on low quality, but the explosion still happens.
-		if(clickOnFX && QualityControlManager.GetInstance().Quality != QualityControlManager.QualityType.Low){
+		if(clickOnFX && QualityControlManager.GetInstance().Quality != QualityControlManager.DeviceQuality.Low){
 			Instantiate(clickOnFX, transform.position, puzzle.Lanes[column].transform.rotation);
 		}
 		puzzle.Explode(row, column);

@@ -597,7 +597,7 @@ public class UnlockManager : MonoBehaviour
 		
 		// Pulls one drop-down per frame, only when both drop-down widgets are free, so
 		// achievements and missions never overlap.
-		if ((achievementQueue.Count > 0) && (GameFlowController.GetInstance().NotificationsAllowed != GameFlowController.NotificationLevel.Nothing) && unlockAchievement.CanShow && missionCompleteNotification.CanShow)
+		if ((achievementQueue.Count > 0) && (GameFlowController.GetInstance().NotificationsAllowed != GameFlowController.NotificationLevel.None) && unlockAchievement.CanShow && missionCompleteNotification.CanShow)
 		{
 			PendingNotification thisOne = achievementQueue[0];
 			achievementQueue.RemoveAt(0);

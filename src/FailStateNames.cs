@@ -1,0 +1,13 @@
+/// <summary>
+/// Why a game ended, as GameRules.FailStateCause reports it.
+/// </summary>
+public enum FailStateNames
+{
+	NotDetermined,
+	BlobsOverflow,
+	FruitOverflow,
+	TimeUp,
+	CountdownExpired,
+	MaxLevelReached,
+	TutorialWon
+}

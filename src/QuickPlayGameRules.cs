@@ -1,0 +1,3 @@
+// SKELETON: compile-only placeholder, to be replaced by the real class.
+using UnityEngine;
+public class QuickPlayGameRules : DefaultGameRules { public float GetExtraBonusTime; }

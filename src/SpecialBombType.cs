@@ -1,0 +1,6 @@
+public enum SpecialBombType
+{
+	None,
+	TNT,
+	CoconutBomb
+}

@@ -1,0 +1,8 @@
+public enum UnlockTypeEnums
+{
+	none,
+	mode,
+	powerup,
+	level,
+	malwear
+}

@@ -1,0 +1,66 @@
+// Stand-in for NGUI's Localization: the current language's "key = value" strings. Setting
+// currentLanguage loads the TextAsset of that name from languages, or else the file
+// <LanguageFolder>/<language>.txt, saves the choice in PlayerPrefs "Language" and sends
+// OnLocalize(this) through every active root object.
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public class Localization : MonoBehaviour
+{
+    // Where language files are read from when no TextAsset matches; the start may set it.
+    public static string LanguageFolder = Path.Combine(System.AppContext.BaseDirectory, "Languages");
+
+    private static Localization current;
+
+    public TextAsset[] languages;
+    [SerializeField] private string language;
+    [System.NonSerialized] private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
+
+    // The one in the scene, or a new "Localization" object holding it.
+    public static Localization instance
+    {
+        get
+        {
+            if (current == null)
+                current = FindObjectOfType<Localization>();
+            if (current == null)
+                current = new GameObject("Localization").AddComponent<Localization>();
+            return current;
+        }
+    }
+
+    public string currentLanguage
+    {
+        get { return language; }
+        set
+        {
+            if (value == language) return;
+            language = value;
+            string text = null;
+            if (languages != null)
+                foreach (TextAsset asset in languages)
+                    if (asset != null && asset.name == value) text = asset.text;
+            string path = Path.Combine(LanguageFolder, value + ".txt");
+            if (text == null && File.Exists(path)) text = File.ReadAllText(path);
+            strings.Clear();
+            foreach (string raw in (text ?? "").Split('\n'))
+            {
+                string line = raw.Trim();
+                int eq = line.IndexOf('=');
+                if (line.Length == 0 || line.StartsWith("//") || eq < 0) continue;
+                strings[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim().Replace("\\n", "\n");
+            }
+            PlayerPrefs.SetString("Language", value);
+            foreach (GameObject root in Engine.RootObjects())
+                if (root.activeSelf) root.BroadcastMessage("OnLocalize", this, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    // The string for key in the current language, or the key itself when there is none.
+    public string Get(string key)
+    {
+        string value;
+        return strings.TryGetValue(key, out value) ? value : key;
+    }
+}
