@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The player's input as the engine and NGUI would deliver it, typed as commands, and `look`, which
+/// prints what the screen would show (the stand-in for a renderer).
+/// </summary>
+public class Commands
+{
+	public const string Help = "click PATH | tap ROW COL | swipe left|right|X1 Y1 X2 Y2 | back | wait SECONDS | look | example NAME | quit";
+
+	private readonly Scene scene;
+	private readonly TextWriter output;
+
+	public Commands(Scene scene, TextWriter output)
+	{
+		this.scene = scene;
+		this.output = output;
+	}
+
+	/// <summary>Runs frames long enough for a transition or an animation to finish.</summary>
+	public void Settle()
+	{
+		Engine.Run(1.5f);
+	}
+
+	/// <summary>Runs one command; false when the start should end.</summary>
+	public bool Run(string line)
+	{
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return true;
+		string rest = line.Trim().Substring(words[0].Length).Trim();
+		switch (words[0])
+		{
+			case "click":
+				Click(rest);
+				break;
+			case "tap":
+				Tap(int.Parse(words[1]), int.Parse(words[2]));
+				break;
+			case "swipe":
+				Swipe(words);
+				break;
+			case "back":
+				Input.PressKey(KeyCode.Escape);
+				Settle();
+				break;
+			case "wait":
+				Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+				break;
+			case "look":
+				output.Write(Look());
+				break;
+			case "example":
+				scene.StartExample(rest);
+				Settle();
+				break;
+			case "quit":
+				return false;
+			default:
+				output.WriteLine("Unknown command. " + Help);
+				break;
+		}
+		return !Application.QuitRequested;
+	}
+
+	/// <summary>Press, release and click on the active object at the path, as NGUI sends them.</summary>
+	public bool Click(string path)
+	{
+		GameObject target = GameObject.Find(path);
+		Collider collider = target != null ? target.GetComponent<Collider>() : null;
+		if (collider == null || !collider.enabled)
+		{
+			output.WriteLine("Nothing to click at " + path);
+			return false;
+		}
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Engine.Frame(Engine.FrameTime);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Settle();
+		return true;
+	}
+
+	/// <summary>A tap on the board piece at a cell.</summary>
+	public bool Tap(int row, int column)
+	{
+		Puzzle puzzle = Puzzle.GetPuzzle();
+		BoardObject piece = puzzle != null && puzzle.GameInProgress ? puzzle.GetObject(row, column) : null;
+		if (piece == null)
+		{
+			output.WriteLine("No piece at " + row + " " + column);
+			return false;
+		}
+		piece.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Engine.Frame(Engine.FrameTime);
+		piece.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		piece.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Settle();
+		return true;
+	}
+
+	/// <summary>A finger dragged across the screen over a few frames.</summary>
+	public void Swipe(string[] words)
+	{
+		float y = Screen.height * 0.5f, quarter = Screen.width * 0.25f, centre = Screen.width * 0.5f;
+		Vector2 from, to;
+		if (words.Length >= 5)
+		{
+			from = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+			to = new Vector2(float.Parse(words[3], CultureInfo.InvariantCulture), float.Parse(words[4], CultureInfo.InvariantCulture));
+		}
+		else
+		{
+			float sign = words.Length > 1 && words[1] == "left" ? -1.0f : 1.0f;
+			from = new Vector2(centre - sign * quarter * 0.5f, y);
+			to = new Vector2(centre + sign * quarter * 0.5f, y);
+		}
+		const int steps = 6;
+		for (int i = 0; i <= steps + 1; i++)
+		{
+			Touch touch = new Touch();
+			touch.phase = i == 0 ? TouchPhase.Began : (i > steps ? TouchPhase.Ended : TouchPhase.Moved);
+			touch.position = Vector2.Lerp(from, to, Mathf.Min(i, steps) / (float)steps);
+			touch.deltaPosition = i == 0 || i > steps ? Vector2.zero : (to - from) / steps;
+			Input.SetTouches(touch);
+			Engine.Frame(Engine.FrameTime);
+		}
+		Settle();
+	}
+
+	/// <summary>The screen on top, the visible text and buttons, and the board as letters.</summary>
+	public string Look()
+	{
+		StringBuilder text = new StringBuilder();
+		GameFlowController flow = GameFlowController.GetInstance();
+		Stack<GameObject> stack = scene.ScreenStack;
+		text.AppendLine("Screen: " + (stack.Count > 0 ? stack.Peek().name : "(none)") + (flow.PopupShowing ? " (popup)" : ""));
+		List<string> buttons = new List<string>();
+		foreach (GameObject root in Engine.RootObjects())
+		{
+			if (!root.activeInHierarchy)
+				continue;
+			foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
+			{
+				if (label.enabled && !string.IsNullOrEmpty(label.text))
+					text.AppendLine("  " + label.text.Replace("\n", " / "));
+			}
+			foreach (Collider collider in root.GetComponentsInChildren<Collider>())
+			{
+				if (collider.enabled && collider.GetComponent<MonoBehaviour>() != null && collider.GetComponent<BoardObject>() == null)
+					buttons.Add(PathOf(collider.transform));
+			}
+		}
+		if (buttons.Count > 0)
+			text.AppendLine("Buttons: " + string.Join(" | ", buttons));
+		Puzzle puzzle = Puzzle.GetPuzzle();
+		if (puzzle != null && puzzle.GameInProgress)
+			text.Append(Board(puzzle));
+		return text.ToString();
+	}
+
+	/// <summary>Rows from the top down, one cell per column: upper case a blob (with * when loaded),
+	/// lower case a fruit, . empty. The column the camera faces is marked with ^.</summary>
+	public static string Board(Puzzle puzzle)
+	{
+		StringBuilder text = new StringBuilder();
+		int columns = puzzle.Lanes.Length;
+		for (int row = puzzle.RowCount - 1; row >= 0; row--)
+		{
+			text.Append("  |");
+			for (int column = 0; column < columns; column++)
+			{
+				BoardObject piece = puzzle.GetObject(row, column);
+				if (piece == null)
+				{
+					text.Append(" . ");
+					continue;
+				}
+				string letter = BoardObject.BoardColorToChar(piece.color);
+				text.Append(' ').Append(piece.IsFruit ? letter.ToLowerInvariant() : letter.ToUpperInvariant()).Append(piece.Loaded ? '*' : ' ');
+			}
+			text.AppendLine("|");
+		}
+		int facing = puzzle.MainCamera.FindClosestLane();
+		text.Append("   ");
+		for (int column = 0; column < columns; column++)
+			text.Append(column == facing ? " ^ " : "   ");
+		text.AppendLine();
+		return text.ToString();
+	}
+
+	public static string PathOf(Transform t)
+	{
+		string path = t.name;
+		for (Transform p = t.parent; p != null; p = p.parent)
+			path = p.name + "/" + path;
+		return path;
+	}
+}

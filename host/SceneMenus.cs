@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public partial class Scene
+{
+	private void BuildMenus()
+	{
+	}
+}
