@@ -1,3 +1,33 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
-using UnityEngine;
-public class ChartboostInterface { public static ChartboostInterface GetInstance() { return null; } public bool InterstitialLoaded() { return false; } public void ShowInterstitial(System.Action<bool> cb) {} }
+/// <summary>
+/// Chartboost ads through the platform.
+/// </summary>
+public class ChartboostInterface
+{
+	public delegate void InterstitialCallback(bool interstitialShown);
+
+	private static ChartboostInterface instance = new ChartboostInterface();
+
+	public static ChartboostInterface GetInstance()
+	{
+		return instance;
+	}
+
+	public bool InterstitialLoaded()
+	{
+		return ExternalInterface.Instance.ChartboostInterstitialLoaded();
+	}
+
+	/// <summary>
+	/// The callback is always called, told whether an interstitial was shown, so the caller can
+	/// go on either way.
+	/// </summary>
+	public void ShowInterstitial(InterstitialCallback callback)
+	{
+		bool shown = InterstitialLoaded();
+		if (shown)
+		{
+			ExternalInterface.Instance.ChartboostShowInterstitial();
+		}
+		callback(shown);
+	}
+}

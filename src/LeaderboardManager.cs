@@ -117,7 +117,7 @@ public class LeaderboardManager : MonoBehaviour {
     long ourTimestamp = stats.GetLongByString(recentKey + "Timestamp");
     long histTimestamp = stats.GetLongByString(histKey + "1Timestamp");
 
-    if (ourTimestamp - histTimestamp >= TermLength()) {
+    if ((ourTimestamp - FIRST_TERM_START) / TERM_LENGTH > (histTimestamp - FIRST_TERM_START) / TERM_LENGTH) {
       // roll history down by one week
       for (int i = 4; i > 1; i--) {
         var nextHistKey = histKey + i;

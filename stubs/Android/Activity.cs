@@ -15,7 +15,13 @@ namespace AndroidDevice
 
         private static readonly HashSet<string> paid = new HashSet<string>();
         // Store prices by SKU on this device; a SKU not listed costs the default.
-        private static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
+        private static readonly Dictionary<string, string> prices = new Dictionary<string, string>
+        {
+            { "freezedrops_15", "$1.99" }, { "freezedrops_40", "$3.99" }, { "coins_25000", "$1.99" },
+            { "coins_60000", "$3.99" }, { "coins_150000", "$7.99" }, { "elitepack", "$2.99" }, { "coindoubler", "$4.99" },
+        };
+        // SKUs bought on this device.
+        private static readonly HashSet<string> owned = new HashSet<string>();
         private static bool sessionValid;
 
         /// <summary>For tests only: the store takes payment for this SKU.</summary>
@@ -25,6 +31,7 @@ namespace AndroidDevice
         public static void ResetForTest()
         {
             paid.Clear();
+            owned.Clear();
             sessionValid = false;
         }
 
@@ -81,14 +88,16 @@ namespace AndroidDevice
                     string price;
                     return prices.TryGetValue(a0, out price) ? price : "$0.99";
                 case "getItemOwned":
-                    return paid.Contains(a0);
+                    return owned.Contains(a0);
                 case "purchaseItem":
-                    if (!paid.Contains(a0))
+                    if (paid.Contains(a0))
+                        owned.Add(a0);
+                    else
                         Print("purchase of " + a0 + " not completed: unpaid");
                     Answer("PurchaseManager", paid.Contains(a0) ? "OnPurchaseSucceeded" : "OnPurchaseFailed", a0);
                     return null;
                 case "verifyPurchase":
-                    Answer("PurchaseManager", paid.Contains(a0) ? "OnPurchaseVerified" : "OnPurchaseFailed", a0);
+                    Answer("PurchaseManager", owned.Contains(a0) ? "OnPurchaseVerified" : "OnPurchaseFailed", a0);
                     return null;
 
                 case "tapjoyGetPointsEarned":
