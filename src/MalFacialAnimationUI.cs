@@ -1,3 +1,19 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class MalFacialAnimationUI : MonoBehaviour { public void FaceDefault() {} }
+
+/// <summary>
+/// The menu Mal's expressions: FaceDefault shows the default one and hides the others.
+/// </summary>
+public class MalFacialAnimationUI : MonoBehaviour
+{
+	public Renderer defaultExpression;
+	public Renderer[] otherExpressions;
+
+	public void FaceDefault()
+	{
+		defaultExpression.enabled = true;
+		for( int i = 0; i < otherExpressions.Length; i++ )
+		{
+			otherExpressions[i].enabled = false;
+		}
+	}
+}

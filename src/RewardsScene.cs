@@ -1,3 +1,34 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class RewardsScene : MonoBehaviour { [System.Serializable] public class RewardBlob { public Renderer blobRenderer, bevelRenderer, eyeLeftRenderer, eyeRightRenderer, ribbonRenderer; } [System.Serializable] public class BlobMaterial { public Material blobMaterial, bevelMaterial, eyeMaterial; } }
+
+/// <summary>
+/// The rewards scene behind the curtains: each time it is shown it picks one of the daily rewards
+/// at random and sets up the present with it.
+/// </summary>
+public class RewardsScene : MonoBehaviour
+{
+	[System.Serializable]
+	public class RewardBlob
+	{
+		public Renderer blobRenderer;
+		public Renderer bevelRenderer;
+		public Renderer eyeLeftRenderer;
+		public Renderer eyeRightRenderer;
+		public Renderer ribbonRenderer;
+	}
+
+	[System.Serializable]
+	public class BlobMaterial
+	{
+		public Material blobMaterial;
+		public Material bevelMaterial;
+		public Material eyeMaterial;
+	}
+
+	public GetDailyRewardParams dailyReward;
+	public UnlockRewards[] dailyRewards;
+
+	void OnEnable()
+	{
+		dailyReward.SetUp( dailyRewards[ Random.Range( 0, dailyRewards.Length ) ] );
+	}
+}

@@ -1,3 +1,30 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class TimeManager : MonoBehaviour { public static TimeManager GetInstance() { return null; } public void StopTime() {} public void ResumeTime() {} }
+
+/// <summary>
+/// Pauses and resumes the game clock through Time.timeScale.
+/// </summary>
+public class TimeManager : MonoBehaviour
+{
+	private static TimeManager instance = null;
+
+	public static TimeManager GetInstance()
+	{
+		return instance;
+	}
+
+	void Awake()
+	{
+		Logger.Assert( instance == null, "Can't allocate two instances of a singleton!" );
+		instance = this;
+	}
+
+	public void StopTime()
+	{
+		Time.timeScale = 0;
+	}
+
+	public void ResumeTime()
+	{
+		Time.timeScale = 1;
+	}
+}

@@ -1,3 +1,29 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class ZoomOut : MonoBehaviour { public float timerStart; }
+
+/// <summary>
+/// Big centre text: after timerStart seconds it shrinks away over zoomTime and is destroyed.
+/// </summary>
+public class ZoomOut : MonoBehaviour
+{
+	public float timerStart;
+	public float zoomTime = 0.5f;
+
+	private float timer;
+	private Vector3 startScale;
+
+	void Start()
+	{
+		startScale = transform.localScale;
+	}
+
+	void Update()
+	{
+		timer += Time.deltaTime;
+		float t = Mathf.Clamp01( ( timer - timerStart ) / zoomTime );
+		transform.localScale = startScale * ( 1.0f - t );
+		if( t >= 1.0f )
+		{
+			Destroy( gameObject );
+		}
+	}
+}

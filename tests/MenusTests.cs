@@ -1,0 +1,288 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Transitions, pause, music setting, Mal's wear, areas, Mal's lines and the tutorial text screen.
+/// </summary>
+public class MenusTests : EngineTest
+{
+	private static T Add<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	// Statistics and BooleanStore as the scene has them; Statistics' Update needs the backend.
+	private static void AddSaveState()
+	{
+		Add<Statistics>("Statistics").enabled = false;
+		Add<BooleanStore>("BooleanStore");
+	}
+
+	[Theory]
+	[InlineData("FadeGameToBlack", 0.3f, 1.0f)]
+	[InlineData("FadeBlackToGame", 0.3f, 0.0f)]
+	[InlineData("IrisGameToBlack", 0.5f, 0.0f)]
+	[InlineData("IrisBlackToGame", 0.5f, 1.0f)]
+	public void TransitionEndsOnRealTimeWhileTimeIsStopped(string transition, float duration, float endValue)
+	{
+		TransitionController tc = Add<TransitionController>("Transition");
+		tc.fadeCover = Add<UISprite>("Fade");
+		tc.irisCover = new GameObject("Iris").transform;
+		TimeManager time = Add<TimeManager>("Time");
+		time.StopTime();
+		Engine.Frame(Engine.FrameTime);
+
+		tc.SendMessage(transition);
+		Assert.True(tc.TransitionInProgress);
+		Engine.Run(duration - 0.1f);
+		Assert.True(tc.TransitionInProgress);
+		Engine.Run(0.15f);
+		Assert.False(tc.TransitionInProgress);
+		Assert.Equal(endValue, transition.StartsWith("Fade") ? tc.fadeCover.color.a : tc.irisCover.localScale.x, 3);
+		Assert.Equal(0.0f, Time.time);
+
+		time.ResumeTime();
+		Engine.Run(0.5f);
+		Assert.True(Time.time > 0.4f);
+	}
+
+	private static MusicDirector MakeMusic()
+	{
+		GameObject prefab = Engine.CreatePrefab("Music");
+		AudioMixer mixer = prefab.AddComponent<AudioMixer>();
+		mixer.loopingChannel1 = prefab.AddComponent<AudioSource>();
+		mixer.loopingChannel2 = prefab.AddComponent<AudioSource>();
+		prefab.AddComponent<MusicDirector>().mixer = mixer;
+		return ((GameObject)Object.Instantiate(prefab)).GetComponent<MusicDirector>();
+	}
+
+	[Fact]
+	public void MusicOffIsKeptAfterRestartAndTheRequestedClipStartsWhenTurnedOn()
+	{
+		MakeMusic().MusicEnabled = false;
+
+		Engine.Reset();
+		Application.persistentDataPath = saveFolder;
+		MusicDirector music = MakeMusic();
+		AudioClip title = new AudioClip();
+		music.Play(title);
+		Engine.Frame(Engine.FrameTime);
+		Assert.False(music.MusicEnabled);
+		Assert.False(music.mixer.loopingChannel1.isPlaying || music.mixer.loopingChannel2.isPlaying);
+
+		music.MusicEnabled = true;
+		AudioSource playing = music.mixer.loopingChannel1.isPlaying ? music.mixer.loopingChannel1 : music.mixer.loopingChannel2;
+		Assert.True(playing.isPlaying);
+		Assert.Same(title, playing.clip);
+	}
+
+	private static MalFaceControl MakeFace(string name)
+	{
+		MalFaceControl face = Add<MalFaceControl>(name);
+		System.Func<string, Transform> node = n =>
+		{
+			GameObject go = new GameObject(n);
+			go.AddComponent<MeshRenderer>();
+			go.transform.parent = face.transform;
+			return go.transform;
+		};
+		face.body = node("Body");
+		face.browLeft = node("BrowL");
+		face.browRight = node("BrowR");
+		face.eyeLeft = node("EyeL");
+		face.eyeRight = node("EyeR");
+		face.mouthAttach = node("Mouth");
+		face.mouths = new Transform[] { node("Smile") };
+		return face;
+	}
+
+	private static MalWearManager MakeWearManager()
+	{
+		AddSaveState();
+		Add<ClickFocusManager>("Click");
+		GameObject prefab = Engine.CreatePrefab("Glasses");
+		GameObject lens = new GameObject("Lens");
+		lens.transform.parent = prefab.transform;
+		MalWearData data = prefab.AddComponent<MalWearData>();
+		data.attachToLeftEye = new Transform[] { lens.transform };
+		data.attachToRightEye = data.attachToLeftBrow = data.attachToRightBrow = data.attachToMouth = new Transform[0];
+		data.browLeft = data.browRight = data.eyeRight = data.mouth = false;
+
+		MalWearManager wear = Add<MalWearManager>("MalWear");
+		wear.malUI = MakeFace("MalUI");
+		wear.malTutorialUI = MakeFace("MalTutorial");
+		wear.malMainMenuUI = MakeFace("MalMenu");
+		wear.wearPrefabs = new GameObject[System.Enum.GetNames(typeof(MalWearManager.MalWearNames)).Length];
+		for (int i = 0; i < wear.wearPrefabs.Length; i++)
+			wear.wearPrefabs[i] = prefab;
+		wear.changeAnimation = wear.gameObject.AddComponent<Animation>();
+		return wear;
+	}
+
+	[Fact]
+	public void CyclingGoesThroughOwnedWearThenOffAndTheWearIsKeptAfterRestart()
+	{
+		MalWearManager wear = MakeWearManager();
+		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.MalwearHeadphones, 1);
+		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.MalwearRobot, 1);
+		MalwearCycleHotkey hotkey = Add<MalwearCycleHotkey>("Cycle");
+		hotkey.gameObject.AddComponent<BoxCollider>();
+		Engine.Frame(Engine.FrameTime);
+
+		MalWearManager.MalWearNames worn;
+		foreach (string expected in new[] { "Headphones", "Robot", null, "Headphones" })
+		{
+			hotkey.SendMessage("OnClick");
+			Engine.Run(1.0f);
+			Assert.Equal(expected != null, wear.GetEquippedMalWear(out worn));
+			if (expected != null)
+				Assert.Equal(expected, worn.ToString());
+		}
+
+		Engine.Reset();
+		wear = MakeWearManager();
+		Engine.Frame(Engine.FrameTime);
+		Assert.True(wear.GetEquippedMalWear(out worn));
+		Assert.Equal(MalWearManager.MalWearNames.Headphones, worn);
+		foreach (MalFaceControl face in new[] { wear.malUI, wear.malTutorialUI, wear.malMainMenuUI })
+		{
+			Assert.Equal("Lens", face.eyeLeft.GetChild(0).name);
+			Assert.False(face.eyeLeft.renderer.enabled);
+			Assert.True(face.eyeRight.renderer.enabled && face.mouths[0].renderer.enabled);
+		}
+	}
+
+	private static LevelSelect MakeLevelSelect()
+	{
+		AddSaveState();
+		GameObject unlocks = Engine.CreatePrefab("Unlocks");
+		unlocks.AddComponent<UnlockManager>().unlocks = new UnlockObject[0];
+		Object.Instantiate(unlocks);
+		LevelSelect levels = Add<LevelSelect>("LevelSelect");
+		string[] names = { "Island", "Desert Canyon", "Arctic", "Swamp", "Forest", "Moon", "Candyland", "WukArea" };
+		levels.environments = new LevelSelect.Environment[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			LevelSelect.Environment env = new LevelSelect.Environment();
+			env.name = names[i];
+			env.scenery = new GameObject[] { new GameObject(names[i] + "0"), new GameObject(names[i] + "1") };
+			env.colors = new BoardObject.BoardColor[] { BoardObject.BoardColor.Red, i == 1 ? BoardObject.BoardColor.Brown : BoardObject.BoardColor.Blue };
+			levels.environments[i] = env;
+		}
+		return levels;
+	}
+
+	[Fact]
+	public void OnlyUnlockedAreasAreSelectedAndTheLoadedAreaDecidesColoursAndScenery()
+	{
+		LevelSelect levels = MakeLevelSelect();
+		levels.SendMessage("SetDesert");
+		Assert.Equal("Island", levels.GetSelectedEnvironment());
+
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.DesertUnlocked, true);
+		levels.SendMessage("SetDesert");
+		Assert.Equal("Desert Canyon", levels.GetSelectedEnvironment());
+		levels.Load();
+		levels.SetEnvironmentIndex(1);
+		Assert.True(levels.ColorAcceptable(BoardObject.BoardColor.Brown));
+		Assert.False(levels.ColorAcceptable(BoardObject.BoardColor.Blue));
+		GameObject[] desert = levels.environments[1].scenery;
+		Assert.True(desert[1].activeSelf && !desert[0].activeSelf);
+
+		levels.ChangeLevelTutorial();
+		levels.Load();
+		Assert.False(desert[1].activeSelf);
+		Assert.True(levels.ColorAcceptable(BoardObject.BoardColor.Blue));
+		Assert.False(levels.ColorAcceptable(BoardObject.BoardColor.Brown));
+
+		Engine.Reset();
+		Assert.Equal("Desert Canyon", MakeLevelSelect().GetSelectedEnvironment());
+	}
+
+	[Fact]
+	public void EveryLineKeyOfTheTextManagerHasEnglishText()
+	{
+		Localization.instance.currentLanguage = "en";
+		TextManager text = Add<TextManager>("Text");
+		System.Func<string, int, string[]> keys = (stem, n) =>
+		{
+			string[] k = new string[n];
+			for (int i = 0; i < n; i++)
+				k[i] = stem + (i + 1);
+			return k;
+		};
+		text.inGameChatter = keys("Chatter", 5);
+		text.gameOverWinText = keys("GameOverWin", 2);
+		text.gameOverBlobText = keys("GameOverBlob", 2);
+		text.gameOverTimedText = keys("GameOverTimed", 2);
+		text.gameOverSkullText = keys("GameOverSkull", 2);
+		text.gameOverFruitText = keys("GameOverFruit", 2);
+		text.gameOverGenericText = keys("GameOverGeneric", 3);
+		text.genericMenuText = keys("MenuGeneric", 3);
+		text.gameplayText = keys("GameplayHint", 3);
+		text.menuSpecificText = new string[] { "MenuGameSetup", "MenuOptions", "MenuAchievements", "MenuStats", "MenuGameOver",
+			"MenuStoreUpgrades", "MenuNews", "MenuStoreInventory", "MenuStoreMalwear", "MenuMainMenu", "MenuMissionScreen",
+			"MenuMissionComplete", "MenuGameplayHint" };
+
+		foreach (string key in text.inGameChatter)
+			Assert.NotEqual(key, Localization.instance.Get(key));
+		for (int i = 0; i < 20; i++)
+		{
+			foreach (string key in new[] { text.GetGameOverWinText(), text.GetGameOverBlobText(), text.GetGameOverTimedText(),
+				text.GetGameOverSkullText(), text.GetGameOverFruitText(), text.GetGameOverGenericText() })
+				Assert.NotEqual(key, Localization.instance.Get(key));
+			Assert.DoesNotContain(text.GetRandomGenericMenuText(), text.genericMenuText);
+			Assert.DoesNotContain(text.GetRandomGameplayText(), text.gameplayText);
+		}
+		foreach (WordBalloonController.MenuType menu in System.Enum.GetValues(typeof(WordBalloonController.MenuType)))
+			Assert.DoesNotContain(text.GetMenuSpecificText(menu), text.menuSpecificText);
+	}
+
+	[Fact]
+	public void TutorialTextAdvancesLineByLineThenEndsThePhase()
+	{
+		Add<ClickFocusManager>("Click");
+		Add<AudioDirector>("Audio Director").enabled = false;
+		Add<QualityControlManager>("Quality");
+		GameFlowController flow = Add<GameFlowController>("Flow");
+		flow.enabled = false;
+		GameFlowController.TutorialPhase text = new GameFlowController.TutorialPhase();
+		text.phaseType = GameFlowController.TutorialPhase.Phase.Interstitial;
+		text.interstitialText = new[] { "TutLine1", "TutLine2" };
+		text.interstitialTitle = "TutTitle";
+		GameFlowController.TutorialPhase game = new GameFlowController.TutorialPhase();
+		game.phaseType = GameFlowController.TutorialPhase.Phase.Game;
+		flow.tutorialPhases = new[] { text, game };
+		flow.malUI = new GameObject("MalUI");
+		flow.backgroundUI = new GameObject("Background");
+		flow.interstitialTitleLabel = Add<UILabel>("Title");
+		flow.transitionController = Add<TransitionController>("Transition");
+		flow.transitionController.irisCover = new GameObject("Iris").transform;
+		flow.levelSelectController = Add<LevelSelect>("LevelSelect");
+		flow.tutorialUI = new GameObject("TutorialUI");
+		flow.tutorialUI.SetActive(false);
+		flow.wordBalloon = flow.tutorialUI.AddComponent<WordBalloonController>();
+		flow.wordBalloon.manuallyAdvanceText = true;
+		flow.wordBalloon.descriptionText = flow.tutorialUI.AddComponent<UILabel>();
+		GameObject nextButton = new GameObject("Next");
+		nextButton.transform.parent = flow.tutorialUI.transform;
+		nextButton.AddComponent<BoxCollider>();
+		TutorialTextScript next = nextButton.AddComponent<TutorialTextScript>();
+		next.wordBalloon = flow.wordBalloon;
+		next.stopTutorial = flow.tutorialUI.AddComponent<StopTutorial>();
+
+		flow.StartTutorial();
+		Engine.Run(0.2f);
+		Assert.Equal("TutLine1", flow.wordBalloon.descriptionText.text);
+		next.SendMessage("OnClick");
+		Engine.Run(0.2f);
+		Assert.Equal("TutLine2", flow.wordBalloon.descriptionText.text);
+		Assert.True(flow.CanChangeMenu);
+
+		next.SendMessage("OnClick");
+		Engine.Frame(Engine.FrameTime);
+		Assert.False(flow.CanChangeMenu);
+		Assert.True(flow.transitionController.TransitionInProgress);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
