@@ -1,3 +1,9 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class FilterMeForNow : MonoBehaviour { public BooleanStore.BooleanName unlock; }
+
+/// <summary>
+/// Marks an entry that UnlockFilter removes while its unlock is disabled for now.
+/// </summary>
+public class FilterMeForNow : MonoBehaviour
+{
+	public BooleanStore.BooleanName unlock;
+}

@@ -1,3 +1,11 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class PowerupLevelDescriptions : MonoBehaviour { public string powerupName; public string[] levelUpDescriptions; }
+
+/// <summary>
+/// Localization keys for a power-up or perk: its name, and what each level brings. Entry 0 is the
+/// general description; entry n describes level n.
+/// </summary>
+public class PowerupLevelDescriptions : MonoBehaviour
+{
+	public string powerupName;
+	public string[] levelUpDescriptions;
+}

@@ -1,3 +1,14 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class SetNotificationLevel : MonoBehaviour { public GameFlowController.NotificationLevel level; }
+
+/// <summary>
+/// Sets which notifications may show while this screen is up, each time it is shown.
+/// </summary>
+public class SetNotificationLevel : MonoBehaviour
+{
+	public GameFlowController.NotificationLevel level = GameFlowController.NotificationLevel.Everything;
+	
+	private void OnEnable()
+	{
+		GameFlowController.GetInstance().NotificationsAllowed = level;
+	}
+}

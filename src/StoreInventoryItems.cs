@@ -1,3 +1,13 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
-using UnityEngine;
-public enum StoreInventoryItems { aFailSafeValue }
+/// <summary>
+/// Store entries a GoToStore button can scroll to; aFailSafeValue selects none.
+/// </summary>
+public enum StoreInventoryItems
+{
+	aFailSafeValue,
+	Bomb,
+	ClockMagnet,
+	CountdownDestroy,
+	Forcefield,
+	FruitSmasher,
+	Nuke,
+}

@@ -1,3 +1,12 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
-using UnityEngine;
-public enum StoreTabs { coinStore, inventory, upgrades, perks, malwear, specialOffers }
+/// <summary>
+/// The store screens a GoToStore button opens.
+/// </summary>
+public enum StoreTabs
+{
+	coinStore,
+	inventory,
+	upgrades,
+	perks,
+	malwear,
+	specialOffers,
+}
