@@ -1,3 +1,14 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
-using UnityEngine;
-public class BoardState { public class Position {} public class BoardObjectInfo {} }
+/// <summary>
+/// Names for a snapshot of the board: a cell position and what sits there. Only NukeButton's
+/// aliases refer to them.
+/// </summary>
+public class BoardState
+{
+	public class Position
+	{
+	}
+
+	public class BoardObjectInfo
+	{
+	}
+}

@@ -1,3 +1,72 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
 using UnityEngine;
-public class ButtonBehavior : MonoBehaviour { protected Puzzle puzzle; public int turnCooldown; protected int lastTurn; public virtual void Start(){} protected virtual int SetCooldown(){return 0;} public virtual void ButtonAction(){} public virtual void NewGame(Puzzle p){} public virtual void GameOver(Puzzle p){} public virtual void TurnsCompleted(Puzzle p){} }
+
+/// <summary>
+/// Base of the in-game power-up buttons. A button is ready once the cooldown (SetCooldown: from
+/// turnCooldown and the upgrade level) has passed in turns since it was last used, or since the
+/// game began; a click on a ready button during a game runs ButtonAction.
+/// </summary>
+public class ButtonBehavior : MonoBehaviour
+{
+	public int turnCooldown;
+
+	protected Puzzle puzzle;
+	// Turns counted since the button was last used.
+	protected int lastTurn;
+
+	private int cooldown;
+
+	public virtual void Start()
+	{
+		puzzle = Puzzle.GetPuzzle();
+		puzzle.RegisterNewGameCallback(NewGame);
+		puzzle.RegisterGameOverCallback(GameOver);
+		puzzle.RegisterTurnCompleteCallback(TurnsCompleted);
+		lastTurn = 0;
+		cooldown = SetCooldown();
+	}
+
+	void OnDestroy()
+	{
+		if (puzzle)
+		{
+			puzzle.UnregisterNewGameCallback(NewGame);
+			puzzle.UnregisterGameOverCallback(GameOver);
+			puzzle.UnregisterTurnCompleteCallback(TurnsCompleted);
+		}
+	}
+
+	protected virtual int SetCooldown()
+	{
+		return turnCooldown;
+	}
+
+	public virtual void ButtonAction()
+	{
+	}
+
+	public virtual void NewGame(Puzzle puzzle)
+	{
+		lastTurn = 0;
+		cooldown = SetCooldown();
+	}
+
+	public virtual void GameOver(Puzzle puzzle)
+	{
+	}
+
+	public virtual void TurnsCompleted(Puzzle puzzle)
+	{
+		++lastTurn;
+	}
+
+	// NGUI sends this on a tap.
+	void OnClick()
+	{
+		if (puzzle.GameInProgress && lastTurn >= cooldown)
+		{
+			lastTurn = 0;
+			cooldown = SetCooldown();
+			ButtonAction();
+		}
+	}
+}

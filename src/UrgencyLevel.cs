@@ -1,3 +1,10 @@
-// SKELETON: compile-only placeholder, to be replaced by the real class.
-using UnityEngine;
-public enum UrgencyLevel { None, Low, Medium, High, VeryHigh }
+/// <summary>
+/// How close the player is to losing, as the rules judge it each frame: High turns the music
+/// urgent, VeryHigh also lights the column warning.
+/// </summary>
+public enum UrgencyLevel
+{
+	Normal,
+	High,
+	VeryHigh
+}
