@@ -39,13 +39,14 @@ public class BoardTests : EngineTest
 		return prefab;
 	}
 
-	// A big-text prefab as the HUD instantiates it.
-	static GameObject TextPrefab()
+	// A text prefab as the HUD instantiates it; the big end texts zoom out.
+	static GameObject TextPrefab(bool zoomOut)
 	{
 		GameObject prefab = Engine.CreatePrefab("Text");
 		prefab.AddComponent<UILabel>();
 		prefab.AddComponent<AspectRatioScale>();
-		prefab.AddComponent<ZoomOut>();
+		if (zoomOut)
+			prefab.AddComponent<ZoomOut>();
 		return prefab;
 	}
 
@@ -87,7 +88,8 @@ public class BoardTests : EngineTest
 		puzzle.nextFruitSlot = new GameObject("Next").transform;
 		ScoreController score = puzzle.scoreController = new GameObject("Score").AddComponent<ScoreController>();
 		score.puzzle = puzzle;
-		score.scoreAdded = score.timeAdded = score.levelUpBigText = score.lastWaveText = score.gameOverBigText = TextPrefab();
+		score.scoreAdded = score.timeAdded = score.levelUpBigText = score.lastWaveText = TextPrefab(false);
+		score.gameOverBigText = TextPrefab(true);
 		score.normalModeHighlights = new[] { new GameObject().AddComponent<UISprite>(), new GameObject().AddComponent<UISprite>() };
 		score.timeText = new GameObject("Time").AddComponent<UILabel>();
 		score.timeText.gameObject.AddComponent<TweenColor>();
@@ -115,15 +117,9 @@ public class BoardTests : EngineTest
 		return rules;
 	}
 
-	// Analytics reaches ExternalInterface, whose Instance is null until the platform area lands.
-	static void Try(Action action)
-	{
-		try { action(); } catch (NullReferenceException) { }
-	}
-
 	void Begin()
 	{
-		Try(puzzle.StartGame);
+		puzzle.StartGame();
 		for (int i = 0; i < 10 && !puzzle.GameInProgress; i++)
 			Engine.Frame(Engine.FrameTime);
 	}
@@ -170,7 +166,6 @@ public class BoardTests : EngineTest
 		Drop();
 		Assert.Equal(Color.Red, puzzle.GetObject(1, 0).color);
 		Assert.Equal(4, rules.TurnsSinceStart);
-		Assert.Empty(Engine.Exceptions.Where(e => !(e is NullReferenceException)));
 	}
 
 	[Theory]
@@ -368,18 +363,18 @@ public class BoardTests : EngineTest
 	public void HighAndWeeklyScoresAreKeptPerMode(GameFlowController.GameModeType mode, string high, string weekly, string played)
 	{
 		DefaultGameRules rules = Scene<DefaultGameRules>(Piece(Color.Red, true));
-		Try(() => GameFlowController.GetInstance().SetMode(mode));
+		GameFlowController.GetInstance().SetMode(mode);
 		Statistics stats = Statistics.GetInstance();
 
-		Try(() => rules.SaveHighScore(500));
-		Try(() => rules.SaveHighScore(300));
+		rules.SaveHighScore(500);
+		rules.SaveHighScore(300);
 		Assert.Equal(500, stats.GetLongByString(high));
 		Assert.Equal(500, rules.GetWeeklyHighScore());
 		Assert.True(stats.GetLongByString(weekly + "Timestamp") >= LeaderboardManager.CurrentTermStart());
 
 		// A weekly best from an earlier week gives way to any score.
 		stats.RecordByString(weekly + "Timestamp", 1);
-		Try(() => rules.SaveHighScore(200));
+		rules.SaveHighScore(200);
 		Assert.Equal(200, stats.GetLongByString(weekly));
 		Assert.Equal(500, rules.GetHighScore());
 
