@@ -25,7 +25,7 @@ public partial class Scene
 	public StoreManager Store;
 	public VersionHacksManager VersionHacks;
 	public TokenCharger Tokens;
-	// Power-up slots and buttons, filled by the game part.
+	// Its slots and parents are here; the game part adds the buttons and each mode's list.
 	public PowerupManager Powerups;
 	// Filled by the social part.
 	public LeaderboardManager Leaderboards;
@@ -48,6 +48,7 @@ public partial class Scene
 	public GameObject TutorialModePrefab;
 
 	private Startup startup;
+	private const int UILayer = 5;
 
 	private void BuildManagers()
 	{
@@ -72,7 +73,7 @@ public partial class Scene
 		startup.japaneseLogo = Texture("Logo ja");
 
 		Root("Statistics").AddComponent<Statistics>();
-		// Statistics and the managers below find the backend by this name.
+		// Statistics finds the backend by this name; the managers below hold it in a field.
 		Backend = Root("Network Monitor").AddComponent<BackendInterface>();
 		Root("BooleanStore").AddComponent<BooleanStore>();
 		Root("QualityControlManager").AddComponent<QualityControlManager>();
@@ -267,7 +268,20 @@ public partial class Scene
 
 	private void BuildScreens()
 	{
+		// Scripts see Escape in the order they are added here. Escape on the main menu asks to quit:
+		// after the dialog's cancel button looks at the key, so the key that opens the dialog does
+		// not also cancel it, and before the popups over the menu look at it, so the key that
+		// closes one does not also ask to quit.
+		Confirmation.dialog = ConfirmationPopup = ScreenRoot("Confirmation Dialog");
+		Confirmation.messageLabel = Label(ConfirmationPopup, "Message");
+		Confirmation.acceptLabel = Label(Button<ConfirmationDialogButton>(ConfirmationPopup, "Accept").gameObject, "Label");
+		ConfirmationDialogButton cancel = Button<ConfirmationDialogButton>(ConfirmationPopup, "Cancel");
+		cancel.action = ConfirmationDialogButton.ActionType.Cancel;
+		cancel.respondToBackKey = true;
+		Confirmation.cancelLabel = Label(cancel.gameObject, "Label");
+		Confirmation.cancelButton = cancel.gameObject;
 		Flow.mainMenuUI = MainMenu = ScreenRoot("Main Menu", Analytics.Event.ShowMainMenu);
+		MainMenu.AddComponent<QuitGame>().mainMenuRoot = MainMenu;
 		Flow.gameOverUI = GameOverScreen = ScreenRoot("Game Over", Analytics.Event.ShowGameOver);
 		Flow.tutorialUI = TutorialScreen = ScreenRoot("Tutorial");
 		Flow.storeUI = StoreScreen = ScreenRoot("Store", Analytics.Event.ShowStoreOverall);
@@ -295,19 +309,12 @@ public partial class Scene
 		Tips.tipParams.description = Label(TipPopup, "Text");
 		Tips.tipParams.image = Child<MeshRenderer>(TipPopup, "Image");
 		Button<GoToPreviousMenu>(TipPopup, "Close", "OK").parentMenu = TipPopup;
-
-		Confirmation.dialog = ConfirmationPopup = ScreenRoot("Confirmation Dialog");
-		Confirmation.messageLabel = Label(ConfirmationPopup, "Message");
-		Confirmation.acceptLabel = Label(Button<ConfirmationDialogButton>(ConfirmationPopup, "Accept").gameObject, "Label");
-		ConfirmationDialogButton cancel = Button<ConfirmationDialogButton>(ConfirmationPopup, "Cancel");
-		cancel.action = ConfirmationDialogButton.ActionType.Cancel;
-		cancel.respondToBackKey = true;
-		Confirmation.cancelLabel = Label(cancel.gameObject, "Label");
-		Confirmation.cancelButton = cancel.gameObject;
 	}
 
 	private void BuildGameWorld()
 	{
+		// The camera NGUI draws the screens and the HUD with.
+		Root("UI Camera").AddComponent<Camera>().gameObject.layer = UILayer;
 		GameObject cameraObject = Root("Game Camera");
 		// The listener AudioDirector takes in its Start, before GameFlowController hides the camera.
 		cameraObject.tag = "MainCamera";
@@ -328,8 +335,19 @@ public partial class Scene
 		Game.scoreController = Score = puzzleObject.AddComponent<ScoreController>();
 		Score.puzzle = Game;
 		Score.powerupFXParent = PowerupFX = Root("Powerups", false);
+		// Where PowerupManager puts each game's buttons; the game part adds the buttons themselves.
+		Powerups.powerupParent = Child(PowerupFX, "Right");
+		Powerups.powerupParentLeftSide = Child(PowerupFX, "Left");
+		Powerups.ingameSlot1 = Child(Powerups.powerupParent, "Slot 1");
+		Powerups.ingameSlot2 = Child(Powerups.powerupParent, "Slot 2");
+		Powerups.ingameSlot3 = Child(Powerups.powerupParentLeftSide, "Slot 3");
+		Powerups.ingameSlot4 = Child(Powerups.powerupParentLeftSide, "Slot 4");
+		Powerups.freezeDropParent = Child(PowerupFX, "Freeze Drop");
+		Powerups.locFreezeDrop = Child(Powerups.freezeDropParent, "Slot");
+		Powerups.buyFreezeDrop = Prefab("Buy Freeze Drop");
+		Powerups.lockedPowerup = Prefab("Locked Powerup");
 
-		// The HUD parts ScoreController's Start and resets touch; the game part adds the rest.
+		// The HUD parts ScoreController's Start, resets and scores touch; the game part adds the rest.
 		Hud = Child(puzzleObject, "HUD");
 		Score.scoreText = Label(Hud, "Score");
 		Score.coinText = Label(Hud, "Coins");
@@ -338,8 +356,25 @@ public partial class Scene
 		Score.levelBG = Child(Hud, "Level Bar");
 		Score.levelBG.transform.localScale = new Vector3(208, 16, 1);
 		Score.levelSlider = Child<UISlider>(Score.levelBG, "Slider");
-		Score.readySetGoText = Child(Hud, "Ready Set Go");
 		Score.fruitSmashHammer = Child(Hud, "Hammer");
+		Score.readySetGoText = Child(Hud, "Ready Set Go");
+		Label(Score.readySetGoText, "Text").gameObject.AddComponent<TweenScale>();
+		Score.readySFX = Clip("Ready");
+		Score.goSFX = Clip("Go");
+		Score.newHighScoreSFX = Clip("New High Score");
+		// The floating and big centre texts, in the UI camera's layer; 1 in 8 scores brings a line
+		// from Mal; the lens drips from chains of 6.
+		Score.centerParent = Child(Hud, "Center");
+		Score.levelUpParent = Child(Hud, "Balloons");
+		Score.scoreAddedParent = Score.timeAddedParent = Child(Hud, "Floating");
+		Score.scoreAdded = Score.coinScoreAdded = Score.countdownAdded = Score.timeAdded = HudText("Added", false);
+		Score.levelUpText = HudText("Balloon", false);
+		Score.levelUpBigText = Score.lastWaveText = HudText("Big Text", false);
+		Score.gameOverBigText = HudText("End Text", true);
+		Score.inGameChatterRandomness = 8;
+		Score.numberInChainToSpawnDripFX = 6;
+		Score.cameraLensDripFX = Prefab("Lens Drip");
+		Score.cameraLensDripFX.AddComponent<ParticleSystem>();
 		Score.columnWarning = Child<MeshRenderer>(puzzleObject, "Column Warning");
 		Score.HUDAnimation = new Animation[0];
 		Score.normalModeHighlights = new UISprite[0];
@@ -375,6 +410,18 @@ public partial class Scene
 			new GameFlowController.TutorialPhase { phaseType = GameFlowController.TutorialPhase.Phase.Game, gamePrefab = TutorialModePrefab },
 			TutorialText("TutorialIntro", "GameplayHint2", "MenuGeneric2"),
 		};
+	}
+
+	private static GameObject HudText(string name, bool zoomOut)
+	{
+		GameObject text = Prefab(name);
+		text.layer = UILayer;
+		Child<UILabel>(text, "Text").gameObject.AddComponent<TweenColor>();
+		text.AddComponent<AspectRatioScale>().maximumAspectRatio = 1.5f;
+		text.AddComponent<TweenPosition>().to = new Vector3(0, 40, 0);
+		if (zoomOut)
+			text.AddComponent<ZoomOut>();
+		return text;
 	}
 
 	private static GameFlowController.TutorialPhase TutorialText(string title, params string[] lines)

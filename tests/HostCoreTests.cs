@@ -1,0 +1,278 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start's core jobs through the host's scene and typed commands: first and later runs, the
+/// screens and Escape, pause, options (sound, music, reset, support, quit) and analytics.
+/// </summary>
+public class HostCoreTests : EngineTest
+{
+	private readonly StringWriter output = new StringWriter();
+	private Scene scene;
+	private Commands commands;
+
+	// A development build is set once the scene is awake, as the singletons assert in one when a
+	// previous scene's instance is still held.
+	private void Start(bool closeTip = false, bool development = false)
+	{
+		scene = Scene.Build();
+		commands = new Commands(scene, output);
+		Debug.isDebugBuild = development;
+		commands.Settle();
+		if (closeTip)
+			commands.Run("click Tip/Close");
+	}
+
+	// Leaves the scene once its stats are saved, as quitting the app does, and starts it again on
+	// the same save folder.
+	private void Restart(bool closeTip = true, bool development = false)
+	{
+		Engine.Run(1.5f);
+		Engine.Reset();
+		Start(closeTip, development);
+	}
+
+	private string Top { get { return scene.ScreenStack.Peek().name; } }
+
+	// A player who has finished the tutorial and played a game, on the main menu.
+	private void FinishTutorial(bool closeTip = true)
+	{
+		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
+		Statistics.GetInstance().Record(StatNames.TotalGamesPlayed, 1);
+		Restart(closeTip);
+	}
+
+	// What the device and the engine print (analytics, URLs, quit) while the action runs.
+	private static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
+	[Fact]
+	public void FirstRunShowsTheTutorialAndSkippingTwiceLandsOnTheMainMenuOnce()
+	{
+		Start();
+		Assert.Equal("Tutorial", Top);
+		Assert.Contains("Hi! Ready to pop some blobs?", commands.Look());
+		commands.Run("click Tutorial/Next");
+		Assert.Contains("Drop a blob on the same colour", commands.Look());
+
+		GameObject skip = GameObject.Find("Tutorial/Skip");
+		skip.SendMessage("OnClick");
+		skip.SendMessage("OnClick");
+		commands.Settle();
+		Assert.Equal("Main Menu", Top);
+		Assert.Single(scene.ScreenStack);
+		Assert.False(scene.Flow.TutorialRunning);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LaterRunShowsTheMainMenuWithATipThatEscapeClosesWithoutAskingToQuit()
+	{
+		Start();
+		FinishTutorial(false);
+		Assert.Equal("Tip", Top);
+		Assert.Contains("Tip:", commands.Look());
+		commands.Run("back");
+		Assert.Equal("Main Menu", Top);
+		Assert.False(scene.ConfirmationPopup.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Theory]
+	[InlineData("Main Menu/Play", "Game Setup")]
+	[InlineData("Main Menu/Store", "Store")]
+	[InlineData("Main Menu/Missions", "Missions")]
+	[InlineData("Main Menu/Leaderboard", "Leaderboard")]
+	[InlineData("Main Menu/Options", "Options")]
+	[InlineData("Main Menu/More", "More Stuff")]
+	public void EachScreenOpensOnceForADoubleClickAndClosesWithBackOrEscape(string button, string screen)
+	{
+		Start();
+		FinishTutorial();
+		GameObject target = GameObject.Find(button);
+		target.SendMessage("OnClick");
+		target.SendMessage("OnClick");
+		commands.Settle();
+		Assert.Equal(screen, Top);
+		Assert.Equal(2, scene.ScreenStack.Count);
+
+		commands.Run("click " + screen + "/Back");
+		Assert.Equal("Main Menu", Top);
+		commands.Run("click " + button);
+		Input.PressKey(KeyCode.Escape);
+		Engine.Frame(Engine.FrameTime);
+		Engine.Frame(Engine.FrameTime);
+		Input.PressKey(KeyCode.Escape);
+		commands.Settle();
+		Assert.Equal("Main Menu", Top);
+		Assert.True(GameObject.Find("Main Menu").activeInHierarchy);
+		Assert.False(scene.ConfirmationPopup.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Theory]
+	[InlineData("Credits", "Thanks for playing!")]
+	[InlineData("Stats", "0/100")]
+	public void MoreStuffLeadsToCreditsAndStatsAndBack(string screen, string shown)
+	{
+		Start();
+		FinishTutorial();
+		commands.Run("click Main Menu/More");
+		commands.Run("click More Stuff/" + screen);
+		Assert.Contains(shown, commands.Look());
+		commands.Run("back");
+		Assert.Equal("More Stuff", Top);
+		commands.Run("back");
+		Assert.Equal("Main Menu", Top);
+	}
+
+	// A mode with no lines and plain fruit, standing in for the game part's modes.
+	private GameObject TestMode()
+	{
+		GameObject fruit = Engine.CreatePrefab("Red fruit");
+		fruit.AddComponent<BoardObject>().isFruit = true;
+		GameObject mode = Engine.CreatePrefab("Test Mode");
+		GameMode gameMode = mode.AddComponent<GameMode>();
+		DefaultGameRules rules = new GameObject("Rules").AddComponent<DefaultGameRules>();
+		rules.maxLevelToWin = 25;
+		gameMode.rules = rules;
+		DefaultSpawner spawner = new GameObject("Spawner").AddComponent<DefaultSpawner>();
+		spawner.specialObjects = new[] { new DefaultSpawner.SpecialObject { objectToSpawn = fruit, spawnLikelihood = 1.0f } };
+		gameMode.fruitSpawner = spawner;
+		rules.transform.parent = spawner.transform.parent = mode.transform;
+		return mode;
+	}
+
+	[Fact]
+	public void PauseStopsTheGameClockAndResumeOrEscapeGoesBack()
+	{
+		Start();
+		FinishTutorial();
+		scene.Flow.easyModePrefab = TestMode();
+		scene.Flow.SetEasyMode();
+		scene.Flow.StartGameMode();
+		commands.Settle();
+		Assert.True(scene.Game.GameInProgress);
+
+		commands.Run("click Puzzle/HUD/Pause");
+		Assert.Equal("Pause", Top);
+		Assert.Equal(0.0f, Time.timeScale);
+		Assert.False(scene.PowerupFX.activeSelf);
+		commands.Run("click Puzzle/HUD/Pause");
+		Assert.Equal("Pause", Top);
+
+		commands.Run("click Pause/Resume");
+		Assert.Equal(1.0f, Time.timeScale);
+		Assert.True(scene.PowerupFX.activeSelf);
+		commands.Run("back");
+		Assert.Equal("Pause", Top);
+		commands.Run("back");
+		Assert.Equal(1.0f, Time.timeScale);
+		Assert.False(scene.PauseScreen.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SoundAndMusicOffAreKeptAfterARestartAndAClickOnAnotherButtonAtOnceIsIgnored()
+	{
+		Start();
+		FinishTutorial();
+		commands.Run("click Main Menu/Options");
+		GameObject.Find("Options/Sound").SendMessage("OnClick");
+		GameObject.Find("Options/Back").SendMessage("OnClick");
+		commands.Settle();
+		Assert.Equal("Options", Top);
+		commands.Run("click Options/Music");
+		Assert.Contains("Sound: Off", commands.Look());
+
+		Restart();
+		commands.Run("click Main Menu/Options");
+		string look = commands.Look();
+		Assert.Contains("Sound: Off", look);
+		Assert.Contains("Music: Off", look);
+		Assert.False(AudioDirector.GetDirector().SoundEnabled);
+		Assert.False(MusicDirector.GetInstance().MusicEnabled);
+		commands.Run("click Options/Sound");
+		Assert.True(AudioDirector.GetDirector().SoundEnabled);
+	}
+
+	[Fact]
+	public void ResetGameStateIsOnlyOfferedInADevelopmentBuild()
+	{
+		Start();
+		FinishTutorial();
+		commands.Run("click Main Menu/Options");
+		Assert.False(commands.Click("Options/Reset"));
+
+		Restart(true, true);
+		commands.Run("click Main Menu/Options");
+		MalWearManager.MalWearNames worn;
+		Assert.True(scene.MalWear.GetEquippedMalWear(out worn));
+		Assert.True(commands.Click("Options/Reset"));
+		Assert.Equal(0, Statistics.GetInstance().GetLong(StatNames.TutorialGamesPlayed));
+		Assert.False(scene.MalWear.GetEquippedMalWear(out worn));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SupportLinkPrintsTheUrlWithThePlayersIdAndDevice()
+	{
+		Start();
+		FinishTutorial();
+		commands.Run("click Main Menu/Options");
+		string printed = Printed(() => commands.Run("click Options/Support"));
+		Assert.Contains("OpenURL: http://support.example/support.php?id=" + scene.Backend.UserID, printed);
+		Assert.Contains("&versionName=1.8.0&versionNumber=1.8", printed);
+		Assert.Equal("Options", Top);
+	}
+
+	[Fact]
+	public void EscapeOnTheMainMenuAsksToQuitAndOnlyAcceptQuits()
+	{
+		Start();
+		FinishTutorial();
+		commands.Run("back");
+		Assert.Equal("Confirmation Dialog", Top);
+		Assert.Contains("Do you really want to quit?", commands.Look());
+		commands.Run("click Confirmation Dialog/Cancel");
+		Assert.Equal("Main Menu", Top);
+		Assert.False(Application.QuitRequested);
+
+		commands.Run("back");
+		try
+		{
+			Assert.Contains("Application.Quit", Printed(() => commands.Run("click Confirmation Dialog/Accept")));
+			Assert.True(Application.QuitRequested);
+		}
+		finally
+		{
+			// The stand-in keeps the request for the process; later tests start afresh.
+			typeof(Application).GetProperty("QuitRequested").GetSetMethod(true).Invoke(null, new object[] { false });
+		}
+	}
+
+	[Fact]
+	public void AnalyticsEventsPrintAsEachScreenShows()
+	{
+		Start();
+		string printed = Printed(() =>
+		{
+			commands.Run("click Tutorial/Skip");
+			commands.Run("click Main Menu/More");
+			commands.Run("click More Stuff/Credits");
+			commands.Run("back");
+		});
+		Assert.Equal(new[] { "ShowMainMenu", "ShowMore", "ShowCredits", "ShowMore" },
+			System.Text.RegularExpressions.Regex.Matches(printed, @"trackEvent\((\w+)\)").Select(m => m.Groups[1].Value).ToArray());
+	}
+}
