@@ -406,9 +406,9 @@ public partial class Scene
 		mode.fruitSpawner = Child(TutorialModePrefab, "Spawner").AddComponent<DefaultSpawner>();
 		Flow.tutorialPhases = new[]
 		{
-			TutorialText("TutorialIntro", "MenuMainMenu", "GameplayHint1", "MenuGameplayHint"),
+			TutorialText("TutorialTitleStart", "TutorialTurnTower", "TutorialLoadBlob", "TutorialPopChain", "TutorialThreeFruit"),
 			new GameFlowController.TutorialPhase { phaseType = GameFlowController.TutorialPhase.Phase.Game, gamePrefab = TutorialModePrefab },
-			TutorialText("TutorialIntro", "GameplayHint2", "MenuGeneric2"),
+			TutorialText("TutorialTitleDone", "TutorialStackRises", "TutorialHaveFun"),
 		};
 	}
 

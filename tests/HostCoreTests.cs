@@ -61,9 +61,9 @@ public class HostCoreTests : EngineTest
 	{
 		Start();
 		Assert.Equal("Tutorial", Top);
-		Assert.Contains("Hi! Ready to pop some blobs?", commands.Look());
+		Assert.Contains("Swipe left or right to turn the tower.", commands.Look());
 		commands.Run("click Tutorial/Next");
-		Assert.Contains("Drop a blob on the same colour", commands.Look());
+		Assert.Contains("A fruit that lands on a blob of its colour loads the blob.", commands.Look());
 
 		GameObject skip = GameObject.Find("Tutorial/Skip");
 		skip.SendMessage("OnClick");
@@ -249,16 +249,8 @@ public class HostCoreTests : EngineTest
 		Assert.False(Application.QuitRequested);
 
 		commands.Run("back");
-		try
-		{
-			Assert.Contains("Application.Quit", Printed(() => commands.Run("click Confirmation Dialog/Accept")));
-			Assert.True(Application.QuitRequested);
-		}
-		finally
-		{
-			// The stand-in keeps the request for the process; later tests start afresh.
-			typeof(Application).GetProperty("QuitRequested").GetSetMethod(true).Invoke(null, new object[] { false });
-		}
+		Assert.Contains("Application.Quit", Printed(() => commands.Run("click Confirmation Dialog/Accept")));
+		Assert.True(Application.QuitRequested);
 	}
 
 	[Fact]

@@ -40,6 +40,7 @@ namespace UnityEngine
             Exceptions.Clear();
             Time.Reset();
             Input.Reset();
+            Application.QuitRequested = false;
             frame = 0;
         }
 

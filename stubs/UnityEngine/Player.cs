@@ -120,7 +120,7 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>Set once Quit has been asked for; the start ends its loop.</summary>
-        public static bool QuitRequested { get; private set; }
+        public static bool QuitRequested { get; internal set; }
 
         /// <summary>Where saved state lives; the start sets it from its setting.</summary>
         public static string persistentDataPath
