@@ -81,10 +81,11 @@ public class VersionManager : MonoBehaviour
 	IEnumerator ShowUpdateMessage()
 	{
 		// The dialog appears at the earliest one frame later, and waits until every notification
-		// is allowed.
+		// is allowed and the main menu is settled on top.
 		yield return null;
 
-		while (GameFlowController.GetInstance().NotificationsAllowed != GameFlowController.NotificationLevel.Everything)
+		GameFlowController flow = GameFlowController.GetInstance();
+		while (flow.NotificationsAllowed != GameFlowController.NotificationLevel.Everything || !flow.CanChangeMenu || !flow.IsMenuCurrentTop(flow.mainMenuUI))
 		{
 			yield return null;
 		}

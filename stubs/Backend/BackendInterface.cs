@@ -13,6 +13,8 @@ public class BackendInterface : MonoBehaviour
 	private static readonly string transactionsFile = "server-transactions.log";
 	// Other players by backend ID: "fb" (Facebook ID) and stat keys with their values.
 	private static readonly string playersFile = "server-players.json";
+	// The server's config for the game (JSON), handed over by the first sync; none when absent.
+	private static readonly string configFile = "server-config.json";
 
 	private string userID;
 	private bool synced;
@@ -42,8 +44,15 @@ public class BackendInterface : MonoBehaviour
 
 	private void Start()
 	{
-		// The first sync brings back what the server keeps and this device lacks.
+		// The first sync brings back what the server keeps and this device lacks, and the config
+		// when the device's copy differs.
 		SaveGameState(true, false);
+		string config = File.Exists(ServerPath(configFile)) ? File.ReadAllText(ServerPath(configFile)) : null;
+		string saved;
+		if (config != null && !(LocalStorage.Load("config", out saved) && saved == config))
+		{
+			Statistics.GetInstance().SaveConfig(config);
+		}
 		synced = true;
 	}
 

@@ -1,0 +1,282 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The start's social jobs through the host's scene and typed commands: the leaderboards, Facebook
+/// and Twitter, free coins, ads and offers, the version check and the HTTP examples.
+/// </summary>
+public class HostSocialTests : EngineTest
+{
+	private readonly StringWriter output = new StringWriter();
+	private Scene scene;
+	private Commands commands;
+
+	// A first run with the tutorial skipped, on the main menu; the server's config, if given, first.
+	private void Start(string serverConfig = null)
+	{
+		Directory.CreateDirectory(saveFolder);
+		if (serverConfig != null)
+			File.WriteAllText(Path.Combine(saveFolder, "server-config.json"), serverConfig);
+		scene = Scene.Build();
+		commands = new Commands(scene, output);
+		commands.Settle();
+		commands.Run("click Tutorial/Skip");
+	}
+
+	private string Top { get { return scene.ScreenStack.Peek().name; } }
+
+	private static long Coins { get { return Statistics.GetInstance().GetTransactional(TransactionalNames.CoinCount); } }
+
+	// Each row's shown texts, as look prints them.
+	private static string[] Rows(FriendsList list)
+	{
+		return list.GetComponentsInChildren<LeaderboardEntry>().Select(row => string.Join(" ",
+			row.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text))).ToArray();
+	}
+
+	// What the device, the engine and the scripts print while the action runs, until the text
+	// waited for is printed (frames run meanwhile, as the HTTP examples answer on other threads).
+	private static string Printed(Action action, string waitFor = null)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			action();
+			for (int i = 0; i < 200 && waitFor != null && !printed.ToString().Contains(waitFor); i++)
+			{
+				Thread.Sleep(25);
+				Engine.Frame(Engine.FrameTime);
+			}
+		}
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
+	// The game over screen as a Timed game leaves it: its last score and mode, and the mode's board.
+	private void GameOver()
+	{
+		Statistics.GetInstance().Record(StatNames.LastGameScore, 4321);
+		Statistics.GetInstance().Record(StatNames.LastGameModePlayed, (long)GameFlowController.GameModeType.Timed);
+		scene.Score.gameOverLeaderboard.LeaderboardStat = StatNames.RecentHighScoreTimed;
+		scene.Flow.PushMenu(scene.GameOverScreen, null);
+		commands.Settle();
+	}
+
+	[Fact]
+	public void EachModeHasItsWeeklyBoardWithThePlayersScore()
+	{
+		Start();
+		Statistics.GetInstance().Record(StatNames.RecentHighScoreTimed, 1234);
+		commands.Run("click Main Menu/Leaderboard");
+		Assert.Equal(new[] { "1st You No score this week Info", "Log in with Facebook" }, Rows(scene.Friends));
+		commands.Run("click Leaderboard/Modes/Timed");
+		Assert.Equal("1st You 1,234 Info", Rows(scene.Friends)[0]);
+		commands.Run("click Leaderboard/Modes/Skull");
+		Assert.Equal("1st You No score this week Info", Rows(scene.Friends)[0]);
+		Assert.Null(GameObject.Find("Leaderboard/Game Center"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LastModePlayedIsTheBoardShown()
+	{
+		Start();
+		scene.Flow.SetTimedMode();
+		Statistics.GetInstance().Record(StatNames.RecentHighScoreTimed, 77);
+		commands.Run("click Main Menu/Leaderboard");
+		Assert.Equal("1st You 77 Info", Rows(scene.Friends)[0]);
+	}
+
+	[Fact]
+	public void FacebookSignInFromTheLeaderboardBringsThePlayerAndFriendsAndInvitesOne()
+	{
+		Start();
+		commands.Run("click Main Menu/Leaderboard");
+		Assert.Contains("trackEvent(FacebookLoggedIn)", Printed(() => commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In")));
+		Assert.Equal(new[] { "1st Local Player No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Friends));
+
+		string printed = Printed(() => commands.Run("click Leaderboard/Panel/Friends/Row 4/Invite"));
+		Assert.Contains("inviteFriend(100000000000003, Come play with me!, Join me and try to beat my score.)", printed);
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NumberOfPeopleInvited));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void RefreshBringsAFriendsNewScore()
+	{
+		Start();
+		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 500);
+		commands.Run("click Main Menu/Leaderboard");
+		commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In");
+		File.WriteAllText(Path.Combine(saveFolder, "server-players.json"), "{\"ann\":{\"fb\":\"100000000000002\",\"RecentHighScoreEasy\":900,\"RecentHighScoreEasyTimestamp\":" + Utils.TimeSinceEpoch() + "}}");
+		commands.Run("click Leaderboard/Refresh");
+		Assert.Equal(new[] { "1st Ann Friend 900 Info", "2nd Local Player 500 Info", "Invite your friends", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Friends));
+	}
+
+	[Fact]
+	public void EnlargeGrowsTheListAndLeavingTheScreenShrinksIt()
+	{
+		Start();
+		commands.Run("click Main Menu/Leaderboard");
+		UIPanel panel = scene.Friends.transform.parent.GetComponent<UIPanel>();
+		commands.Run("click Leaderboard/Enlarge");
+		Assert.Equal(420, panel.clipRange.w);
+		Assert.Equal(180, scene.Friends.transform.GetChild(0).localPosition.y);
+		commands.Run("back");
+		commands.Run("click Main Menu/Leaderboard");
+		Assert.Equal(300, panel.clipRange.w);
+		Assert.Equal(120, scene.Friends.transform.GetChild(0).localPosition.y);
+	}
+
+	[Fact]
+	public void InfoShowsThePlayersWeeksAsABarGraph()
+	{
+		Start();
+		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 300);
+		commands.Run("click Main Menu/Leaderboard");
+		commands.Run("click Leaderboard/Panel/Friends/Row 1/Info");
+		Assert.Equal("Leaderboard Info", Top);
+		BarGraph graph = scene.LeaderboardInfoPopup.GetComponentInChildren<BarGraph>();
+		Assert.Equal(new[] { "300", "0", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
+		Assert.Equal(new[] { 100.0f, 0, 0, 0, 0 }, graph.bars.Select(b => b.localScale.y));
+		Assert.Equal("You", graph.nameLabel.text);
+		commands.Run("back");
+		Assert.Equal("Leaderboard", Top);
+	}
+
+	[Fact]
+	public void CountdownShowsTheTimeToTheWeeklyReset()
+	{
+		Start();
+		commands.Run("click Main Menu/Leaderboard");
+		Match shown = Regex.Match(commands.Look(), @"New week in (\d+) days?, (\d+) hours? and (\d+) minutes?");
+		Assert.True(shown.Success);
+		long left = LeaderboardManager.CurrentTermStart() + LeaderboardManager.TermLength() - Utils.TimeSinceEpoch();
+		long shownLeft = long.Parse(shown.Groups[1].Value) * 86400 + long.Parse(shown.Groups[2].Value) * 3600 + long.Parse(shown.Groups[3].Value) * 60;
+		Assert.InRange(left - shownLeft, 0, 120);
+	}
+
+	[Fact]
+	public void FacebookSignInFromTheGameOverScreenShowsThePostButtonAndTheFriends()
+	{
+		Start();
+		GameOver();
+		Assert.Contains("Log in with Facebook", commands.Look());
+		Assert.Null(GameObject.Find("Game Over/Facebook/Logged In/Post Score"));
+		commands.Run("click Game Over/Facebook/Logged Out/Log In");
+		Assert.NotNull(GameObject.Find("Game Over/Facebook/Logged In/Post Score"));
+		Assert.Null(GameObject.Find("Game Over/Facebook/Logged Out/Log In"));
+		Assert.Equal(new[] { "1st Local Player No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Score.gameOverLeaderboard));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ScoreIsPostedToFacebookAndTweeted()
+	{
+		Start();
+		FacebookInterface.GetInstance().Login();
+		GameOver();
+		Assert.Contains("postToWall(4,321, I just scored 4,321 points in timed mode!, , , Can you beat my score?)", Printed(() => commands.Run("click Game Over/Facebook/Logged In/Post Score")));
+		Assert.Contains("sendTweet(I just scored 4,321 points in timed mode!)", Printed(() => commands.Run("click Game Over/Tweet")));
+	}
+
+	[Fact]
+	public void MainMenuFromTheGameOverScreenGoesOnWithNoInterstitialLoaded()
+	{
+		Start();
+		GameOver();
+		commands.Run("click Game Over/Main Menu");
+		Assert.Equal("Main Menu", Top);
+		Assert.Single(scene.ScreenStack);
+	}
+
+	[Fact]
+	public void LikeAndFollowPayCoinsOncePerNetwork()
+	{
+		Start();
+		commands.Run("click Main Menu/Store");
+		Assert.Contains("launchFacebook()", Printed(() => commands.Run("click Store/Items/Like Us")));
+		commands.Run("wait 2");
+		Assert.Contains("Thanks! You earned 100 coins.", commands.Look());
+		commands.Run("click Confirmation Dialog/Accept");
+		Assert.Null(GameObject.Find("Store/Items/Like Us"));
+		Assert.Contains("launchTwitter()", Printed(() => commands.Run("click Store/Items/Follow Us")));
+		commands.Run("wait 2");
+		commands.Run("click Confirmation Dialog/Accept");
+		Assert.Equal(200, Coins);
+		Assert.Equal(new[] { "Store/Back", "Store/Items/Offers" }, commands.Look().Split('\n').First(l => l.StartsWith("Buttons:")).Substring(9).Trim().Split(" | "));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TapjoyOffersOpenAndEarnNoCoins()
+	{
+		Start();
+		commands.Run("click Main Menu/Store");
+		Assert.Contains("tapjoyShowOffers()", Printed(() => commands.Run("click Store/Items/Offers")));
+		scene.Tapjoy.SendMessage("OnApplicationPause", false);
+		commands.Run("wait 4");
+		Assert.Equal(0, Coins);
+		Assert.Equal("Store", Top);
+	}
+
+	[Fact]
+	public void MoreGamesShowsTheHouseAdsWithNoInterstitialLoaded()
+	{
+		Start();
+		commands.Run("click Main Menu/More Games");
+		Assert.Equal("More Games", Top);
+		Assert.Contains("OpenURL: http://www.example.com/games", Printed(() => commands.Run("click More Games/Get")));
+		commands.Run("back");
+		Assert.Equal("Main Menu", Top);
+	}
+
+	[Theory]
+	[InlineData("{\"version\":\"1.9\"}", true)]
+	[InlineData("{\"version\":\"1.8\"}", false)]
+	public void NewerVersionInTheServerConfigOffersTheStore(string config, bool offered)
+	{
+		Start(config);
+		Assert.Equal(offered, Top == "Confirmation Dialog");
+		if (offered)
+		{
+			Assert.Contains("A new version is available. Update now?", commands.Look());
+			Assert.Contains("goToStore()", Printed(() => commands.Run("click Confirmation Dialog/Accept")));
+			Assert.Equal("Main Menu", Top);
+		}
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void OptionsShowTheVersionName()
+	{
+		Start();
+		commands.Run("click Main Menu/Options");
+		Assert.Contains("  Version\n  1.8.0\n", commands.Look().Replace("\r", ""));
+	}
+
+	[Theory]
+	[InlineData("FetchStream", "nodes.example=127.0.0.1:18337", "Line 3 of 3 from the example server|Stream has finished")]
+	[InlineData("WWWFormTest", "www.sample.example=127.0.0.1:18338", "name=\"hello\"|world|AAAA|Stream has finished")]
+	[InlineData("WebSocketExample", "websocket.example=127.0.0.1:18888", "-> Hello|-> Hello again!|-> Goodbye")]
+	[InlineData("FetchStream", null, "No example server: HTTP_HOST_MAP has no address for nodes.example:1337|HttpRequestException|Stream has finished")]
+	public void ExampleRunsAgainstTheExampleServer(string example, string hostMap, string expected)
+	{
+		Start();
+		Environment.SetEnvironmentVariable("HTTP_HOST_MAP", hostMap);
+		string[] parts = expected.Split('|');
+		string printed;
+		try { printed = Printed(() => commands.Run("example " + example), parts.Last()); }
+		finally { Environment.SetEnvironmentVariable("HTTP_HOST_MAP", null); }
+		foreach (string part in parts)
+			Assert.Contains(part, printed);
+		Assert.NotNull(GameObject.Find(example));
+	}
+}
