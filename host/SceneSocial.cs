@@ -24,7 +24,7 @@ public partial class Scene
 		GameObject tabs = Child<ScrollingSelectionManager>(LeaderboardScreen, "Modes").gameObject;
 		UIPanel panel = Child<UIPanel>(LeaderboardScreen, "Panel");
 		panel.clipRange = new Vector4(0, 0, 400, 300);
-		Friends = Leaderboard(panel.gameObject, panel.clipRange.w);
+		Friends = Board(Child<FriendsList>(panel.gameObject, "Friends"), panel.clipRange.w);
 		string[] modes = { "Easy", "Normal", "Timed", "Survival", "Zen", "Quickplay", "Fungus", "Cupcake" };
 		StatNames[] stats = { StatNames.RecentHighScoreEasy, StatNames.RecentHighScore, StatNames.RecentHighScoreTimed, StatNames.RecentHighScoreCountdown,
 			StatNames.RecentHighScoreZen, StatNames.RecentHighScoreQuickplay, StatNames.RecentHighScoreFungus, StatNames.RecentHighScoreCupcake };
@@ -65,9 +65,11 @@ public partial class Scene
 			graph.barLabels[i] = Label(graph.gameObject, "Score " + (i + 1));
 		}
 
-		// The game over screen's board (unless the game part made it), Facebook and Twitter.
+		// The game over screen's board (the game part's list, else one made here), Facebook and
+		// Twitter.
 		if (Score.gameOverLeaderboard == null)
-			Score.gameOverLeaderboard = Leaderboard(GameOverScreen, 180);
+			Score.gameOverLeaderboard = Child<FriendsList>(GameOverScreen, "Leaderboard");
+		Board(Score.gameOverLeaderboard, 180).enabled = true;
 		GameOverLoginCheck check = Child<GameOverLoginCheck>(GameOverScreen, "Facebook");
 		check.facebookInterface = Facebook;
 		check.loggedInObjs = Child(check.gameObject, "Logged In");
@@ -107,9 +109,8 @@ public partial class Scene
 		version.label = Label(version.gameObject, "Text");
 	}
 
-	private FriendsList Leaderboard(GameObject parent, float height)
+	private FriendsList Board(FriendsList list, float height)
 	{
-		FriendsList list = Child<FriendsList>(parent, "Friends");
 		list.rowPrefab = leaderboardRow;
 		list.rowHeight = 60;
 		list.height = height;

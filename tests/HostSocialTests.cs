@@ -197,21 +197,28 @@ public class HostSocialTests : EngineTest
 		Assert.Single(scene.ScreenStack);
 	}
 
+	// The store's list of entries, where the free coins are.
+	private string StoreList()
+	{
+		commands.Run("click Main Menu/Store");
+		return Commands.PathOf(StoreSelectionManager.GetInstance().scrollingPanel.transform);
+	}
+
 	[Fact]
 	public void LikeAndFollowPayCoinsOncePerNetwork()
 	{
 		Start();
-		commands.Run("click Main Menu/Store");
-		Assert.Contains("launchFacebook()", Printed(() => commands.Run("click Store/Items/Like Us")));
+		string list = StoreList();
+		Assert.Contains("launchFacebook()", Printed(() => commands.Run("click " + list + "/Like Us")));
 		commands.Run("wait 2");
 		Assert.Contains("Thanks! You earned 100 coins.", commands.Look());
 		commands.Run("click Confirmation Dialog/Accept");
-		Assert.Null(GameObject.Find("Store/Items/Like Us"));
-		Assert.Contains("launchTwitter()", Printed(() => commands.Run("click Store/Items/Follow Us")));
+		Assert.Null(GameObject.Find(list + "/Like Us"));
+		Assert.Contains("launchTwitter()", Printed(() => commands.Run("click " + list + "/Follow Us")));
 		commands.Run("wait 2");
 		commands.Run("click Confirmation Dialog/Accept");
+		Assert.Null(GameObject.Find(list + "/Follow Us"));
 		Assert.Equal(200, Coins);
-		Assert.Equal(new[] { "Store/Back", "Store/Items/Offers" }, commands.Look().Split('\n').First(l => l.StartsWith("Buttons:")).Substring(9).Trim().Split(" | "));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -219,8 +226,8 @@ public class HostSocialTests : EngineTest
 	public void TapjoyOffersOpenAndEarnNoCoins()
 	{
 		Start();
-		commands.Run("click Main Menu/Store");
-		Assert.Contains("tapjoyShowOffers()", Printed(() => commands.Run("click Store/Items/Offers")));
+		string list = StoreList();
+		Assert.Contains("tapjoyShowOffers()", Printed(() => commands.Run("click " + list + "/Offers")));
 		scene.Tapjoy.SendMessage("OnApplicationPause", false);
 		commands.Run("wait 4");
 		Assert.Equal(0, Coins);
