@@ -261,6 +261,28 @@ public class HostSocialTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// On a later run the saved config offers it again, once, after the tip and over the main menu.
+	[Fact]
+	public void LaterRunOffersTheNewVersionOnceAfterTheTip()
+	{
+		Start("{\"version\":\"1.9\"}");
+		commands.Run("click Confirmation Dialog/Cancel");
+		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
+		Statistics.GetInstance().Record(StatNames.TotalGamesPlayed, 1);
+		Engine.Run(1.5f);
+		Engine.Reset();
+		scene = Scene.Build();
+		commands = new Commands(scene, output);
+		commands.Settle();
+		Assert.Equal(new[] { "Tip", "Main Menu" }, scene.ScreenStack.Select(s => s.name));
+		commands.Run("click Tip/Close");
+		Assert.Equal(new[] { "Confirmation Dialog", "Main Menu" }, scene.ScreenStack.Select(s => s.name));
+		commands.Run("click Confirmation Dialog/Cancel");
+		commands.Run("wait 2");
+		Assert.Equal(new[] { "Main Menu" }, scene.ScreenStack.Select(s => s.name));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void OptionsShowTheVersionName()
 	{
