@@ -235,6 +235,8 @@ public class DefaultGameRules : GameRules
 		}
 
 		base.GameOver(failstate);
+		// The stats just saved complete missions now, so the missions screen can follow.
+		MissionManager.GetInstance().CheckForCompletion();
 		flow.GameOver();
 	}
 
