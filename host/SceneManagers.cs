@@ -367,10 +367,10 @@ public partial class Scene
 		Score.centerParent = Child(Hud, "Center");
 		Score.levelUpParent = Child(Hud, "Balloons");
 		Score.scoreAddedParent = Score.timeAddedParent = Child(Hud, "Floating");
-		Score.scoreAdded = Score.coinScoreAdded = Score.countdownAdded = Score.timeAdded = HudText("Added", false);
-		Score.levelUpText = HudText("Balloon", false);
-		Score.levelUpBigText = Score.lastWaveText = HudText("Big Text", false);
-		Score.gameOverBigText = HudText("End Text", true);
+		Score.scoreAdded = Score.coinScoreAdded = Score.countdownAdded = Score.timeAdded = HudText("Added");
+		Score.levelUpText = HudText("Balloon");
+		Score.levelUpBigText = Score.lastWaveText = HudText("Big Text");
+		Score.gameOverBigText = HudText("End Text");
 		Score.inGameChatterRandomness = 8;
 		Score.numberInChainToSpawnDripFX = 6;
 		Score.cameraLensDripFX = Prefab("Lens Drip");
@@ -412,15 +412,15 @@ public partial class Scene
 		};
 	}
 
-	private static GameObject HudText(string name, bool zoomOut)
+	// Each shows for a second, then shrinks away (the big end texts stay two, as the HUD sets).
+	private static GameObject HudText(string name)
 	{
 		GameObject text = Prefab(name);
 		text.layer = UILayer;
 		Child<UILabel>(text, "Text").gameObject.AddComponent<TweenColor>();
 		text.AddComponent<AspectRatioScale>().maximumAspectRatio = 1.5f;
 		text.AddComponent<TweenPosition>().to = new Vector3(0, 40, 0);
-		if (zoomOut)
-			text.AddComponent<ZoomOut>();
+		text.AddComponent<ZoomOut>().timerStart = 1.0f;
 		return text;
 	}
 

@@ -14,7 +14,11 @@ public class ObjectPool : MonoBehaviour
 	public GameObject PoolInstantiate(GameObject prefab, Vector3 position, Quaternion rotation)
 	{
 		List<GameObject> free;
-		if (inactive.TryGetValue(prefab, out free) && free.Count > 0)
+		// A clone can be destroyed while pooled, with the board it was popped from (a nuke pops
+		// its coins, then clears the board); it is dropped.
+		if (inactive.TryGetValue(prefab, out free))
+			free.RemoveAll(clone => clone == null);
+		if (free != null && free.Count > 0)
 		{
 			GameObject reused = free[free.Count - 1];
 			free.RemoveAt(free.Count - 1);

@@ -309,7 +309,7 @@ public class PowerupManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The freeze-drop button is not destroyed here; RemoveFreezeDrop handles it separately.
+	/// The freeze-drop button goes too, through RemoveFreezeDrop.
 	/// </summary>
 	public void ResetGame(Puzzle puzzle)
 	{
@@ -319,6 +319,7 @@ public class PowerupManager : MonoBehaviour
         Destroy (this.ingamePowerup2);
         Destroy (this.ingamePowerup3);
         Destroy (this.ingamePowerup4);
+		RemoveFreezeDrop();
 		
 		for (int i = 0; i < spawnedPerks.Count; i++)
 		{

@@ -157,7 +157,9 @@ public class ScoreController : MonoBehaviour {
 					string format = Localization.instance.Get("LevelFormat");
 					string levelcur = level.ToString() + "/" + max;
 					levelText.text = string.Format(format, levelcur);
-                }
+                } else {
+					levelText.text = string.Empty;
+				}
 				
 				//if only one more level to go, or this IS the last level
 				if (level+1 == max && max != 2) {

@@ -1,0 +1,397 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Each mode and power-up played from the game setup screen through the host's scene and typed
+/// commands: the fruit falls, the player turns the tower, drops, taps and uses the buttons, and
+/// each game ends its mode's way.
+/// </summary>
+public class HostGameTests : EngineTest
+{
+	private readonly StringWriter output = new StringWriter();
+	private Scene scene;
+	private Commands commands;
+	private int seed = 3;
+
+	// A player past the tutorial who owns the given stats, on the game setup screen.
+	private void Open(params TransactionalNames[] owned)
+	{
+		UnityEngine.Random.seed = seed;
+		scene = Scene.Build();
+		commands = new Commands(scene, output);
+		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
+		foreach (TransactionalNames stat in owned)
+			Statistics.GetInstance().AddAnonymousPurchaseTransaction(stat, 1);
+		commands.Settle();
+		commands.Run("click Main Menu/Play");
+	}
+
+	private Puzzle Play(string mode)
+	{
+		commands.Run("click Game Setup/Modes/" + mode);
+		commands.Run("click Game Setup/Play");
+		Assert.True(scene.Game.GameInProgress);
+		return scene.Game;
+	}
+
+	private string Top { get { return scene.ScreenStack.Peek().name; } }
+
+	// A mode prefab's rules, to shorten its game.
+	private static T Rules<T>(GameObject mode) where T : GameRules { return (T)mode.GetComponent<GameMode>().rules; }
+
+	// The mode started with the fruit frozen by a freeze drop, so the tower turns at leisure, and
+	// three fruit dropped so the power-up buttons are ready.
+	private Puzzle Frozen(string mode, params TransactionalNames[] owned)
+	{
+		Open(owned.Concat(new[] { TransactionalNames.FreezeDropCount }).ToArray());
+		Puzzle puzzle = Play(mode);
+		commands.Run("click Powerups/Freeze Drop/Buy Freeze Drop(Clone)/Button");
+		Drop(3);
+		return puzzle;
+	}
+
+	// A downward swipe: the falling piece drops at once.
+	private void Drop(int times = 1)
+	{
+		for (int i = 0; i < times && scene.Game.GameInProgress; i++)
+			commands.Run("swipe 480 400 480 200");
+	}
+
+	private void Until(Func<bool> done, float seconds)
+	{
+		for (float t = 0.0f; t < seconds && !done(); t += 0.5f)
+			Engine.Run(0.5f);
+		Assert.True(done());
+	}
+
+	private FailStateNames Ended(float seconds = 120.0f)
+	{
+		Until(() => Top == "Game Over", seconds);
+		Assert.Empty(Engine.Exceptions);
+		return scene.Game.Rules.FailStateCause;
+	}
+
+	private static int Count(string tag)
+	{
+		return GameObject.FindGameObjectsWithTag(tag).Count(o => o.GetComponent<BoardObject>() != null);
+	}
+
+	// Swipes until the camera faces the column: a swipe left brings the next column round.
+	private void Face(int column)
+	{
+		int turns = (column - scene.GameCamera.FindClosestLane() + 8) % 8;
+		for (int i = 0; i < Math.Min(turns, 8 - turns); i++)
+			commands.Run(turns <= 4 ? "swipe left" : "swipe right");
+	}
+
+	// A column whose top piece is a blob that can take a fruit (of one of the colours given), and
+	// that blob.
+	private int TopBlob(out BoardObject blob, params BoardObject.BoardColor[] colors)
+	{
+		for (int column = 0; column < 8; column++)
+		{
+			blob = scene.Game.GetObject(scene.Game.GetHighestOccupiedRow(column), column);
+			if (blob != null && !blob.IsFruit && !blob.Loaded && (colors.Length == 0 || colors.Contains(blob.color)))
+				return column;
+		}
+		throw new InvalidOperationException("no open blob");
+	}
+
+	[Fact]
+	public void EasyEndsWhenFruitOverflowsAndItsResultsAndStatsOutliveARestart()
+	{
+		Open();
+		Puzzle puzzle = Play("Easy");
+		Assert.Contains("Level 1/25", commands.Look());
+		Assert.Equal(FailStateNames.FruitOverflow, Ended());
+		string results = commands.Look();
+		Assert.Contains("Easy Mode", results);
+		Assert.Contains("Rank 0", results);
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.EasyGamesPlayed));
+
+		commands.Run("click Game Over/Replay");
+		Assert.True(puzzle.GameInProgress);
+		Assert.Equal(FailStateNames.BlobsOverflow, Ended());
+		commands.Run("click Game Over/Main Menu");
+		Assert.Equal("Main Menu", Top);
+
+		Engine.Run(1.5f);
+		Engine.Reset();
+		scene = Scene.Build();
+		commands = new Commands(scene, output);
+		commands.Settle();
+		commands.Run("click Tip/Close");
+		commands.Run("click Main Menu/Play");
+		Assert.Contains("Expert", commands.Look());
+		Assert.Equal(2, Statistics.GetInstance().GetLong(StatNames.EasyGamesPlayed));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ExpertOpensOnceUnlockedShowsItsSequenceAndEndsWhenTheStackFills()
+	{
+		Open();
+		commands.Run("click Game Setup/Modes/Expert");
+		Assert.Contains("???", commands.Look());
+		Assert.False(commands.Click("Game Setup/Play"));
+
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.NormalModeUnlocked, true);
+		commands.Run("back");
+		commands.Run("click Main Menu/Play");
+		Rules<NormalGameRules>(scene.Flow.normalModePrefab).turnsPerStackChange = 1;
+		Puzzle puzzle = Play("Expert");
+		Assert.Equal(GameFlowController.GameModeType.Normal, scene.Flow.GameMode);
+		Assert.True(scene.Score.normalModeHud.activeInHierarchy);
+		Assert.NotEqual(scene.Score.whiteColor, (Color32)GameObject.Find("Normal Blob 1").GetComponent<UISprite>().color);
+		Assert.Equal(FailStateNames.BlobsOverflow, Ended());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NormalGamesPlayed));
+	}
+
+	[Fact]
+	public void TimedShowsTheClockAndEndsWhenTimeIsUp()
+	{
+		Open();
+		Rules<TimedGameRules>(scene.Flow.timedModePrefab).startingTime = 8.0f;
+		Play("Timed");
+		Assert.Contains("0:08", commands.Look());
+		Assert.True(Count("Clock") > 0);
+		Assert.Equal(FailStateNames.TimeUp, Ended());
+		Assert.Contains("Timed Mode", commands.Look());
+	}
+
+	[Fact]
+	public void SkullsStartWithTwoCountdownsThatEndTheGameWhenTheyRunOut()
+	{
+		Open();
+		Play("Skulls");
+		Assert.Equal(2, Count("Countdown"));
+		// The fruit goes round the tower, so no lane fills before the skulls run out.
+		for (int i = 0; i < 8 && scene.Game.GameInProgress; i++)
+		{
+			commands.Run("swipe left");
+			Drop();
+		}
+		Assert.Equal(FailStateNames.CountdownExpired, Ended());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.SurvivalGamesPlayed));
+	}
+
+	[Fact]
+	public void ZenHasNoLevelsAndPlaysUntilTheFruitOverflows()
+	{
+		Open();
+		Play("Easy");
+		commands.Run("click Puzzle/HUD/Pause");
+		commands.Run("click Pause/Main Menu");
+		commands.Run("click Main Menu/Play");
+		Play("Zen");
+		Assert.DoesNotContain("Level", commands.Look());
+		Assert.Equal(FailStateNames.FruitOverflow, Ended());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.ZenGamesPlayed));
+	}
+
+	[Fact]
+	public void QuickplayFruitWaitsForASwipeAndTheLastFruitEndsTheGame()
+	{
+		Open();
+		Rules<QuickPlayGameRules>(scene.Flow.quickplayModePrefab).levelUpTurns = 3;
+		Puzzle puzzle = Play("Quickplay");
+		Assert.Contains("Fruit Left: 3", commands.Look());
+		Assert.True(Count("BonusCountdown") > 0);
+		int pieces = puzzle.ObjectCount();
+		Engine.Run(5.0f);
+		Assert.Equal(pieces, puzzle.ObjectCount());
+		Drop(2);
+		Assert.Contains("Fruit Left: 1", commands.Look());
+		Drop();
+		Assert.Equal(FailStateNames.MaxLevelReached, Ended());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.BeatQuickplayMode));
+	}
+
+	[Fact]
+	public void FungusGrowsMushroomsAndItsFruitPopsTheBlobItLoads()
+	{
+		Open();
+		Puzzle puzzle = Play("Fungus");
+		Assert.True(Count("Mushroom") > 0);
+		Assert.NotNull(puzzle.NextFruitSlot.GetComponentInChildren<FruitAutoExplodePower>());
+		Assert.NotEqual(FailStateNames.NotDetermined, Ended());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.FungusGamesPlayed));
+	}
+
+	[Fact]
+	public void TutorialGameIsWonAfterEightFruitAndEndsOnTheMainMenu()
+	{
+		scene = Scene.Build();
+		commands = new Commands(scene, output);
+		commands.Settle();
+		for (int i = 0; i < 4; i++)
+			commands.Run("click Tutorial/Next");
+		Assert.True(scene.Game.GameInProgress);
+		Drop(8);
+		Until(() => commands.Look().Contains("Well Done!"), 10.0f);
+		commands.Run("click Tutorial/Next");
+		commands.Run("click Tutorial/Next");
+		Assert.Equal("Main Menu", Top);
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.TutorialGamesPlayed));
+	}
+
+	[Fact]
+	public void CupcakeCountsTheCupcakesABombPops()
+	{
+		seed = 4;
+		Puzzle puzzle = Frozen("Cupcake", TransactionalNames.BombUpgrade);
+		GameObject[] cupcakes = GameObject.FindGameObjectsWithTag("Cupcake").Where(o => o.GetComponent<BoardObject>() != null).ToArray();
+		BoardObject blob;
+		int column = TopBlob(out blob, cupcakes.Select(o => o.GetComponent<BoardObject>().color).ToArray());
+		GameObject cupcake = cupcakes.First(o => o.GetComponent<BoardObject>().color == blob.color);
+		commands.Run("click Powerups/Right/Bomb(Clone)");
+		Drop();
+		Face(column);
+		Drop();
+		Assert.False(cupcake.activeSelf);
+		Assert.Equal(1, ((CupcakeGameRules)puzzle.Rules).GetNumCupcakes());
+		Assert.Equal("1", scene.Score.cupcakesCollected.text);
+		Assert.True(puzzle.Score.Score >= 250);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void BombTakenByABlobPopsEveryBlobOfItsColour()
+	{
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.BombUpgrade);
+		BoardObject blob;
+		int column = TopBlob(out blob);
+		commands.Run("click Powerups/Right/Bomb(Clone)");
+		Drop();
+		Face(column);
+		Drop();
+		Assert.Equal(0, GameObject.FindGameObjectsWithTag("Piece " + blob.color).Length);
+		Assert.True(puzzle.Score.Score > 0);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void RainbowFruitLoadsABlobOfAnyColourAndATapPopsItsChain()
+	{
+		Puzzle puzzle = Frozen("Easy");
+		BoardObject blob;
+		int column = TopBlob(out blob);
+		puzzle.Spawner.QueuePiece(scene.RainbowFruit);
+		Drop();
+		Face(column);
+		Drop();
+		Assert.True(blob.Loaded);
+		commands.Run("tap " + blob.Row + " " + column);
+		Assert.False(blob.gameObject.activeSelf);
+		Assert.True(puzzle.Score.Score >= 60);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void FruitSmasherPopsTheTopFruit()
+	{
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.FruitSmasherUpgrade);
+		int fruit = GameObject.FindGameObjectsWithTag("Fruit").Count(o => o.GetComponent<BoardObject>().Row >= 0);
+		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
+		Assert.Equal(Math.Max(0, fruit - 3), GameObject.FindGameObjectsWithTag("Fruit").Count(o => o.GetComponent<BoardObject>().Row >= 0));
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.FruitSmashersUsed));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void NukeClearsTheBoardForOneNewLineAndPaysItsCoins()
+	{
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade);
+		Drop(2);
+		int coins = Count("Coin");
+		commands.Run("click Powerups/Left/Nuke(Clone)");
+		Assert.InRange(puzzle.ObjectCount(), 8, 9);
+		Assert.Equal(5 * coins, puzzle.Score.Coins);
+		Assert.True(puzzle.Score.Score >= 1000);
+		// A fresh line reuses the popped coins' blobs.
+		Drop(5);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ClockMagnetCollectsTwoClocksForTheirTime()
+	{
+		Puzzle puzzle = Frozen("Timed", TransactionalNames.ClockMagnetUpgrade);
+		int clocks = Count("Clock");
+		float time = puzzle.Rules.TimeRemaining();
+		commands.Run("click Powerups/Left/Clock Magnet(Clone)");
+		Assert.Equal(clocks - 2, Count("Clock"));
+		Assert.InRange(puzzle.Rules.TimeRemaining(), time + 8.0f, time + 10.0f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SkullSmasherPopsTheSkullClosestToGoingOff()
+	{
+		Puzzle puzzle = Frozen("Skulls", TransactionalNames.CountdownDestroyUpgrade);
+		commands.Run("click Powerups/Right/Skull Smasher(Clone)");
+		Assert.Equal(1, Count("Countdown"));
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NumberSkullsCollected));
+		Assert.Equal("1", scene.Score.skullText.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void BarrierStandsForThreeTurns()
+	{
+		Frozen("Easy", TransactionalNames.ForcefieldUpgrade);
+		Drop(2);
+		commands.Run("click Powerups/Left/Barrier(Clone)");
+		Assert.Contains("Barrier Field", commands.Look());
+		Drop(3);
+		Assert.DoesNotContain("Barrier Field", commands.Look());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.BarriersUsed));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void FreezeDropStopsTheFruitAndWithNoneLeftOffersMoreFromThePauseMenu()
+	{
+		AndroidDevice.Activity.MarkPaidForTest("freezedrops_5");
+		Puzzle puzzle = Frozen("Easy");
+		int pieces = puzzle.ObjectCount();
+		Engine.Run(5.0f);
+		Assert.Equal(pieces, puzzle.ObjectCount());
+		Assert.Equal(0, Statistics.GetInstance().GetTransactional(TransactionalNames.FreezeDropCount));
+
+		commands.Run("click Puzzle/HUD/Pause");
+		commands.Run("click Pause/Main Menu");
+		commands.Run("click Main Menu/Play");
+		Play("Easy");
+		commands.Run("click Powerups/Freeze Drop/Buy Freeze Drop(Clone)/Button");
+		Assert.Contains("You're out of Freeze Drops! Buy 5 more?", commands.Look());
+		commands.Run("click Confirmation Dialog/Accept");
+		commands.Run("click Pause/Resume");
+		Assert.True(puzzle.Rules.GetSpecialMode(SpecialMode.FreezeDrop));
+		Assert.Equal(4, Statistics.GetInstance().GetTransactional(TransactionalNames.FreezeDropCount));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Theory]
+	[InlineData("Timed")]
+	[InlineData("Quickplay")]
+	[InlineData("Easy")]
+	public void OwnedPerksChangeTheGame(string mode)
+	{
+		Open(TransactionalNames.ChainBoosterPerk, TransactionalNames.QuickerClocksPerk, TransactionalNames.PromoteSkullsPerk,
+			TransactionalNames.FruitSpawnPerk, TransactionalNames.TNTUpgrade);
+		Puzzle puzzle = Play(mode);
+		Assert.Equal(1.25f, puzzle.Rules.ChainBonus);
+		Assert.Equal(0.2f, ((DefaultSpawner)puzzle.Spawner).specialObjects.Last().spawnLikelihood, 3);
+		if (mode == "Timed")
+			Assert.Equal(130.0f, ((TimedGameRules)puzzle.Rules).GetInitialTime);
+		if (mode == "Quickplay")
+			Assert.Equal(7, GameObject.FindGameObjectsWithTag("BonusCountdown").Max(o => o.GetComponentInChildren<BonusCountdownPower>().CountdownTime));
+		if (mode == "Easy")
+			Assert.Equal(2.0f, ((LineSpawnerNormal)((DefaultGameRules)puzzle.Rules).Spawner).specialPieces[1].idealCountInStack);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
