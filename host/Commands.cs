@@ -140,7 +140,10 @@ public class Commands
 		StringBuilder text = new StringBuilder();
 		GameFlowController flow = GameFlowController.GetInstance();
 		Stack<GameObject> stack = scene.ScreenStack;
-		text.AppendLine("Screen: " + (stack.Count > 0 ? stack.Peek().name : "(none)") + (flow.PopupShowing ? " (popup)" : ""));
+		Puzzle puzzle = Puzzle.GetPuzzle();
+		bool playing = puzzle != null && puzzle.GameInProgress;
+		string top = stack.Count > 0 && (stack.Peek().activeInHierarchy || !playing) ? stack.Peek().name : (playing ? "Game" : "(none)");
+		text.AppendLine("Screen: " + top + (flow.PopupShowing ? " (popup)" : ""));
 		List<string> buttons = new List<string>();
 		foreach (GameObject root in Engine.RootObjects())
 		{
@@ -148,7 +151,9 @@ public class Commands
 				continue;
 			foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
 			{
-				if (label.enabled && !string.IsNullOrEmpty(label.text))
+				// A drop-down that has slid away is off the screen.
+				Notification dropDown = label.GetComponentInParent<Notification>();
+				if (label.enabled && !string.IsNullOrEmpty(label.text) && (dropDown == null || !dropDown.CanShow))
 					text.AppendLine("  " + label.text.Replace("\n", " / "));
 			}
 			foreach (Collider collider in root.GetComponentsInChildren<Collider>())
@@ -159,17 +164,18 @@ public class Commands
 		}
 		if (buttons.Count > 0)
 			text.AppendLine("Buttons: " + string.Join(" | ", buttons));
-		Puzzle puzzle = Puzzle.GetPuzzle();
-		if (puzzle != null && puzzle.GameInProgress)
+		if (playing)
 			text.Append(Board(puzzle));
 		return text.ToString();
 	}
 
 	/// <summary>Rows from the top down, one cell per column: upper case a blob (with * when loaded),
-	/// lower case a fruit, . empty. The column the camera faces is marked with ^.</summary>
+	/// lower case a fruit, @ a rainbow piece, . empty. The column the camera faces is marked with ^.
+	/// Then the falling and the next piece, and the specials the loaded blobs hold.</summary>
 	public static string Board(Puzzle puzzle)
 	{
 		StringBuilder text = new StringBuilder();
+		List<string> specials = new List<string>();
 		int columns = puzzle.Lanes.Length;
 		for (int row = puzzle.RowCount - 1; row >= 0; row--)
 		{
@@ -182,8 +188,10 @@ public class Commands
 					text.Append(" . ");
 					continue;
 				}
-				string letter = BoardObject.BoardColorToChar(piece.color);
-				text.Append(' ').Append(piece.IsFruit ? letter.ToLowerInvariant() : letter.ToUpperInvariant()).Append(piece.Loaded ? '*' : ' ');
+				text.Append(' ').Append(Letter(piece)).Append(piece.Loaded ? '*' : ' ');
+				SpecialPower power = piece.Loaded ? piece.GetComponentInChildren<SpecialPower>() : null;
+				if (power != null)
+					specials.Add(row + " " + column + " " + power.GetType().Name.Replace("Power", ""));
 			}
 			text.AppendLine("|");
 		}
@@ -192,7 +200,20 @@ public class Commands
 		for (int column = 0; column < columns; column++)
 			text.Append(column == facing ? " ^ " : "   ");
 		text.AppendLine();
+		foreach (BoardObject piece in puzzle.GetComponentsInChildren<BoardObject>())
+			if (piece.Row < 0 && piece.transform.parent != puzzle.NextFruitSlot)
+				text.AppendLine("  Falling: " + Letter(piece) + " into column " + facing);
+		foreach (BoardObject piece in puzzle.NextFruitSlot.GetComponentsInChildren<BoardObject>())
+			text.AppendLine("  Next: " + Letter(piece));
+		if (specials.Count > 0)
+			text.AppendLine("  Specials: " + string.Join(", ", specials));
 		return text.ToString();
+	}
+
+	private static string Letter(BoardObject piece)
+	{
+		string letter = BoardObject.BoardColorToChar(piece.color) ?? "@";
+		return piece.IsFruit ? letter.ToLowerInvariant() : letter.ToUpperInvariant();
 	}
 
 	public static string PathOf(Transform t)

@@ -443,13 +443,19 @@ public partial class Scene
 
 	private void BuildSetup()
 	{
-		// The modes in a strip: a click selects one (and sets the mode); Play starts it. Expert
-		// (the normal rules) stays locked, its name unknown, until its unlock is earned.
-		ScrollingPanel panel = Child<ScrollingPanel>(GameSetupScreen, "Modes");
-		UILabel title = Label(GameSetupScreen, "Title");
-		UILabel description = Label(GameSetupScreen, "Description");
-		GameObject play = Button<GoToGameViaToken>(GameSetupScreen, "Play", "Play").gameObject;
-		GameObject locked = Label(GameSetupScreen, "Locked", "Locked").gameObject;
+		// The modes in a strip on Mode Select: a click selects one (and sets the mode); Play spends
+		// a token on the way to Game Setup, whose Play starts the game. Expert (the normal rules)
+		// stays locked, its name unknown, until its unlock is earned.
+		ScrollingPanel panel = Child<ScrollingPanel>(ModeSelectScreen, "Modes");
+		UILabel title = Label(ModeSelectScreen, "Title");
+		UILabel description = Label(ModeSelectScreen, "Description");
+		TokenGate = Tokens.gameObject.AddComponent<TokenManager>();
+		GoToMenuViaToken play = Button<GoToMenuViaToken>(ModeSelectScreen, "Play", "Play");
+		play.targetMenu = GameSetupScreen;
+		play.tokenManager = TokenGate;
+		play.spendToken = true;
+		GameObject locked = Label(ModeSelectScreen, "Locked", "Locked").gameObject;
+		Button<GoToGameViaToken>(GameSetupScreen, "Play", "Play");
 		string[] names = { "Easy", "Expert", "Timed", "Skulls", "Zen", "Quickplay", "Fungus", "Cupcake" };
 		string[] setters = { "SetEasyMode", "SetNormalMode", "SetTimedMode", "SetSurvivalMode", "SetZenMode", "SetQuickplayMode", "SetFungusMode", "SetCupcakeMode" };
 		StatNames[] best = { StatNames.HighScoreEasy, StatNames.HighScore, StatNames.HighScoreTimed, StatNames.HighScoreCountdown,
@@ -464,12 +470,16 @@ public partial class Scene
 			select.description = names[i] + "Description";
 			select.titleLabel = title;
 			select.descriptionLabel = description;
-			select.nextButton = play;
+			select.nextButton = play.gameObject;
 			select.disabledNextButton = locked;
 			select.scrollingPanel = panel;
 			SendMessageOnSelection send = item.AddComponent<SendMessageOnSelection>();
 			send.functionName = setters[i];
 			send.target = Flow.gameObject;
+			// Play goes on with whichever mode is selected.
+			send = item.AddComponent<SendMessageOnSelection>();
+			send.functionName = "Selected";
+			send.target = play.gameObject;
 			DisplayStat stat = Child<DisplayStat>(item, "Best");
 			stat.stat = best[i];
 			stat.titleLabel = Label(stat.gameObject, "Title");

@@ -538,7 +538,6 @@ public partial class Scene
 		token.stat = TN.TokenCount;
 		token.purchaseItem = CoinBuy(token.gameObject, TN.TokenCount);
 		token.myBuyButton = token.purchaseItem.gameObject;
-		TokenGate = Tokens.gameObject.AddComponent<TokenManager>();
 	}
 
 	private void BuildMissionScreens()

@@ -23,6 +23,7 @@ public class HostGameTests : EngineTest
 		scene = Scene.Build();
 		commands = new Commands(scene, output);
 		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
+		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.TokenCount, 5);
 		foreach (TransactionalNames stat in owned)
 			Statistics.GetInstance().AddAnonymousPurchaseTransaction(stat, 1);
 		commands.Settle();
@@ -31,7 +32,8 @@ public class HostGameTests : EngineTest
 
 	private Puzzle Play(string mode)
 	{
-		commands.Run("click Game Setup/Modes/" + mode);
+		commands.Run("click Mode Select/Modes/" + mode);
+		commands.Run("click Mode Select/Play");
 		commands.Run("click Game Setup/Play");
 		Assert.True(scene.Game.GameInProgress);
 		return scene.Game;
@@ -150,9 +152,9 @@ public class HostGameTests : EngineTest
 	public void ExpertOpensOnceUnlockedShowsItsSequenceAndEndsWhenTheStackFills()
 	{
 		Open();
-		commands.Run("click Game Setup/Modes/Expert");
+		commands.Run("click Mode Select/Modes/Expert");
 		Assert.Contains("???", commands.Look());
-		Assert.False(commands.Click("Game Setup/Play"));
+		Assert.False(commands.Click("Mode Select/Play"));
 
 		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.NormalModeUnlocked, true);
 		commands.Run("back");

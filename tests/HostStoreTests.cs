@@ -152,19 +152,16 @@ public class HostStoreTests : EngineTest
 	}
 
 	[Fact]
-	public void TokensRechargeHourlyAndWithNoneLeftPlayLeadsToTheTokenStore()
+	public void TokensRechargeHourlyAPlaySpendsOneAndWithNoneLeftPlayLeadsToTheTokenStore()
 	{
 		Start(300);
 		Run("wait 3601");
 		Assert.Equal(1, Has(TN.TokenCount));
-		scene.TokenGate.GoToMenuWithToken(scene.GameSetupScreen, true, true);
-		commands.Settle();
+		Run("click Main Menu/Play", "click Mode Select/Modes/Easy", "click Mode Select/Play");
 		Assert.Equal("Game Setup", Top);
 		Assert.Equal(0, Has(TN.TokenCount));
 
-		Run("back");
-		scene.TokenGate.GoToMenuWithToken(scene.GameSetupScreen, true, true);
-		commands.Settle();
+		Run("back", "click Mode Select/Play");
 		Assert.Equal("Store", Top);
 		Assert.Equal("Special Offers", Text("Store/Title"));
 		Run("click Store/Panel/Special Offers/Open", "click Special Offers/Panel/Token", "click Special Offers/Panel/Token/Buy");
