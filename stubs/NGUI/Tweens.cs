@@ -16,21 +16,17 @@ namespace AnimationOrTween
 public class IgnoreTimeScale : MonoBehaviour
 {
     [NonSerialized] private float lastTime;
-    [NonSerialized] private float timeDelta;
-
-    public float realTimeDelta { get { return timeDelta; } }
 
     protected virtual void OnEnable()
     {
         lastTime = Time.realtimeSinceStartup;
-        timeDelta = 0.0f;
     }
 
     // Real seconds since the previous call (or since the behaviour was enabled).
     protected float UpdateRealTimeDelta()
     {
         float now = Time.realtimeSinceStartup;
-        timeDelta = Mathf.Max(0.0f, now - lastTime);
+        float timeDelta = Mathf.Max(0.0f, now - lastTime);
         lastTime = now;
         return timeDelta;
     }

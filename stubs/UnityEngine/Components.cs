@@ -108,7 +108,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 5.0f;
         public float nearClipPlane = 0.3f;
-        public float fieldOfView = 60.0f;
         public bool orthographic;
         public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
@@ -170,7 +169,6 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         public AnimationClip[] clips = new AnimationClip[0];
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         [NonSerialized] private AnimationState playing;
         [NonSerialized] private float playStart;
@@ -227,8 +225,6 @@ namespace UnityEngine
             if (playing != null && playing.name == animation) playing = null;
         }
 
-        public void Sample() { }
-
         public bool isPlaying
         {
             get
@@ -272,7 +268,6 @@ namespace UnityEngine
         public int priority = 128;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         [NonSerialized] private float startTime = -1.0f;
         [NonSerialized] private float pausedAt = -1.0f;
 
