@@ -13,6 +13,9 @@ public class Commands
 {
 	public const string Help = "click PATH | tap ROW COL | swipe left|right|X1 Y1 X2 Y2 | back | wait SECONDS | look | example NAME | quit";
 
+	// NGUI's colour codes in label text ([RRGGBB] ... [-]) are drawn as colour, not printed.
+	private static readonly System.Text.RegularExpressions.Regex ColourCodes = new System.Text.RegularExpressions.Regex(@"\[([0-9A-Fa-f]{6}|-)\]");
+
 	private readonly Scene scene;
 	private readonly TextWriter output;
 
@@ -154,7 +157,7 @@ public class Commands
 				// A drop-down that has slid away is off the screen.
 				Notification dropDown = label.GetComponentInParent<Notification>();
 				if (label.enabled && !string.IsNullOrEmpty(label.text) && (dropDown == null || !dropDown.CanShow))
-					text.AppendLine("  " + label.text.Replace("\n", " / "));
+					text.AppendLine("  " + ColourCodes.Replace(label.text, "").Replace("\n", " / "));
 			}
 			foreach (Collider collider in root.GetComponentsInChildren<Collider>())
 			{
