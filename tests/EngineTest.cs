@@ -19,6 +19,17 @@ public abstract class EngineTest : IDisposable
 		AndroidDevice.Activity.ResetForTest();
 	}
 
+	/// <summary>What the game, the engine and the device print while the action runs.</summary>
+	protected static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

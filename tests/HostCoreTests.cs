@@ -45,17 +45,6 @@ public class HostCoreTests : EngineTest
 		Restart(closeTip);
 	}
 
-	// What the device and the engine print (analytics, URLs, quit) while the action runs.
-	private static string Printed(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
-
 	[Fact]
 	public void FirstRunShowsTheTutorialAndSkippingTwiceLandsOnTheMainMenuOnce()
 	{

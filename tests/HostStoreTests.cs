@@ -59,17 +59,6 @@ public class HostStoreTests : EngineTest
 		commands.Settle();
 	}
 
-	// What the device prints while the action runs.
-	private static string Printed(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
-
 	[Fact]
 	public void LockedPowerupIsBoughtEarlyFromItsRequirementsThenUpgradedAndStocked()
 	{
