@@ -443,19 +443,19 @@ public partial class Scene
 
 	private void BuildSetup()
 	{
-		// The modes in a strip on Mode Select: a click selects one (and sets the mode); Play spends
-		// a token on the way to Game Setup, whose Play starts the game. Expert (the normal rules)
+		// The modes in a strip on Game Setup: a click selects one (and sets the mode); Play spends a
+		// token on the way to the area select, whose Play starts the game. Expert (the normal rules)
 		// stays locked, its name unknown, until its unlock is earned.
-		ScrollingPanel panel = Child<ScrollingPanel>(ModeSelectScreen, "Modes");
-		UILabel title = Label(ModeSelectScreen, "Title");
-		UILabel description = Label(ModeSelectScreen, "Description");
+		ScrollingPanel panel = Child<ScrollingPanel>(GameSetupScreen, "Modes");
+		UILabel title = Label(GameSetupScreen, "Title");
+		UILabel description = Label(GameSetupScreen, "Description");
 		TokenGate = Tokens.gameObject.AddComponent<TokenManager>();
-		GoToMenuViaToken play = Button<GoToMenuViaToken>(ModeSelectScreen, "Play", "Play");
-		play.targetMenu = GameSetupScreen;
+		GoToMenuViaToken play = Button<GoToMenuViaToken>(GameSetupScreen, "Play", "Play");
+		play.targetMenu = StateSelectScreen;
 		play.tokenManager = TokenGate;
 		play.spendToken = true;
-		GameObject locked = Label(ModeSelectScreen, "Locked", "Locked").gameObject;
-		Button<GoToGameViaToken>(GameSetupScreen, "Play", "Play");
+		GameObject locked = Label(GameSetupScreen, "Locked", "Locked").gameObject;
+		Button<GoToGameViaToken>(StateSelectScreen, "Play", "Play");
 		string[] names = { "Easy", "Expert", "Timed", "Skulls", "Zen", "Quickplay", "Fungus", "Cupcake" };
 		string[] setters = { "SetEasyMode", "SetNormalMode", "SetTimedMode", "SetSurvivalMode", "SetZenMode", "SetQuickplayMode", "SetFungusMode", "SetCupcakeMode" };
 		StatNames[] best = { StatNames.HighScoreEasy, StatNames.HighScore, StatNames.HighScoreTimed, StatNames.HighScoreCountdown,
@@ -485,10 +485,17 @@ public partial class Scene
 			stat.titleLabel = Label(stat.gameObject, "Title");
 			stat.amountLabel = Label(stat.gameObject, "Amount");
 		}
+		// Timed and Skulls wait for their unlocks too (the progression's table).
+		foreach (KeyValuePair<string, BooleanStore.BooleanName> lockedMode in new Dictionary<string, BooleanStore.BooleanName> {
+			{ "Expert", BooleanStore.BooleanName.NormalModeUnlocked }, { "Timed", BooleanStore.BooleanName.TimedModeUnlocked },
+			{ "Skulls", BooleanStore.BooleanName.SurvivalModeUnlocked } })
+		{
+			SetupSelectItem item = panel.transform.Find(lockedMode.Key).GetComponent<SetupSelectItem>();
+			item.lockObject = Child(item.gameObject, "Lock");
+			item.lockFlag = lockedMode.Value;
+		}
 		GameObject expert = panel.transform.Find("Expert").gameObject;
 		SetupSelectItem expertItem = expert.GetComponent<SetupSelectItem>();
-		expertItem.lockObject = Child(expert, "Lock");
-		expertItem.lockFlag = BooleanStore.BooleanName.NormalModeUnlocked;
 		UnlockWithProgression unlock = expert.AddComponent<UnlockWithProgression>();
 		unlock.unlockedItem = BooleanStore.BooleanName.NormalModeUnlocked;
 		unlock.labelKey = "ExpertTitle";
@@ -503,11 +510,10 @@ public partial class Scene
 			alternateUnlockParameters = new UnlockParameters[0], unlockRewards = new UnlockRewards[0] });
 		Unlocks.unlocks = unlocks.ToArray();
 
-		// The player's rank, and the area select screen.
+		// The player's rank, and the areas to play in.
 		ShowRank rank = Child<ShowRank>(GameSetupScreen, "Rank");
 		rank.rankText = Label(rank.gameObject, "Text");
 		rank.rankSlider = Child<UISlider>(rank.gameObject, "Bar");
-		MenuButton(GameSetupScreen, "Area", StateSelectScreen);
 		foreach (string area in new[] { "Island", "Desert", "Arctic", "Swamp", "Forest", "Moon", "Candy", "WukArea" })
 		{
 			UIButtonMessage set = Button<UIButtonMessage>(StateSelectScreen, area, area);

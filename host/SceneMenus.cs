@@ -36,7 +36,7 @@ public partial class Scene
 		Balloon(menuMal, WordBalloonController.MenuType.MainMenu);
 		MainMenu.AddComponent<SetNotificationLevel>();
 		MainMenu.AddComponent<CheckForNewTip>();
-		MenuButton(MainMenu, "Play", ModeSelectScreen);
+		MenuButton(MainMenu, "Play", GameSetupScreen);
 		MenuButton(MainMenu, "Store", StoreScreen);
 		MenuButton(MainMenu, "Missions", MissionsScreen);
 		MenuButton(MainMenu, "Leaderboard", LeaderboardScreen);

@@ -78,7 +78,7 @@ public class HostCoreTests : EngineTest
 	}
 
 	[Theory]
-	[InlineData("Main Menu/Play", "Mode Select")]
+	[InlineData("Main Menu/Play", "Game Setup")]
 	[InlineData("Main Menu/Store", "Store")]
 	[InlineData("Main Menu/Missions", "Missions")]
 	[InlineData("Main Menu/Leaderboard", "Leaderboard")]

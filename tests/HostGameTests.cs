@@ -24,6 +24,8 @@ public class HostGameTests : EngineTest
 		commands = new Commands(scene, output);
 		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
 		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.TokenCount, 5);
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.TimedModeUnlocked, true);
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.SurvivalModeUnlocked, true);
 		foreach (TransactionalNames stat in owned)
 			Statistics.GetInstance().AddAnonymousPurchaseTransaction(stat, 1);
 		commands.Settle();
@@ -32,9 +34,9 @@ public class HostGameTests : EngineTest
 
 	private Puzzle Play(string mode)
 	{
-		commands.Run("click Mode Select/Modes/" + mode);
-		commands.Run("click Mode Select/Play");
+		commands.Run("click Game Setup/Modes/" + mode);
 		commands.Run("click Game Setup/Play");
+		commands.Run("click Area Select/Play");
 		Assert.True(scene.Game.GameInProgress);
 		return scene.Game;
 	}
@@ -152,9 +154,9 @@ public class HostGameTests : EngineTest
 	public void ExpertOpensOnceUnlockedShowsItsSequenceAndEndsWhenTheStackFills()
 	{
 		Open();
-		commands.Run("click Mode Select/Modes/Expert");
+		commands.Run("click Game Setup/Modes/Expert");
 		Assert.Contains("???", commands.Look());
-		Assert.False(commands.Click("Mode Select/Play"));
+		Assert.False(commands.Click("Game Setup/Play"));
 
 		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.NormalModeUnlocked, true);
 		commands.Run("back");

@@ -146,11 +146,11 @@ public class HostStoreTests : EngineTest
 		Start(300);
 		Run("wait 3601");
 		Assert.Equal(1, Has(TN.TokenCount));
-		Run("click Main Menu/Play", "click Mode Select/Modes/Easy", "click Mode Select/Play");
-		Assert.Equal("Game Setup", Top);
+		Run("click Main Menu/Play", "click Game Setup/Modes/Easy", "click Game Setup/Play");
+		Assert.Equal("Area Select", Top);
 		Assert.Equal(0, Has(TN.TokenCount));
 
-		Run("back", "click Mode Select/Play");
+		Run("back", "click Game Setup/Play");
 		Assert.Equal("Store", Top);
 		Assert.Equal("Special Offers", Text("Store/Title"));
 		Run("click Store/Panel/Special Offers/Open", "click Special Offers/Panel/Token", "click Special Offers/Panel/Token/Buy");
