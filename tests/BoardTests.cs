@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Color = BoardObject.BoardColor;
@@ -48,19 +46,6 @@ public class BoardTests : EngineTest
 		if (zoomOut)
 			prefab.AddComponent<ZoomOut>();
 		return prefab;
-	}
-
-	// Gives every unset object, component and array field of the HUD something to hold.
-	static void Fill(MonoBehaviour target)
-	{
-		foreach (FieldInfo f in target.GetType().GetFields())
-		{
-			Type t = f.FieldType;
-			if (f.GetValue(target) != null) continue;
-			if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
-			else if (t == typeof(GameObject)) f.SetValue(target, new GameObject(f.Name));
-			else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(target, new GameObject(f.Name).AddComponent(t));
-		}
 	}
 
 	T Scene<T>(GameObject fruit) where T : DefaultGameRules

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,39 +8,25 @@ using Xunit;
 /// </summary>
 public class HostCoreTests : EngineTest
 {
-	private readonly StringWriter output = new StringWriter();
-	private Scene scene;
-	private Commands commands;
-
-	// A development build is set once the scene is awake, as the singletons assert in one when a
-	// previous scene's instance is still held.
-	private void Start(bool closeTip = false, bool development = false)
+	private void Start()
 	{
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
-		Debug.isDebugBuild = development;
+		Build();
 		commands.Settle();
+	}
+
+	private void Reopen(bool closeTip = true, bool development = false)
+	{
+		Restart(development);
 		if (closeTip)
 			commands.Run("click Tip/Close");
 	}
-
-	// Leaves the scene once its stats are saved, as quitting the app does, and starts it again on
-	// the same save folder.
-	private void Restart(bool closeTip = true, bool development = false)
-	{
-		Engine.Run(1.5f);
-		Engine.Reset();
-		Start(closeTip, development);
-	}
-
-	private string Top { get { return scene.ScreenStack.Peek().name; } }
 
 	// A player who has finished the tutorial and played a game, on the main menu.
 	private void FinishTutorial(bool closeTip = true)
 	{
 		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
 		Statistics.GetInstance().Record(StatNames.TotalGamesPlayed, 1);
-		Restart(closeTip);
+		Reopen(closeTip);
 	}
 
 	[Fact]
@@ -184,7 +168,7 @@ public class HostCoreTests : EngineTest
 		commands.Run("click Options/Music");
 		Assert.Contains("Sound: Off", commands.Look());
 
-		Restart();
+		Reopen();
 		commands.Run("click Main Menu/Options");
 		string look = commands.Look();
 		Assert.Contains("Sound: Off", look);
@@ -203,7 +187,7 @@ public class HostCoreTests : EngineTest
 		commands.Run("click Main Menu/Options");
 		Assert.False(commands.Click("Options/Reset"));
 
-		Restart(true, true);
+		Reopen(true, true);
 		commands.Run("click Main Menu/Options");
 		MalWearManager.MalWearNames worn;
 		Assert.True(scene.MalWear.GetEquippedMalWear(out worn));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,17 +10,13 @@ using Xunit;
 /// </summary>
 public class HostGameTests : EngineTest
 {
-	private readonly StringWriter output = new StringWriter();
-	private Scene scene;
-	private Commands commands;
 	private int seed = 3;
 
 	// A player past the tutorial who owns the given stats, on the game setup screen.
 	private void Open(params TransactionalNames[] owned)
 	{
 		UnityEngine.Random.seed = seed;
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
+		Build();
 		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
 		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.TokenCount, 5);
 		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.TimedModeUnlocked, true);
@@ -40,8 +35,6 @@ public class HostGameTests : EngineTest
 		Assert.True(scene.Game.GameInProgress);
 		return scene.Game;
 	}
-
-	private string Top { get { return scene.ScreenStack.Peek().name; } }
 
 	// A mode prefab's rules, to shorten its game.
 	private static T Rules<T>(GameObject mode) where T : GameRules { return (T)mode.GetComponent<GameMode>().rules; }
@@ -138,11 +131,7 @@ public class HostGameTests : EngineTest
 		CloseUnlocks();
 		Assert.Equal("Main Menu", Top);
 
-		Engine.Run(1.5f);
-		Engine.Reset();
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
-		commands.Settle();
+		Restart();
 		commands.Run("click Tip/Close");
 		commands.Run("click Main Menu/Play");
 		Assert.Contains("Expert", commands.Look());
@@ -244,8 +233,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void TutorialGameIsWonAfterEightFruitAndEndsOnTheMainMenu()
 	{
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
+		Build();
 		commands.Settle();
 		for (int i = 0; i < 4; i++)
 			commands.Run("click Tutorial/Next");

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -12,51 +11,22 @@ using Xunit;
 /// </summary>
 public class HostSocialTests : EngineTest
 {
-	private readonly StringWriter output = new StringWriter();
-	private Scene scene;
-	private Commands commands;
-
 	// A first run with the tutorial skipped, on the main menu; the server's config, if given, first.
 	private void Start(string serverConfig = null)
 	{
 		Directory.CreateDirectory(saveFolder);
 		if (serverConfig != null)
 			File.WriteAllText(Path.Combine(saveFolder, "server-config.json"), serverConfig);
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
+		Build();
 		commands.Settle();
 		commands.Run("click Tutorial/Skip");
 	}
-
-	private string Top { get { return scene.ScreenStack.Peek().name; } }
-
-	private static long Coins { get { return Statistics.GetInstance().GetTransactional(TransactionalNames.CoinCount); } }
 
 	// Each row's shown texts, as look prints them.
 	private static string[] Rows(FriendsList list)
 	{
 		return list.GetComponentsInChildren<LeaderboardEntry>().Select(row => string.Join(" ",
 			row.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text))).ToArray();
-	}
-
-	// What the device, the engine and the scripts print while the action runs, until the text
-	// waited for is printed (frames run meanwhile, as the HTTP examples answer on other threads).
-	private static string Printed(Action action, string waitFor = null)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try
-		{
-			action();
-			for (int i = 0; i < 200 && waitFor != null && !printed.ToString().Contains(waitFor); i++)
-			{
-				Thread.Sleep(25);
-				Engine.Frame(Engine.FrameTime);
-			}
-		}
-		finally { Console.SetOut(console); }
-		return printed.ToString();
 	}
 
 	// The game over screen as a Timed game leaves it: its last score and mode, and the mode's board.
@@ -218,7 +188,7 @@ public class HostSocialTests : EngineTest
 		commands.Run("wait 2");
 		commands.Run("click Confirmation Dialog/Accept");
 		Assert.Null(GameObject.Find(list + "/Follow Us"));
-		Assert.Equal(200, Coins);
+		Assert.Equal(200, Has(TransactionalNames.CoinCount));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -230,7 +200,7 @@ public class HostSocialTests : EngineTest
 		Assert.Contains("tapjoyShowOffers()", Printed(() => commands.Run("click " + list + "/Offers")));
 		scene.Tapjoy.SendMessage("OnApplicationPause", false);
 		commands.Run("wait 4");
-		Assert.Equal(0, Coins);
+		Assert.Equal(0, Has(TransactionalNames.CoinCount));
 		Assert.Equal("Store", Top);
 	}
 
@@ -269,11 +239,7 @@ public class HostSocialTests : EngineTest
 		commands.Run("click Confirmation Dialog/Cancel");
 		Statistics.GetInstance().Record(StatNames.TutorialGamesPlayed, 1);
 		Statistics.GetInstance().Record(StatNames.TotalGamesPlayed, 1);
-		Engine.Run(1.5f);
-		Engine.Reset();
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
-		commands.Settle();
+		Restart();
 		Assert.Equal(new[] { "Tip", "Main Menu" }, scene.ScreenStack.Select(s => s.name));
 		commands.Run("click Tip/Close");
 		Assert.Equal(new[] { "Confirmation Dialog", "Main Menu" }, scene.ScreenStack.Select(s => s.name));

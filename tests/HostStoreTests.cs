@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using TN = TransactionalNames;
@@ -11,25 +9,15 @@ using TN = TransactionalNames;
 /// </summary>
 public class HostStoreTests : EngineTest
 {
-	private readonly StringWriter output = new StringWriter();
-	private Scene scene;
-	private Commands commands;
-
-	// A returning player on the main menu, with coins; a development build is set once the scene
-	// is awake, as the singletons assert in one.
+	// A returning player on the main menu, with coins.
 	private void Start(int coins = 0, bool development = false)
 	{
-		scene = Scene.Build();
-		commands = new Commands(scene, output);
-		Debug.isDebugBuild = development;
+		Build(development);
 		commands.Settle();
 		commands.Run("click Tutorial/Skip");
 		Give(TN.CoinCount, coins);
 	}
 
-	private string Top { get { return scene.ScreenStack.Peek().name; } }
-	private static long Has(TN stat) { return Statistics.GetInstance().GetTransactional(stat); }
-	private static void Give(TN stat, int amount) { Statistics.GetInstance().AddAnonymousPurchaseTransaction(stat, amount); }
 	private static string Text(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
 	private void Run(params string[] lines)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,19 +25,8 @@ public class PlatformTests : EngineTest
 		GameObject prefab = Engine.CreatePrefab("Row");
 		LeaderboardEntry entry = prefab.AddComponent<LeaderboardEntry>();
 		entry.noScoreThisWeekText = "NoScore";
-		foreach (FieldInfo f in typeof(LeaderboardEntry).GetFields(BindingFlags.Public | BindingFlags.Instance))
-		{
-			if (f.FieldType.IsArray)
-				f.SetValue(entry, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-			else if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
-			{
-				GameObject part = new GameObject(f.Name);
-				part.transform.parent = prefab.transform;
-				if (f.FieldType == typeof(ProfilePicture))
-					part.AddComponent<UITexture>();
-				f.SetValue(entry, f.FieldType == typeof(GameObject) ? (object)part : part.AddComponent(f.FieldType));
-			}
-		}
+		Fill(entry, prefab.transform);
+		entry.picture.gameObject.AddComponent<UITexture>();
 		FriendsList list = new GameObject("Leaderboard").AddComponent<FriendsList>();
 		list.rowPrefab = prefab;
 		list.rowHeight = 60;

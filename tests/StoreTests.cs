@@ -70,8 +70,6 @@ public class StoreTests : EngineTest
 		return new StoreManager.StoreItem { itemStat = stat, itemType = kind, itemCosts = costs };
 	}
 
-	static long Has(T stat) { return Statistics.GetInstance().GetTransactional(stat); }
-	static void Give(T stat, int amount) { Statistics.GetInstance().AddAnonymousPurchaseTransaction(stat, amount); }
 	static void Settle() { Engine.Run(1.0f); }
 
 	static void Click(Component button)
