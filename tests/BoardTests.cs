@@ -13,8 +13,7 @@ public class BoardTests : EngineTest
 	PuzzleCamera cam;
 	DefaultSpawner spawner;
 
-	// LevelSelect (another area) is still a skeleton whose GetInstance is null, so the stock
-	// LineSpawner cannot deal a line yet: this one pushes one blob into lane 0.
+	// A known new line in place of the stock spawners' random ones: one blob pushed into lane 0.
 	class OneBlobLine : LineSpawner
 	{
 		public override void SpawnNewLine(Puzzle puzzle)

@@ -109,29 +109,11 @@ public class HostCoreTests : EngineTest
 		Assert.Equal("Main Menu", Top);
 	}
 
-	// A mode with no lines and plain fruit, standing in for the game part's modes.
-	private GameObject TestMode()
-	{
-		GameObject fruit = Engine.CreatePrefab("Red fruit");
-		fruit.AddComponent<BoardObject>().isFruit = true;
-		GameObject mode = Engine.CreatePrefab("Test Mode");
-		GameMode gameMode = mode.AddComponent<GameMode>();
-		DefaultGameRules rules = new GameObject("Rules").AddComponent<DefaultGameRules>();
-		rules.maxLevelToWin = 25;
-		gameMode.rules = rules;
-		DefaultSpawner spawner = new GameObject("Spawner").AddComponent<DefaultSpawner>();
-		spawner.specialObjects = new[] { new DefaultSpawner.SpecialObject { objectToSpawn = fruit, spawnLikelihood = 1.0f } };
-		gameMode.fruitSpawner = spawner;
-		rules.transform.parent = spawner.transform.parent = mode.transform;
-		return mode;
-	}
-
 	[Fact]
 	public void PauseStopsTheGameClockAndResumeOrEscapeGoesBack()
 	{
 		Start();
 		FinishTutorial();
-		scene.Flow.easyModePrefab = TestMode();
 		scene.Flow.SetEasyMode();
 		scene.Flow.StartGameMode();
 		commands.Settle();

@@ -202,27 +202,8 @@ public class MenusTests : EngineTest
 	[Fact]
 	public void EveryLineKeyOfTheTextManagerHasEnglishText()
 	{
-		Localization.instance.currentLanguage = "en";
-		TextManager text = Add<TextManager>("Text");
-		System.Func<string, int, string[]> keys = (stem, n) =>
-		{
-			string[] k = new string[n];
-			for (int i = 0; i < n; i++)
-				k[i] = stem + (i + 1);
-			return k;
-		};
-		text.inGameChatter = keys("Chatter", 5);
-		text.gameOverWinText = keys("GameOverWin", 2);
-		text.gameOverBlobText = keys("GameOverBlob", 2);
-		text.gameOverTimedText = keys("GameOverTimed", 2);
-		text.gameOverSkullText = keys("GameOverSkull", 2);
-		text.gameOverFruitText = keys("GameOverFruit", 2);
-		text.gameOverGenericText = keys("GameOverGeneric", 3);
-		text.genericMenuText = keys("MenuGeneric", 3);
-		text.gameplayText = keys("GameplayHint", 3);
-		text.menuSpecificText = new string[] { "MenuGameSetup", "MenuOptions", "MenuAchievements", "MenuStats", "MenuGameOver",
-			"MenuStoreUpgrades", "MenuNews", "MenuStoreInventory", "MenuStoreMalwear", "MenuMainMenu", "MenuMissionScreen",
-			"MenuMissionComplete", "MenuGameplayHint" };
+		Build();
+		TextManager text = TextManager.GetInstance();
 
 		foreach (string key in text.inGameChatter)
 			Assert.NotEqual(key, Localization.instance.Get(key));
