@@ -72,14 +72,27 @@ public class Commands
 		return !Application.QuitRequested;
 	}
 
-	/// <summary>Press, release and click on the active object at the path, as NGUI sends them.</summary>
+	/// <summary>A click on the active object at the path, which needs an enabled collider as NGUI's raycast does.</summary>
 	public bool Click(string path)
 	{
 		GameObject target = GameObject.Find(path);
 		Collider collider = target != null ? target.GetComponent<Collider>() : null;
-		if (collider == null || !collider.enabled)
+		return Press(collider != null && collider.enabled ? collider : null, "Nothing to click at " + path);
+	}
+
+	/// <summary>A tap on the board piece at a cell.</summary>
+	private void Tap(int row, int column)
+	{
+		Puzzle puzzle = Puzzle.GetPuzzle();
+		Press(puzzle != null && puzzle.GameInProgress ? puzzle.GetObject(row, column) : null, "No piece at " + row + " " + column);
+	}
+
+	/// <summary>Press, release and click, as NGUI sends them.</summary>
+	private bool Press(Component target, string missing)
+	{
+		if (target == null)
 		{
-			output.WriteLine("Nothing to click at " + path);
+			output.WriteLine(missing);
 			return false;
 		}
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
@@ -90,26 +103,8 @@ public class Commands
 		return true;
 	}
 
-	/// <summary>A tap on the board piece at a cell.</summary>
-	public bool Tap(int row, int column)
-	{
-		Puzzle puzzle = Puzzle.GetPuzzle();
-		BoardObject piece = puzzle != null && puzzle.GameInProgress ? puzzle.GetObject(row, column) : null;
-		if (piece == null)
-		{
-			output.WriteLine("No piece at " + row + " " + column);
-			return false;
-		}
-		piece.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		Engine.Frame(Engine.FrameTime);
-		piece.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		piece.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Settle();
-		return true;
-	}
-
 	/// <summary>A finger dragged across the screen over a few frames.</summary>
-	public void Swipe(string[] words)
+	private void Swipe(string[] words)
 	{
 		float y = Screen.height * 0.5f, quarter = Screen.width * 0.25f, centre = Screen.width * 0.5f;
 		Vector2 from, to;
@@ -175,7 +170,7 @@ public class Commands
 	/// <summary>Rows from the top down, one cell per column: upper case a blob (with * when loaded),
 	/// lower case a fruit, @ a rainbow piece, . empty. The column the camera faces is marked with ^.
 	/// Then the falling and the next piece, and the specials the loaded blobs hold.</summary>
-	public static string Board(Puzzle puzzle)
+	private static string Board(Puzzle puzzle)
 	{
 		StringBuilder text = new StringBuilder();
 		List<string> specials = new List<string>();

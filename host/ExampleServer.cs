@@ -24,17 +24,12 @@ public static class ExampleServer
 
 	private static readonly Dictionary<string, HttpListener> listeners = new Dictionary<string, HttpListener>();
 
-	/// <summary>Where HTTP_HOST_MAP sends host:port (an entry for the host, or the host:port), or null.</summary>
+	/// <summary>Where HTTP_HOST_MAP sends host:port, as it does the scripts' requests, or null.</summary>
 	public static string Address(string hostAndPort)
 	{
-		string host = hostAndPort.Split(':')[0], port = hostAndPort.Split(':')[1];
-		foreach (string entry in (Environment.GetEnvironmentVariable("HTTP_HOST_MAP") ?? string.Empty).Split(','))
-		{
-			string[] pair = entry.Trim().Split('=');
-			if (pair.Length == 2 && (string.Equals(pair[0], host, StringComparison.OrdinalIgnoreCase) || string.Equals(pair[0], hostAndPort, StringComparison.OrdinalIgnoreCase)))
-				return pair[1].Contains(":") ? pair[1] : pair[1] + ":" + port;
-		}
-		return null;
+		Uri to = HTTP.HostMap.Map("http://" + hostAndPort);
+		string address = to.Host + ":" + to.Port;
+		return address == hostAndPort ? null : address;
 	}
 
 	/// <summary>Listens at the address (host:port) unless already listening there.</summary>

@@ -11,8 +11,6 @@ using BoardColor = BoardObject.BoardColor;
 public partial class Scene
 {
 	public GameObject RainbowFruit;
-	// The game over screen's weekly leaderboard, disabled: the social part gives it its rows.
-	public FriendsList GameOverLeaderboard;
 
 	private const int FruitColours = 7;
 	// Blobs and fruit in BoardColor order (the seven colours every area has), the bomb, and the
@@ -449,10 +447,9 @@ public partial class Scene
 		ScrollingPanel panel = Child<ScrollingPanel>(GameSetupScreen, "Modes");
 		UILabel title = Label(GameSetupScreen, "Title");
 		UILabel description = Label(GameSetupScreen, "Description");
-		TokenGate = Tokens.gameObject.AddComponent<TokenManager>();
 		GoToMenuViaToken play = Button<GoToMenuViaToken>(GameSetupScreen, "Play", "Play");
 		play.targetMenu = StateSelectScreen;
-		play.tokenManager = TokenGate;
+		play.tokenManager = Tokens.gameObject.AddComponent<TokenManager>();
 		play.spendToken = true;
 		GameObject locked = Label(GameSetupScreen, "Locked", "Locked").gameObject;
 		Button<GoToGameViaToken>(StateSelectScreen, "Play", "Play");
@@ -560,9 +557,7 @@ public partial class Scene
 		tally.totalCoinsSFX = Clip("Coins");
 		tally.addedRankSFX = Clip("Rank Tick");
 		tally.rankUpSFX = Clip("Rank Up");
-		// Off until the social part gives it its row prefab.
-		Score.gameOverLeaderboard = GameOverLeaderboard = Child<FriendsList>(GameOverScreen, "Leaderboard");
-		GameOverLeaderboard.enabled = false;
+		Score.gameOverLeaderboard = Child<FriendsList>(GameOverScreen, "Leaderboard");
 		UIButtonMessage replay = Button<UIButtonMessage>(GameOverScreen, "Replay", "Replay");
 		replay.target = Flow.gameObject;
 		replay.functionName = "RestartGame";

@@ -11,7 +11,6 @@ using UnityEngine;
 public partial class Scene
 {
 	public FriendsList Friends;
-	public GameObject MoreGamesScreen;
 	private GameObject leaderboardRow;
 	private ProfilePictureCache pictures;
 
@@ -65,11 +64,8 @@ public partial class Scene
 			graph.barLabels[i] = Label(graph.gameObject, "Score " + (i + 1));
 		}
 
-		// The game over screen's board (the game part's list, else one made here), Facebook and
-		// Twitter.
-		if (Score.gameOverLeaderboard == null)
-			Score.gameOverLeaderboard = Child<FriendsList>(GameOverScreen, "Leaderboard");
-		Board(Score.gameOverLeaderboard, 180).enabled = true;
+		// The game over screen's board, Facebook and Twitter.
+		Board(Score.gameOverLeaderboard, 180);
 		GameOverLoginCheck check = Child<GameOverLoginCheck>(GameOverScreen, "Facebook");
 		check.facebookInterface = Facebook;
 		check.loggedInObjs = Child(check.gameObject, "Logged In");
@@ -80,12 +76,9 @@ public partial class Scene
 		login.loginMonitor = check;
 		Button<TwitterPostScoreButton>(GameOverScreen, "Tweet", "Tweet");
 
-		// Free coins at the end of the store's list (the store part's, else one made here): a like
-		// or a follow pays once, as its entry goes once claimed; and the Tapjoy offer wall.
-		StoreSelectionManager[] stores = StoreScreen.GetComponentsInChildren<StoreSelectionManager>(true);
-		ScrollingPanel offers = stores.Length > 0 ? stores[0].scrollingPanel : null;
-		if (offers == null)
-			offers = StoreScreen.AddComponent<StoreSelectionManager>().scrollingPanel = Child<ScrollingPanel>(StoreScreen, "Items");
+		// Free coins at the end of the store's list: a like or a follow pays once, as its entry goes
+		// once claimed; and the Tapjoy offer wall.
+		ScrollingPanel offers = StoreScreen.GetComponent<StoreSelectionManager>().scrollingPanel;
 		foreach (PayCoinsForSocialActionButton.ActionType action in new[] { PayCoinsForSocialActionButton.ActionType.FacebookLike, PayCoinsForSocialActionButton.ActionType.TwitterFollow })
 		{
 			bool like = action == PayCoinsForSocialActionButton.ActionType.FacebookLike;
@@ -98,11 +91,11 @@ public partial class Scene
 		Offer(offers, "Offers", "free coins for trying apps").AddComponent<TapjoyButton>();
 
 		// More games: an interstitial when one is loaded, else the house ads.
-		MoreGamesScreen = ScreenRoot("More Games");
-		Label(MoreGamesScreen, "Text", "More games from us");
-		Button<GoToWebLink>(MoreGamesScreen, "Get", "Get It").url = "http://www.example.com/games";
-		Button<GoToPreviousMenu>(MoreGamesScreen, "Back", "Back").parentMenu = MoreGamesScreen;
-		Button<ChartboostButton>(MainMenu, "More Games", "More Games").houseAdMenu = MoreGamesScreen;
+		GameObject moreGames = ScreenRoot("More Games");
+		Label(moreGames, "Text", "More games from us");
+		Button<GoToWebLink>(moreGames, "Get", "Get It").url = "http://www.example.com/games";
+		Button<GoToPreviousMenu>(moreGames, "Back", "Back").parentMenu = moreGames;
+		Button<ChartboostButton>(MainMenu, "More Games", "More Games").houseAdMenu = moreGames;
 
 		PrintVersionName version = Child<PrintVersionName>(OptionsScreen, "Version");
 		Label(version.gameObject, "Caption", "Version");

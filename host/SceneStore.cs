@@ -15,11 +15,9 @@ using MType = MissionManager.MissionTypes;
 /// </summary>
 public partial class Scene
 {
-	public TokenManager TokenGate;
-	public GameObject AchievementsScreen, UnlockPopup, RankUpPopup, RequirementsPopup, SkipMissionPopup;
-	public Notification AchievementDropDown, MissionDropDown;
+	public GameObject UnlockPopup;
 
-	private GameObject saleBanner;
+	private GameObject saleBanner, requirementsPopup;
 
 	// Power-ups: name, upgrade, inventory, bought early, unlock flag, store entry.
 	private static readonly object[][] powerups =
@@ -467,7 +465,7 @@ public partial class Scene
 			item.InventoryRoot = inventory;
 			ShowUnlockRequirementsScreen show = Button<ShowUnlockRequirementsScreen>(item.gameObject, "Lock", "Locked");
 			item.lockObject = show.gameObject;
-			show.requirementsScreen = RequirementsPopup;
+			show.requirementsScreen = requirementsPopup;
 			show.lockedItem = item.lockFlag;
 			show.stat = item.stat;
 			show.boughtItemStat = item.boughtEarlyStat;
@@ -547,13 +545,13 @@ public partial class Scene
 		// tap.
 		MissionRequirementsScreen list = MissionsScreen.AddComponent<MissionRequirementsScreen>();
 		MissionsScreen.AddComponent<SetNotificationLevel>();
-		SkipMissionPopup = ScreenRoot("Skip Mission");
-		SkipMissionButton skip = Button<SkipMissionButton>(SkipMissionPopup, "Skip", "Skip");
+		GameObject skipPopup = ScreenRoot("Skip Mission");
+		SkipMissionButton skip = Button<SkipMissionButton>(skipPopup, "Skip", "Skip");
 		skip.coinCostLabels = new[] { Label(skip.gameObject, "Cost") };
-		skip.notEnoughText = Label(SkipMissionPopup, "Text");
+		skip.notEnoughText = Label(skipPopup, "Text");
 		skip.successfulPurchaseSFX = Clip("Purchase");
-		skip.disabledBuyButton = Button<GoToStore>(SkipMissionPopup, "Get Coins", "Get Coins").gameObject;
-		Button<GoToPreviousMenu>(SkipMissionPopup, "Cancel", "Cancel").parentMenu = SkipMissionPopup;
+		skip.disabledBuyButton = Button<GoToStore>(skipPopup, "Get Coins", "Get Coins").gameObject;
+		Button<GoToPreviousMenu>(skipPopup, "Cancel", "Cancel").parentMenu = skipPopup;
 		list.rows = new MissionRequirementsScreen.MissionRow[3];
 		for (int i = 0; i < list.rows.Length; i++)
 		{
@@ -563,7 +561,7 @@ public partial class Scene
 			GoToSkipMissions skipRow = Button<GoToSkipMissions>(row, "Skip", "Skip");
 			skipRow.missionID = i;
 			skipRow.skipMissionButton = skip;
-			skipRow.menuSkipMission = SkipMissionPopup;
+			skipRow.menuSkipMission = skipPopup;
 			skipRow.missionReqScreen = list;
 			list.rows[i].skipButton = skipRow.gameObject;
 		}
@@ -612,35 +610,35 @@ public partial class Scene
 		parms.equipObject = Button<MalwearEquipHotkey>(UnlockPopup, "Wear It", "Wear It").gameObject;
 		Button<CloseUnlockedSomething>(UnlockPopup, "OK", "OK");
 		// A rank-up prize is told by its picture.
-		Unlocks.rankUpRewardNotification = RankUpPopup = ScreenRoot("Rank Up");
-		parms = PopupParams(RankUpPopup);
-		parms.equipObject = Button<CloseUnlockedSomething>(RankUpPopup, "Collect", "Collect").gameObject;
-		parms.switchNowObject = Child(RankUpPopup, "Shine");
-		Unlocks.unlockAchievement = AchievementDropDown = DropDown("Achievement Drop-down");
-		Unlocks.missionCompleteNotification = MissionDropDown = DropDown("Mission Drop-down");
+		GameObject rankUp = Unlocks.rankUpRewardNotification = ScreenRoot("Rank Up");
+		parms = PopupParams(rankUp);
+		parms.equipObject = Button<CloseUnlockedSomething>(rankUp, "Collect", "Collect").gameObject;
+		parms.switchNowObject = Child(rankUp, "Shine");
+		Unlocks.unlockAchievement = DropDown("Achievement Drop-down");
+		Unlocks.missionCompleteNotification = DropDown("Mission Drop-down");
 
 		// A locked item's requirements and its price to unlock it early.
-		RequirementsPopup = ScreenRoot("Unlock Requirements");
-		UpgradeEarlyButton early = Button<UpgradeEarlyButton>(RequirementsPopup, "Unlock");
-		early.thisMenu = RequirementsPopup;
+		requirementsPopup = ScreenRoot("Unlock Requirements");
+		UpgradeEarlyButton early = Button<UpgradeEarlyButton>(requirementsPopup, "Unlock");
+		early.thisMenu = requirementsPopup;
 		early.storeMenu = StoreScreen;
 		early.successfulPurchaseSFX = Clip("Purchase");
-		early.heading = Label(RequirementsPopup, "Heading");
-		early.requirement1 = Child(RequirementsPopup, "Requirement");
+		early.heading = Label(requirementsPopup, "Heading");
+		early.requirement1 = Child(requirementsPopup, "Requirement");
 		early.reqText1 = Label(early.requirement1, "Text");
 		early.progressBar1 = Child<UISlider>(early.requirement1, "Progress");
-		early.unlockEarlyInstructionText = Label(RequirementsPopup, "Instructions");
+		early.unlockEarlyInstructionText = Label(requirementsPopup, "Instructions");
 		early.unlockOrGetCoinsText = Label(early.gameObject, "Label");
 		early.coinText = Label(early.gameObject, "Cost");
-		Button<GoToPreviousMenu>(RequirementsPopup, "Close", "Close").parentMenu = RequirementsPopup;
+		Button<GoToPreviousMenu>(requirementsPopup, "Close", "Close").parentMenu = requirementsPopup;
 
 		// The achievements, from More Stuff, with the points earned.
-		AchievementsScreen = ScreenRoot("Achievements");
-		MenuButton(MoreStuffScreen, "Achievements", AchievementsScreen);
-		Button<GoToPreviousMenu>(AchievementsScreen, "Back", "Back").parentMenu = AchievementsScreen;
-		ShowNumberOfAchievements count = Label(AchievementsScreen, "Points").gameObject.AddComponent<ShowNumberOfAchievements>();
-		AchievementsDisplay display = Unlocks.achievementProgress = AchievementsScreen.AddComponent<AchievementsDisplay>();
-		display.grid = Child<UIGrid>(AchievementsScreen, "Grid");
+		GameObject achievements = ScreenRoot("Achievements");
+		MenuButton(MoreStuffScreen, "Achievements", achievements);
+		Button<GoToPreviousMenu>(achievements, "Back", "Back").parentMenu = achievements;
+		ShowNumberOfAchievements count = Label(achievements, "Points").gameObject.AddComponent<ShowNumberOfAchievements>();
+		AchievementsDisplay display = Unlocks.achievementProgress = achievements.AddComponent<AchievementsDisplay>();
+		display.grid = Child<UIGrid>(achievements, "Grid");
 		count.achievementList = display.grid.gameObject;
 		display.itemPrefab = Prefab("Achievement");
 		AchievementSelectItem achievement = display.itemPrefab.AddComponent<AchievementSelectItem>();

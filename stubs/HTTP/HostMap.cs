@@ -1,11 +1,12 @@
 // Part of the stand-in for the UniWeb HTTP library: where a URL's host really is. The setting
 // HTTP_HOST_MAP (e.g. "nodes.example=127.0.0.1:1337,websocket.example:8888=127.0.0.1:9000") sends
-// a host, or a host:port, to another host[:port]; other URLs are used as they are.
+// a host, or a host:port, to another host[:port]; other URLs are used as they are. The start's
+// example server listens where it sends the examples' hosts.
 using System;
 
 namespace HTTP
 {
-    internal static class HostMap
+    public static class HostMap
     {
         public static Uri Map(string url)
         {
