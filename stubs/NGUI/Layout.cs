@@ -25,13 +25,12 @@ public static class NGUIMath
         return b;
     }
 
-    // The active children of t, sorted by name when asked.
-    internal static List<Transform> ActiveChildren(Transform t, bool sorted)
+    // The active children of t.
+    internal static List<Transform> ActiveChildren(Transform t)
     {
         List<Transform> list = new List<Transform>();
         foreach (Transform child in t)
             if (child.gameObject.activeSelf) list.Add(child);
-        if (sorted) list.Sort((a, b) => string.Compare(a.name, b.name));
         return list;
     }
 }
@@ -68,16 +67,12 @@ public static class NGUITools
     }
 }
 
-// Lays the children out in cells, row by row (or column by column), maxPerLine to a line.
+// Lays the children out in cells, row by row, maxPerLine to a row (all in one when it is 0).
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public int maxPerLine;
     public float cellWidth = 200.0f;
     public float cellHeight = 200.0f;
-    public bool sorted;
     public bool repositionNow;
 
     void Start() { Reposition(); }
@@ -92,10 +87,9 @@ public class UIGrid : MonoBehaviour
     public void Reposition()
     {
         int x = 0, y = 0;
-        foreach (Transform t in NGUIMath.ActiveChildren(transform, sorted))
+        foreach (Transform t in NGUIMath.ActiveChildren(transform))
         {
-            float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
+            t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
             if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
         }
     }
@@ -107,7 +101,6 @@ public class UITable : MonoBehaviour
 {
     public int columns;
     public Vector2 padding = Vector2.zero;
-    public bool sorted;
     public bool repositionNow;
 
     void Start() { Reposition(); }
@@ -121,7 +114,7 @@ public class UITable : MonoBehaviour
 
     public void Reposition()
     {
-        List<Transform> list = NGUIMath.ActiveChildren(transform, sorted);
+        List<Transform> list = NGUIMath.ActiveChildren(transform);
         int n = list.Count, cols = columns > 0 ? columns : Mathf.Max(n, 1);
         Bounds[] bounds = new Bounds[n];
         float[] widths = new float[cols], heights = new float[n / cols + 1];
@@ -193,32 +186,16 @@ public class UIDraggablePanel : MonoBehaviour
     }
 }
 
-// Sends functionName to the target (or its whole hierarchy) with this object as the argument when
-// the chosen NGUI event reaches this object while the component is enabled.
+// Sends functionName to the target (or this object) with this object as the argument when this
+// object is clicked while the component is enabled.
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
     public GameObject target;
     public string functionName;
-    public Trigger trigger = Trigger.OnClick;
-    public bool includeChildren;
 
-    void OnHover(bool isOver) { if (trigger == (isOver ? Trigger.OnMouseOver : Trigger.OnMouseOut)) Send(); }
-    void OnPress(bool isPressed) { if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send(); }
-    void OnClick() { if (trigger == Trigger.OnClick) Send(); }
-    void OnDoubleClick() { if (trigger == Trigger.OnDoubleClick) Send(); }
-
-    private void Send()
+    void OnClick()
     {
-        if (!enabled || string.IsNullOrEmpty(functionName)) return;
-        GameObject go = target != null ? target : gameObject;
-        if (!includeChildren)
-        {
-            go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-            return;
-        }
-        foreach (Transform t in go.GetComponentsInChildren<Transform>())
-            t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        if (enabled && !string.IsNullOrEmpty(functionName))
+            (target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }

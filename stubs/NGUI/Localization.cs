@@ -1,19 +1,14 @@
 // Stand-in for NGUI's Localization: the current language's "key = value" strings. Setting
-// currentLanguage loads the TextAsset of that name from languages, or else the file
-// <LanguageFolder>/<language>.txt, saves the choice in PlayerPrefs "Language" and sends
-// OnLocalize(this) through every active root object.
+// currentLanguage loads the file Languages/<language>.txt beside the program, saves the choice in
+// PlayerPrefs "Language" and sends OnLocalize(this) through every active root object.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
 public class Localization : MonoBehaviour
 {
-    // Where language files are read from when no TextAsset matches; the start may set it.
-    public static string LanguageFolder = Path.Combine(System.AppContext.BaseDirectory, "Languages");
-
     private static Localization current;
 
-    public TextAsset[] languages;
     [SerializeField] private string language;
     [System.NonSerialized] private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
 
@@ -37,12 +32,8 @@ public class Localization : MonoBehaviour
         {
             if (value == language) return;
             language = value;
-            string text = null;
-            if (languages != null)
-                foreach (TextAsset asset in languages)
-                    if (asset != null && asset.name == value) text = asset.text;
-            string path = Path.Combine(LanguageFolder, value + ".txt");
-            if (text == null && File.Exists(path)) text = File.ReadAllText(path);
+            string path = Path.Combine(System.AppContext.BaseDirectory, "Languages", value + ".txt");
+            string text = File.Exists(path) ? File.ReadAllText(path) : null;
             strings.Clear();
             foreach (string raw in (text ?? "").Split('\n'))
             {

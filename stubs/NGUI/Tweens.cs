@@ -1,7 +1,7 @@
 // Stand-in for NGUI's tweens and animation helpers (IgnoreTimeScale, UITweener, TweenScale,
 // TweenPosition, TweenRotation, TweenColor, TweenAlpha, ActiveAnimation, AnimationOrTween). A tween
-// runs while enabled: after its delay it moves its factor over duration each Update (real time
-// unless ignoreTimeScale is off) and applies the value; a Once tween disables itself at the end.
+// runs while enabled: after its delay it moves its factor over duration each Update (real time)
+// and applies the value; a Once tween disables itself at the end.
 using System;
 using UnityEngine;
 
@@ -37,7 +37,6 @@ public abstract class UITweener : IgnoreTimeScale
     public enum Style { Once, Loop, PingPong }
 
     public Style style = Style.Once;
-    public bool ignoreTimeScale = true;
     public float delay;
     public float duration = 1.0f;
     [SerializeField] private float factor;
@@ -47,8 +46,8 @@ public abstract class UITweener : IgnoreTimeScale
 
     void Update()
     {
-        float delta = ignoreTimeScale ? UpdateRealTimeDelta() : Time.deltaTime;
-        float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
+        float delta = UpdateRealTimeDelta();
+        float time = Time.realtimeSinceStartup;
         if (!started)
         {
             started = true;
@@ -127,9 +126,7 @@ public class TweenRotation : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    public Quaternion rotation { get { return transform.localRotation; } set { transform.localRotation = value; } }
-
-    protected override void OnUpdate(float f) { rotation = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), f); }
+    protected override void OnUpdate(float f) { transform.localRotation = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), f); }
 }
 
 public class TweenColor : UITweener
@@ -137,14 +134,9 @@ public class TweenColor : UITweener
     public Color from = Color.white;
     public Color to = Color.white;
 
-    // The widget's color, or the renderer's material color when there is no widget.
+    // Sets the widget's color, or the renderer's material color when there is no widget.
     public Color color
     {
-        get
-        {
-            UIWidget w = Widget;
-            return w != null ? w.color : renderer != null ? renderer.material.color : from;
-        }
         set
         {
             UIWidget w = Widget;
@@ -161,20 +153,14 @@ public class TweenAlpha : UITweener
     public float from = 1.0f;
     public float to = 1.0f;
 
-    public float alpha
+    protected override void OnUpdate(float f)
     {
-        get { UIWidget w = Widget; return w != null ? w.color.a : from; }
-        set
-        {
-            UIWidget w = Widget;
-            if (w == null) return;
-            Color c = w.color;
-            c.a = value;
-            w.color = c;
-        }
+        UIWidget w = Widget;
+        if (w == null) return;
+        Color c = w.color;
+        c.a = Mathf.Lerp(from, to, f);
+        w.color = c;
     }
-
-    protected override void OnUpdate(float f) { alpha = Mathf.Lerp(from, to, f); }
 }
 
 public class ActiveAnimation : MonoBehaviour

@@ -62,32 +62,15 @@ public class UIRoot : MonoBehaviour
     }
 }
 
-// A horizontal progress bar: the foreground is scaled to sliderValue of fullSize.
+// A progress bar's value (0 to 1) and full size; nothing is drawn.
 public class UISlider : MonoBehaviour
 {
-    public Transform foreground;
     public Vector2 fullSize = Vector2.zero;
     [SerializeField] private float rawValue = 1.0f;
 
     public float sliderValue
     {
         get { return rawValue; }
-        set
-        {
-            rawValue = Mathf.Clamp01(value);
-            if (foreground != null)
-                foreground.localScale = new Vector3(fullSize.x * rawValue, fullSize.y, foreground.localScale.z);
-        }
-    }
-
-    void Awake()
-    {
-        if (foreground != null && fullSize == Vector2.zero)
-            fullSize = foreground.localScale;
-    }
-
-    void Start()
-    {
-        sliderValue = rawValue;
+        set { rawValue = Mathf.Clamp01(value); }
     }
 }

@@ -48,10 +48,9 @@ namespace UnityEngine
         }
 
         public void SetTexture(string propertyName, Texture texture) { mainTexture = texture; }
-        public void SetTextureOffset(string propertyName, Vector2 offset) { mainTextureOffset = offset; }
-        public void SetTextureScale(string propertyName, Vector2 scale) { mainTextureScale = scale; }
-        public Vector2 mainTextureOffset;
-        public Vector2 mainTextureScale = Vector2.one;
+        // Nothing is drawn, so a texture's offset and scale are not kept.
+        public void SetTextureOffset(string propertyName, Vector2 offset) { }
+        public void SetTextureScale(string propertyName, Vector2 scale) { }
     }
 
     public class TextAsset : Object
@@ -108,7 +107,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 5.0f;
         public float nearClipPlane = 0.3f;
-        public bool orthographic;
         public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
 
@@ -123,7 +121,7 @@ namespace UnityEngine
 
         private float PixelsPerUnit
         {
-            get { return orthographic ? Screen.height / (2.0f * orthographicSize) : Screen.height / 2.0f; }
+            get { return Screen.height / 2.0f; }
         }
 
         // A plain projection without perspective: enough for placing things, nothing is drawn.

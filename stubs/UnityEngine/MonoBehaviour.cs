@@ -142,20 +142,5 @@ namespace UnityEngine
         {
             return invokes.Count > 0;
         }
-
-        public void CancelInvoke(string methodName)
-        {
-            invokes.RemoveAll(i => i.Key == methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            invokes.Clear();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

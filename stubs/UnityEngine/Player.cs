@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1.0f;
@@ -19,7 +18,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             realtimeSinceStartup += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
@@ -29,7 +27,6 @@ namespace UnityEngine
         {
             time = 0;
             deltaTime = 0;
-            unscaledDeltaTime = 0;
             realtimeSinceStartup = 0;
             frameCount = 0;
             timeScale = 1.0f;
@@ -55,7 +52,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return touchList.Count; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static Touch[] touches { get { return touchList.ToArray(); } }
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; set; }
 
@@ -106,14 +102,11 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 
-    public enum RuntimePlatform { Android = 11 }
-
     public static class Application
     {
         public static int targetFrameRate { get; set; }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>Set once Quit has been asked for; the start ends its loop.</summary>
         public static bool QuitRequested { get; internal set; }

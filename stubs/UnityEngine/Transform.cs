@@ -139,16 +139,6 @@ namespace UnityEngine
 
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-        public void Rotate(Vector3 eulerAngles)
-        {
-            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
