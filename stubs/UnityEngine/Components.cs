@@ -2,15 +2,11 @@
 // data only: nothing is drawn, heard or simulated. Animations and sounds count as playing for the
 // length of their clip on game time.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Texture : Object
     {
@@ -87,7 +83,7 @@ namespace UnityEngine
         }
         [NonSerialized] private bool ownMaterial;
 
-        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+        public Material[] materials { get { return sharedMaterials; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -99,7 +95,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
     }
 
@@ -163,7 +158,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         public AnimationClip clip;
         public AnimationClip[] clips = new AnimationClip[0];
@@ -208,8 +203,6 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Play(string animation, PlayMode mode) { return Play(animation); }
-
         public AnimationState PlayQueued(string animation)
         {
             if (!isPlaying) Play(animation);
@@ -217,11 +210,6 @@ namespace UnityEngine
         }
 
         public void Stop() { playing = null; }
-
-        public void Stop(string animation)
-        {
-            if (playing != null && playing.name == animation) playing = null;
-        }
 
         public bool isPlaying
         {
@@ -237,18 +225,7 @@ namespace UnityEngine
         }
 
         public bool IsPlaying(string name) { return isPlaying && playing.name == name; }
-
-        public IEnumerator GetEnumerator()
-        {
-            List<AnimationState> list = new List<AnimationState>();
-            if (clip != null) list.Add(this[clip.name]);
-            foreach (AnimationClip c in clips)
-                if (c != null && c != clip) list.Add(this[c.name]);
-            return list.GetEnumerator();
-        }
     }
-
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
     public class AudioClip : Object
     {
@@ -282,8 +259,6 @@ namespace UnityEngine
             if (isPlaying) pausedAt = time;
         }
 
-        public void PlayOneShot(AudioClip oneShot) { }
-
         public float time
         {
             get { return pausedAt >= 0 ? pausedAt : (startTime < 0 ? 0.0f : Time.time - startTime); }
@@ -304,10 +279,6 @@ namespace UnityEngine
     {
         public bool enableEmission = true;
         public Color startColor = Color.white;
-        public bool isPlaying;
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
     }
 }

@@ -120,8 +120,6 @@ namespace UnityEngine
                         continue;
                     if (c.waitingFor is Coroutine other && !other.done)
                         continue;
-                    if (c.waitingFor is IWaitable waitable && !waitable.Ready)
-                        continue;
                     StepCoroutine(c);
                 }
             }
@@ -408,11 +406,5 @@ namespace UnityEngine
                     roots.Add(go);
             return roots;
         }
-    }
-
-    // Something a coroutine can yield and wait on until it is ready (a web request, say).
-    public interface IWaitable
-    {
-        bool Ready { get; }
     }
 }

@@ -158,17 +158,7 @@ namespace UnityEngine
             }
         }
 
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 
         public void SetActive(bool value)
@@ -178,12 +168,6 @@ namespace UnityEngine
             List<GameObject> before = Engine.ActiveStates(this);
             activeSelfState = value;
             Engine.ApplyActivation(this, before);
-        }
-
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in transform.SelfAndDescendants())
-                t.gameObject.SetActive(state);
         }
 
         public T AddComponent<T>() where T : Component
@@ -396,17 +380,11 @@ namespace UnityEngine
             set { if (gameObjectRef != null) gameObjectRef.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectRef.tag; }
-            set { gameObjectRef.tag = value; }
-        }
+        public string tag { get { return gameObjectRef.tag; } }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 
         public T GetComponent<T>() where T : class { return gameObjectRef.GetComponent<T>(); }
@@ -423,9 +401,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { gameObjectRef.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { gameObjectRef.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObjectRef.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
