@@ -36,7 +36,7 @@ public class HostStoreTests : EngineTest
 		Assert.Equal(5, Has(TN.TokenCount));
 	}
 
-	// The end of a game as the rules record it (the game's modes belong to the game part).
+	// The end of a game as the rules record it, without playing one.
 	private void EndGame(long score)
 	{
 		Statistics.GetInstance().RecordAdditive(StatNames.TotalGamesPlayed, 1);
