@@ -376,6 +376,13 @@ public partial class Scene
 		buy.aliveTime = 10.0f;
 		buy.delayAfterPressTime = 0.3f;
 		buy.activateSFX = Clip("Freeze");
+		// The first game's freeze drop lesson pauses the game, points at the button and explains it
+		// in the popup window.
+		Powerups.buyFreezeDrop.AddComponent<TutorialFreezeDrop>().pointingFinger = Prefab("Pointing Finger");
+		PopupWindow window = Root("Popup Window").AddComponent<PopupWindow>();
+		window.panel = Root("Tutorial Popup", false);
+		window.instructionText = Label(window.panel, "Text");
+		window.button = Button<ClosePopupTutorial>(window.panel, "OK", "OK").gameObject;
 
 		// Perks, made for each game while owned.
 		ChainBoosterPowerup chain = Perk<ChainBoosterPowerup>("Chain Booster", TransactionalNames.ChainBoosterPerk);

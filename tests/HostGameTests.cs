@@ -12,7 +12,10 @@ public class HostGameTests : EngineTest
 {
 	private int seed = 3;
 
-	// A player past the tutorial who owns the given stats, on the game setup screen.
+	private bool freezeDropLesson;
+
+	// A player past the tutorial (and, unless freezeDropLesson is set, past the freeze drop lesson)
+	// who owns the given stats, on the game setup screen.
 	private void Open(params TransactionalNames[] owned)
 	{
 		UnityEngine.Random.seed = seed;
@@ -21,6 +24,7 @@ public class HostGameTests : EngineTest
 		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.TokenCount, 5);
 		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.TimedModeUnlocked, true);
 		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.SurvivalModeUnlocked, true);
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.FreezeDropTutorialPlayed, !freezeDropLesson);
 		foreach (TransactionalNames stat in owned)
 			Statistics.GetInstance().AddAnonymousPurchaseTransaction(stat, 1);
 		commands.Settle();
@@ -126,6 +130,8 @@ public class HostGameTests : EngineTest
 
 		commands.Run("click Game Over/Replay");
 		Assert.True(puzzle.GameInProgress);
+		// The last game's freeze drop button went with it.
+		Assert.Single(scene.Powerups.freezeDropParent.GetComponentsInChildren<BuyFreezeDrop>());
 		Assert.NotEqual(FailStateNames.NotDetermined, Ended());
 		commands.Run("click Game Over/Main Menu");
 		CloseUnlocks();
@@ -380,6 +386,27 @@ public class HostGameTests : EngineTest
 		commands.Run("click Pause/Resume");
 		Assert.True(puzzle.Rules.GetSpecialMode(SpecialMode.FreezeDrop));
 		Assert.Equal(4, Statistics.GetInstance().GetTransactional(TransactionalNames.FreezeDropCount));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheFirstGamePausesToTeachTheFreezeDropAndGivesOneToTry()
+	{
+		freezeDropLesson = true;
+		Open();
+		Puzzle puzzle = Play("Easy");
+		Engine.Run(1.0f);
+		Assert.Equal("Tutorial Popup", Top);
+		Assert.Contains("Tap the Freeze Drop button", commands.Look());
+		Assert.Equal(0.0f, Time.timeScale);
+
+		commands.Run("click Powerups/Freeze Drop/Buy Freeze Drop(Clone)/Button");
+		Assert.Contains("While the fruit is frozen", commands.Look());
+		commands.Run("click Tutorial Popup/OK");
+		Assert.Equal(1.0f, Time.timeScale);
+		Assert.True(puzzle.Rules.GetSpecialMode(SpecialMode.FreezeDrop));
+		Assert.Equal(0, Statistics.GetInstance().GetTransactional(TransactionalNames.FreezeDropCount));
+		Assert.True(BooleanStore.GetInstance().Get(BooleanStore.BooleanName.FreezeDropTutorialPlayed));
 		Assert.Empty(Engine.Exceptions);
 	}
 
