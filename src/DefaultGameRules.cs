@@ -42,6 +42,12 @@ public class DefaultGameRules : GameRules
 		{
 			injector.StartGame(puzzle);
 		}
+		// The tutorial's games measure the device's frame rate; the tutorial sets the quality from
+		// it once they end.
+		if (GameFlowController.GetInstance().GetGameMode == GameFlowController.GameModeType.Tutorial)
+		{
+			QualityControlManager.GetInstance().StartSampling();
+		}
 	}
 
 	private void FillBoard()
