@@ -61,7 +61,12 @@ public class Commands
 				break;
 			case "example":
 				scene.StartExample(rest);
-				Settle();
+				// The example talks to a server, which takes real time: frames run at their own pace.
+				for (int i = 0; i < 90; i++)
+				{
+					Engine.Frame(Engine.FrameTime);
+					System.Threading.Thread.Sleep(33);
+				}
 				break;
 			case "quit":
 				return false;
