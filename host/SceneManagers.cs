@@ -239,6 +239,9 @@ public partial class Scene
 			environment.colors = new[] { BoardObject.BoardColor.Red, BoardObject.BoardColor.Orange, BoardObject.BoardColor.Yellow,
 				BoardObject.BoardColor.Green, BoardObject.BoardColor.Blue, BoardObject.BoardColor.Purple, BoardObject.BoardColor.Pink, extra[i] };
 		}
+		// A game that ends at level 25 while Wuk's Place shows earns the Windup Knight achievement.
+		foreach (GameObject scenery in Levels.environments[(int)LevelSelect.Area.WukArea].scenery)
+			scenery.AddComponent<WindUpKnightStageAchievements>();
 	}
 
 	/// <summary>Mal's face with the nodes MalWearManager dresses.</summary>

@@ -167,6 +167,7 @@ public partial class Scene
 			Unlock(B.AchievementFashionable, UnlockTypeEnums.none, null, NeedCustom(UnlockManager.CustomAchievements.GetNumberMalwear, 5, "UnlockOwnWear", 10)),
 			Unlock(B.AchievementMaxPower, UnlockTypeEnums.none, null, NeedCustom(UnlockManager.CustomAchievements.GetHighestUpgradeLevel, 5, "UnlockMaxLevel", 20)),
 			Unlock(B.AchievementEnvironment, UnlockTypeEnums.none, null, NeedCustom(UnlockManager.CustomAchievements.GetNumberLevelsUnlocked, 8, "UnlockAreas", 25)),
+			Unlock(B.AchievementWindupKnight, UnlockTypeEnums.none, null, Need(StatNames.AchievementWindupKnight, 1, "UnlockWindupKnight", 25)),
 		};
 		// A power-up unlocks by progress, or when bought early, at level 1 with a few to try.
 		int[] powerupGoals = { 2, 2, 4, 10, 25, 10 };

@@ -253,6 +253,22 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void AGameWonAtLevel25InWuksPlaceEarnsTheWindupKnightAchievement()
+	{
+		Open();
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.WukAreaUnlocked, true);
+		Rules<DefaultGameRules>(scene.Flow.easyModePrefab).levelUpTurns = 1;
+		commands.Run("click Game Setup/Modes/Easy");
+		commands.Run("click Game Setup/Play");
+		commands.Run("click Area Select/WukArea");
+		commands.Run("click Area Select/Play");
+		Drop(24);
+		Assert.Equal(FailStateNames.MaxLevelReached, Ended());
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.AchievementWindupKnight));
+		Assert.True(BooleanStore.GetInstance().Get(BooleanStore.BooleanName.AchievementWindupKnight));
+	}
+
+	[Fact]
 	public void CupcakeCountsTheCupcakesABombPops()
 	{
 		seed = 4;

@@ -269,7 +269,7 @@ public class HostStoreTests : EngineTest
 		Assert.Contains("250 Coins", look);
 		Run("click Unlocked/OK", "back", "click More Stuff/Achievements");
 		Assert.Equal(250, Has(TN.CoinCount));
-		Assert.Equal("5/135", Text("Achievements/Points"));
+		Assert.Equal("5/160", Text("Achievements/Points"));
 	}
 
 	[Theory]
