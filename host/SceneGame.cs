@@ -525,6 +525,17 @@ public partial class Scene
 			set.functionName = "Set" + area;
 		}
 
+		// A "New!" marker on each mode and area that unlocks, from its unlock until the item is
+		// clicked or tried from its unlock popup. Areas are found by the message their button sends.
+		NewMarker(expert, "NormalMode");
+		NewMarker(panel.transform.Find("Timed").gameObject, "TimedMode");
+		NewMarker(panel.transform.Find("Skulls").gameObject, "SurvivalMode");
+		Dictionary<string, string> areaFlags = new Dictionary<string, string> { { "SetDesert", "Desert" }, { "SetArctic", "Arctic" },
+			{ "SetSwamp", "Swamp" }, { "SetForest", "Forest" }, { "SetMoon", "MoonArea" }, { "SetCandy", "Candyland" }, { "SetWukArea", "WukArea" } };
+		foreach (UIButtonMessage area in StateSelectScreen.GetComponentsInChildren<UIButtonMessage>(true))
+			if (areaFlags.ContainsKey(area.functionName))
+				NewMarker(area.gameObject, areaFlags[area.functionName]);
+
 		// A development build can give itself power-ups, perks, freeze drops and coins.
 		if (!Debug.isDebugBuild)
 			return;
@@ -538,6 +549,25 @@ public partial class Scene
 			add.stat = owned;
 			add.amount = owned == TransactionalNames.CoinCount ? 1000 : 1;
 		}
+	}
+
+	/// <summary>The "New!" marker on an item whose flags are named NAMEUnlocked and NAMEClicked: it
+	/// shows with the item's unlocked art and goes once the clicked flag is set.</summary>
+	private static void NewMarker(GameObject item, string flags)
+	{
+		UnlockWithProgression unlock = item.GetComponent<UnlockWithProgression>();
+		if (unlock == null)
+		{
+			unlock = item.AddComponent<UnlockWithProgression>();
+			unlock.unlockedItem = (BooleanStore.BooleanName)System.Enum.Parse(typeof(BooleanStore.BooleanName), flags + "Unlocked");
+			Transform locked = item.transform.Find("Lock");
+			unlock.lockedGameObject = locked != null ? locked.gameObject : Child(item, "Lock");
+			unlock.unlockedGameObject = Child(item, "Unlocked");
+			unlock.showlockedExtrasOnSelection = new GameObject[0];
+		}
+		UnlockedNewItem marker = item.AddComponent<UnlockedNewItem>();
+		marker.unlockedItem = (BooleanStore.BooleanName)System.Enum.Parse(typeof(BooleanStore.BooleanName), flags + "Clicked");
+		marker.removeOnClick = new[] { Label(unlock.unlockedGameObject, "New", "New!").gameObject };
 	}
 
 	private void BuildGameOver()

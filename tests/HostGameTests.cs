@@ -269,6 +269,24 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void NewMarksAnUnlockedModeAndAreaUntilEachIsClicked()
+	{
+		Open();
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.DesertUnlocked, true);
+		Assert.NotNull(GameObject.Find("Game Setup/Modes/Timed/Unlocked/New"));
+		Assert.Null(GameObject.Find("Game Setup/Modes/Expert/Unlocked/New"));
+		commands.Run("click Game Setup/Modes/Timed");
+		Assert.Null(GameObject.Find("Game Setup/Modes/Timed/Unlocked/New"));
+		Assert.NotNull(GameObject.Find("Game Setup/Modes/Skulls/Unlocked/New"));
+		commands.Run("click Game Setup/Play");
+		Assert.NotNull(GameObject.Find("Area Select/Desert/Unlocked/New"));
+		Assert.Null(GameObject.Find("Area Select/Arctic/Unlocked/New"));
+		commands.Run("click Area Select/Desert");
+		Assert.Null(GameObject.Find("Area Select/Desert/Unlocked/New"));
+		Assert.True(BooleanStore.GetInstance().Get(BooleanStore.BooleanName.DesertClicked));
+	}
+
+	[Fact]
 	public void CupcakeCountsTheCupcakesABombPops()
 	{
 		seed = 4;
