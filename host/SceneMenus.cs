@@ -74,6 +74,16 @@ public partial class Scene
 		foreach (StatNames stat in new[] { StatNames.TotalGamesPlayed, StatNames.HighestLevel, StatNames.HighCombo,
 			StatNames.HighestNumberInChain, StatNames.NumberSkullsCollected, StatNames.MissionsCompleted })
 			Stat<DisplayStat>(stat);
+		// The last game's own figure, shown only when it was of the mode that records it.
+		UITable lastGame = Child<UITable>(StatsScreen, "Last Game");
+		StatNames[] lastStats = { StatNames.LastSkulls, StatNames.LastFruitLeft, StatNames.LastMushrooms };
+		GameFlowController.GameModeType[] lastModes = { GameFlowController.GameModeType.Survival, GameFlowController.GameModeType.Quickplay, GameFlowController.GameModeType.Fungus };
+		for (int i = 0; i < lastStats.Length; i++)
+		{
+			FilterByLastMode filter = Stat<DisplayStat>(lastStats[i], lastGame.gameObject).gameObject.AddComponent<FilterByLastMode>();
+			filter.gameMode = lastModes[i];
+			filter.myTable = lastGame;
+		}
 
 		// Pause: from the HUD's button or Escape during a game; Resume or Escape again goes back.
 		Button<PauseUnpause>(Hud, "Pause", "Pause").action = PauseUnpause.Action.Pause;
@@ -109,12 +119,13 @@ public partial class Scene
 		}
 	}
 
-	private void Stat<T>(StatNames stat) where T : DisplayStat
+	private T Stat<T>(StatNames stat, GameObject parent = null) where T : DisplayStat
 	{
-		T display = Child<T>(StatsScreen, stat.ToString());
+		T display = Child<T>(parent ?? StatsScreen, stat.ToString());
 		display.stat = stat;
 		display.titleLabel = Label(display.gameObject, "Title");
 		display.amountLabel = Label(display.gameObject, "Amount");
+		return display;
 	}
 
 	/// <summary>Mal's speech balloon: the screen's own line first, then tips.</summary>

@@ -226,6 +226,24 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void TheStatsScreenShowsTheLastGamesOwnFigureOnlyForItsMode()
+	{
+		Open();
+		Rules<QuickPlayGameRules>(scene.Flow.quickplayModePrefab).levelUpTurns = 3;
+		Play("Quickplay");
+		Drop(3);
+		Ended();
+		commands.Run("click Game Over/Main Menu");
+		CloseUnlocks();
+		commands.Run("click Main Menu/More");
+		commands.Run("click More Stuff/Stats");
+		string look = commands.Look();
+		Assert.Contains("Fruit Left Last Game", look);
+		Assert.DoesNotContain("Skulls Smashed Last Game", look);
+		Assert.DoesNotContain("Mushrooms Popped Last Game", look);
+	}
+
+	[Fact]
 	public void FungusGrowsMushroomsAndItsFruitPopsTheBlobItLoads()
 	{
 		Open();
