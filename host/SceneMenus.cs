@@ -90,6 +90,9 @@ public partial class Scene
 		Button<PauseUnpause>(PauseScreen, "Resume", "Resume").action = PauseUnpause.Action.Unpause;
 		SoundToggles(PauseScreen);
 		Button<GoToMainMenu>(PauseScreen, "Main Menu", "Main Menu").parentMenu = PauseScreen;
+		// Pause and Area Select name the current mode each time they show.
+		foreach (GameObject screen in new[] { PauseScreen, StateSelectScreen })
+			Label(screen, "Mode").gameObject.AddComponent<ShowCorrectMode>();
 
 		// The game over screen goes back to the main menu, by way of an interstitial ad if one is
 		// loaded; the other screens go back one step. Rewards close through their own button.

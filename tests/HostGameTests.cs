@@ -178,6 +178,20 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void AreaSelectAndPauseNameTheModeChosen()
+	{
+		Open();
+		commands.Run("click Game Setup/Modes/Timed");
+		commands.Run("click Game Setup/Play");
+		Assert.Contains("Timed Mode", commands.Look());
+		commands.Run("back");
+		Play("Skulls");
+		commands.Run("click Puzzle/HUD/Pause");
+		Assert.Equal("Pause", Top);
+		Assert.Contains("Skull Mode", commands.Look());
+	}
+
+	[Fact]
 	public void SkullsStartWithTwoCountdownsThatEndTheGameWhenTheyRunOut()
 	{
 		Open();
