@@ -33,7 +33,7 @@ public partial class Scene
 		GameObject menuMal = Child(MainMenu, "Mal");
 		Flow.malMainMenu = menuMal;
 		MalWear.malMainMenuUI = MalFace(menuMal);
-		Balloon(menuMal, WordBalloonController.MenuType.MainMenu);
+		WordBalloonController menuBalloon = Balloon(menuMal, WordBalloonController.MenuType.MainMenu);
 		MainMenu.AddComponent<SetNotificationLevel>();
 		MainMenu.AddComponent<CheckForNewTip>();
 		MenuButton(MainMenu, "Play", GameSetupScreen);
@@ -42,6 +42,16 @@ public partial class Scene
 		MenuButton(MainMenu, "Leaderboard", LeaderboardScreen);
 		MenuButton(MainMenu, "Options", OptionsScreen);
 		MenuButton(MainMenu, "More", MoreStuffScreen);
+		// The buttons to screens that have a line of Mal's make Mal say it.
+		string[] spoken = { "Play", "Missions", "Options" };
+		WordBalloonController.MenuType[] lines = { WordBalloonController.MenuType.GameSetup, WordBalloonController.MenuType.MissionScreen, WordBalloonController.MenuType.Options };
+		for (int i = 0; i < spoken.Length; i++)
+		{
+			ChangeBalloonText say = MainMenu.transform.Find(spoken[i]).gameObject.AddComponent<ChangeBalloonText>();
+			say.menuType = lines[i];
+			say.target = menuBalloon.gameObject;
+			say.functionName = "InterruptText";
+		}
 
 		SoundToggles(OptionsScreen);
 		// Removes itself outside development builds.

@@ -162,6 +162,17 @@ public class HostCoreTests : EngineTest
 	}
 
 	[Fact]
+	public void AMainMenuButtonMakesMalSayTheLineOfItsScreen()
+	{
+		Start();
+		FinishTutorial();
+		WordBalloonController balloon = scene.MainMenu.GetComponentsInChildren<WordBalloonController>(true)[0];
+		Assert.Equal("Hi! Ready to pop some blobs?", balloon.descriptionText.text);
+		commands.Run("click Main Menu/Options");
+		Assert.Equal("Turn the sound and music on or off here.", balloon.descriptionText.text);
+	}
+
+	[Fact]
 	public void ResetGameStateIsOnlyOfferedInADevelopmentBuild()
 	{
 		Start();
