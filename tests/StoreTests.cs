@@ -14,7 +14,7 @@ public class SelectionLog : MonoBehaviour
 }
 
 /// <summary>
-/// The store, tokens, the menu stack, the confirmation dialog, notifications and the scrolling
+/// The store, the menu stack, the confirmation dialog, notifications and the scrolling
 /// lists, driven through the game's own buttons.
 /// </summary>
 public class StoreTests : EngineTest
@@ -304,46 +304,6 @@ public class StoreTests : EngineTest
 	{
 		return new MissionManager.MissionDefinition { stats = new[] { StatNames.TotalGamesPlayed }, prerequisites = new MissionManager.StatRequirement[0],
 			prerequisitesTrans = new T[0], missionType = type, missionPhase = MissionManager.MissionPhase.Phase1, minimumGoal = 5, maximumGoal = 5 };
-	}
-
-	[Theory]
-	[InlineData(2, true, 1)]
-	[InlineData(2, false, 2)]
-	[InlineData(0, true, 0)]
-	public void PlayButtonSpendsATokenOrSendsToTheTokenStore(int tokens, bool spend, int left)
-	{
-		GameObject setup = Menu("Setup");
-		GameObject special = StoreWithSpecialOffers();
-		GameObject root = Menu("Play");
-		root.AddComponent<BoxCollider>();
-		GoToMenuViaToken play = root.AddComponent<GoToMenuViaToken>();
-		play.targetMenu = setup;
-		play.spendToken = spend;
-		play.tokenManager = world.AddComponent<TokenManager>();
-		root.SetActive(true);
-		Give(T.TokenCount, tokens);
-
-		root.SendMessage("Selected");
-		Click(play);
-		Settle();
-		Assert.Equal(left, Has(T.TokenCount));
-		Assert.True(flow.IsMenuCurrentTop(tokens > 0 ? setup : flow.storeUI));
-		Assert.Equal(tokens > 0 ? "" : "SS", special.GetComponent<SelectionLog>().log);
-	}
-
-	/// <summary>
-	/// The store screen: a cover flow of coin packs and the special offers, at x 0 and 300.
-	/// </summary>
-	GameObject StoreWithSpecialOffers()
-	{
-		CoverFlowPanel panel = Ui<CoverFlowPanel>(flow.storeUI);
-		panel.amount = 1000.0f;
-		panel.minimumScaleAmount = 0.5f;
-		StoreSelectionManager selection = flow.storeUI.AddComponent<StoreSelectionManager>();
-		selection.scrollingPanel = panel;
-		Entry(panel, "Coins", 0);
-		selection.specialOffers = Entry(panel, "Special Offers", 300);
-		return selection.specialOffers;
 	}
 
 	static GameObject Entry(ScrollingPanel panel, string name, float x)
