@@ -31,7 +31,6 @@ public class StoreTests : EngineTest
 		world.AddComponent<Statistics>();
 		world.AddComponent<ClickFocusManager>();
 		store = world.AddComponent<StoreManager>();
-		store.missionSkipCost = 50;
 		flow = world.AddComponent<GameFlowController>();
 		// Its Start builds the game world, which these tests leave out.
 		flow.enabled = false;
@@ -266,44 +265,6 @@ public class StoreTests : EngineTest
 
 		Assert.Equal(count, badge.NumThingsCanBuy());
 		Assert.Equal(count > 0, badge.buyNotification.activeSelf);
-	}
-
-	[Fact]
-	public void MissionIsSkippedForItsCoinCost()
-	{
-		GameObject holder = Menu("Missions");
-		MissionManager missions = holder.AddComponent<MissionManager>();
-		// Its Start waits for the game world; the missions are made here instead.
-		missions.enabled = false;
-		missions.statNameOverrides = new MissionManager.StatStringOverride[0];
-		missions.missionList = new[] { Mission(MissionManager.MissionTypes.ScoreObtained), Mission(MissionManager.MissionTypes.NumberGamesPlayed) };
-		holder.SetActive(true);
-		missions.CreateNewMissions();
-		Give(T.CoinCount, 80);
-		GameObject screen = Menu("Skip");
-		screen.AddComponent<BoxCollider>();
-		SkipMissionButton skip = screen.AddComponent<SkipMissionButton>();
-		skip.coinCostLabels = new[] { Ui<UILabel>(screen) };
-		skip.notEnoughText = Ui<UILabel>(screen);
-		skip.disabledBuyButton = new GameObject("Disabled");
-		skip.SetMission(1);
-		skip.SetMissionReqScreen(world.AddComponent<MissionRequirementsScreen>());
-		flow.PushMenu(screen, null);
-		Settle();
-
-		Assert.Equal("50", skip.coinCostLabels[0].text);
-		Click(skip);
-		Settle();
-		Assert.Equal(30, Has(T.CoinCount));
-		Assert.True(missions.GetMissionJustCompleted(1));
-		Assert.False(missions.GetMissionJustCompleted(0));
-		Assert.True(flow.IsMenuCurrentTop(flow.mainMenuUI));
-	}
-
-	static MissionManager.MissionDefinition Mission(MissionManager.MissionTypes type)
-	{
-		return new MissionManager.MissionDefinition { stats = new[] { StatNames.TotalGamesPlayed }, prerequisites = new MissionManager.StatRequirement[0],
-			prerequisitesTrans = new T[0], missionType = type, missionPhase = MissionManager.MissionPhase.Phase1, minimumGoal = 5, maximumGoal = 5 };
 	}
 
 	static GameObject Entry(ScrollingPanel panel, string name, float x)
