@@ -157,8 +157,15 @@ public class HostCoreTests : EngineTest
 		Assert.Contains("Music: Off", look);
 		Assert.False(AudioDirector.GetDirector().SoundEnabled);
 		Assert.False(MusicDirector.GetInstance().MusicEnabled);
+		AudioMixer mixer = MusicDirector.GetInstance().mixer;
+		Assert.False(mixer.loopingChannel1.isPlaying || mixer.loopingChannel2.isPlaying);
 		commands.Run("click Options/Sound");
 		Assert.True(AudioDirector.GetDirector().SoundEnabled);
+		// The title music the game asked for while it was off starts when it is turned on.
+		commands.Run("click Options/Music");
+		AudioSource playing = mixer.loopingChannel1.isPlaying ? mixer.loopingChannel1 : mixer.loopingChannel2;
+		Assert.True(playing.isPlaying);
+		Assert.Equal("Title", playing.clip.name);
 	}
 
 	[Fact]

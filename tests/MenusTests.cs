@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Transitions, pause, music setting, Mal's wear, areas, Mal's lines and the tutorial text screen.
+/// Transitions, pause, Mal's wear, areas, Mal's lines and the tutorial text screen.
 /// </summary>
 public class MenusTests : EngineTest
 {
@@ -44,36 +44,6 @@ public class MenusTests : EngineTest
 		time.ResumeTime();
 		Engine.Run(0.5f);
 		Assert.True(Time.time > 0.4f);
-	}
-
-	private static MusicDirector MakeMusic()
-	{
-		GameObject prefab = Engine.CreatePrefab("Music");
-		AudioMixer mixer = prefab.AddComponent<AudioMixer>();
-		mixer.loopingChannel1 = prefab.AddComponent<AudioSource>();
-		mixer.loopingChannel2 = prefab.AddComponent<AudioSource>();
-		prefab.AddComponent<MusicDirector>().mixer = mixer;
-		return ((GameObject)Object.Instantiate(prefab)).GetComponent<MusicDirector>();
-	}
-
-	[Fact]
-	public void MusicOffIsKeptAfterRestartAndTheRequestedClipStartsWhenTurnedOn()
-	{
-		MakeMusic().MusicEnabled = false;
-
-		Engine.Reset();
-		Application.persistentDataPath = saveFolder;
-		MusicDirector music = MakeMusic();
-		AudioClip title = new AudioClip();
-		music.Play(title);
-		Engine.Frame(Engine.FrameTime);
-		Assert.False(music.MusicEnabled);
-		Assert.False(music.mixer.loopingChannel1.isPlaying || music.mixer.loopingChannel2.isPlaying);
-
-		music.MusicEnabled = true;
-		AudioSource playing = music.mixer.loopingChannel1.isPlaying ? music.mixer.loopingChannel1 : music.mixer.loopingChannel2;
-		Assert.True(playing.isPlaying);
-		Assert.Same(title, playing.clip);
 	}
 
 	private static MalFaceControl MakeFace(string name)
