@@ -247,16 +247,22 @@ public class HostStoreTests : EngineTest
 	}
 
 	[Fact]
-	public void WearIsBoughtAndChangeGoesThroughTheOwnedPiecesThenOff()
+	public void WearIsBoughtChangeGoesThroughTheOwnedPiecesThenOffAndTheWearIsKeptAfterARestart()
 	{
 		Start(2000);
+		FinishTutorial();
 		Run("click Main Menu/Store", "click Store/Panel/Malwear/Open", "click Malwear Store/Panel/Pirate", "click Malwear Store/Panel/Pirate/Buy");
 		Assert.Equal(1, Has(TN.MalwearPirate));
 		Assert.Contains("Owned", commands.Look());
 		Run("click Malwear Store/Change", "back", "back");
 		Assert.Contains("(Mal wears: Pirate)", commands.Look());
+
+		Restart();
+		Assert.Contains("(Mal wears: Pirate)", commands.Look());
 		Run("click Main Menu/Store", "click Store/Panel/Malwear/Open", "click Malwear Store/Change", "back", "back");
 		Assert.DoesNotContain("(Mal wears:", commands.Look());
+		Run("click Main Menu/Store", "click Store/Panel/Malwear/Open", "click Malwear Store/Change", "back", "back");
+		Assert.Contains("(Mal wears: Headphones)", commands.Look());
 	}
 
 	[Fact]

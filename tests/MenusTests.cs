@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Transitions, pause, Mal's wear, areas, Mal's lines and the tutorial text screen.
+/// Transitions, pause, areas, Mal's lines and the tutorial text screen.
 /// </summary>
 public class MenusTests : EngineTest
 {
@@ -44,82 +44,6 @@ public class MenusTests : EngineTest
 		time.ResumeTime();
 		Engine.Run(0.5f);
 		Assert.True(Time.time > 0.4f);
-	}
-
-	private static MalFaceControl MakeFace(string name)
-	{
-		MalFaceControl face = Add<MalFaceControl>(name);
-		System.Func<string, Transform> node = n =>
-		{
-			GameObject go = new GameObject(n);
-			go.AddComponent<MeshRenderer>();
-			go.transform.parent = face.transform;
-			return go.transform;
-		};
-		face.body = node("Body");
-		face.browLeft = node("BrowL");
-		face.browRight = node("BrowR");
-		face.eyeLeft = node("EyeL");
-		face.eyeRight = node("EyeR");
-		face.mouthAttach = node("Mouth");
-		face.mouths = new Transform[] { node("Smile") };
-		return face;
-	}
-
-	private static MalWearManager MakeWearManager()
-	{
-		AddSaveState();
-		Add<ClickFocusManager>("Click");
-		GameObject prefab = Engine.CreatePrefab("Glasses");
-		GameObject lens = new GameObject("Lens");
-		lens.transform.parent = prefab.transform;
-		MalWearData data = prefab.AddComponent<MalWearData>();
-		data.attachToLeftEye = new Transform[] { lens.transform };
-		data.attachToRightEye = data.attachToLeftBrow = data.attachToRightBrow = data.attachToMouth = new Transform[0];
-		data.browLeft = data.browRight = data.eyeRight = data.mouth = false;
-
-		MalWearManager wear = Add<MalWearManager>("MalWear");
-		wear.malUI = MakeFace("MalUI");
-		wear.malTutorialUI = MakeFace("MalTutorial");
-		wear.malMainMenuUI = MakeFace("MalMenu");
-		wear.wearPrefabs = new GameObject[System.Enum.GetNames(typeof(MalWearManager.MalWearNames)).Length];
-		for (int i = 0; i < wear.wearPrefabs.Length; i++)
-			wear.wearPrefabs[i] = prefab;
-		wear.changeAnimation = wear.gameObject.AddComponent<Animation>();
-		return wear;
-	}
-
-	[Fact]
-	public void CyclingGoesThroughOwnedWearThenOffAndTheWearIsKeptAfterRestart()
-	{
-		MalWearManager wear = MakeWearManager();
-		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.MalwearHeadphones, 1);
-		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.MalwearRobot, 1);
-		MalwearCycleHotkey hotkey = Add<MalwearCycleHotkey>("Cycle");
-		hotkey.gameObject.AddComponent<BoxCollider>();
-		Engine.Frame(Engine.FrameTime);
-
-		MalWearManager.MalWearNames worn;
-		foreach (string expected in new[] { "Headphones", "Robot", null, "Headphones" })
-		{
-			hotkey.SendMessage("OnClick");
-			Engine.Run(1.0f);
-			Assert.Equal(expected != null, wear.GetEquippedMalWear(out worn));
-			if (expected != null)
-				Assert.Equal(expected, worn.ToString());
-		}
-
-		Engine.Reset();
-		wear = MakeWearManager();
-		Engine.Frame(Engine.FrameTime);
-		Assert.True(wear.GetEquippedMalWear(out worn));
-		Assert.Equal(MalWearManager.MalWearNames.Headphones, worn);
-		foreach (MalFaceControl face in new[] { wear.malUI, wear.malTutorialUI, wear.malMainMenuUI })
-		{
-			Assert.Equal("Lens", face.eyeLeft.GetChild(0).name);
-			Assert.False(face.eyeLeft.renderer.enabled);
-			Assert.True(face.eyeRight.renderer.enabled && face.mouths[0].renderer.enabled);
-		}
 	}
 
 	private static LevelSelect MakeLevelSelect()
