@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The start's core jobs through the host's scene and typed commands: first and later runs, the
-/// screens and Escape, pause, options (sound, music, reset, support, quit) and analytics.
+/// screens and Escape, Mal's lines for them, pause, options (sound, music, reset, support, quit) and
+/// analytics.
 /// </summary>
 public class HostCoreTests : EngineTest
 {

@@ -6,7 +6,8 @@ using Xunit;
 /// <summary>
 /// Each mode and power-up played from the game setup screen through the host's scene and typed
 /// commands: the fruit falls, the player turns the tower, drops, taps and uses the buttons, and
-/// each game ends its mode's way.
+/// each game ends its mode's way; the New! markers, the mode's name, the last game's stats and the
+/// Wuk's Place achievement around the games.
 /// </summary>
 public class HostGameTests : EngineTest
 {
