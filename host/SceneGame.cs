@@ -433,6 +433,12 @@ public partial class Scene
 		Label(prefab, "Label", name);
 		T button = prefab.AddComponent<T>();
 		button.turnCooldown = cooldown;
+		// Each use spends one of the stock the store table pairs with the upgrade; the button shows it.
+		button.inventoryStat = (TransactionalNames)System.Array.Find(powerups, p => (TransactionalNames)p[1] == stat)[2];
+		ShowInventoryAmount count = prefab.AddComponent<ShowInventoryAmount>();
+		count.stat = stat;
+		count.statCount = button.inventoryStat;
+		count.amount = Label(prefab, "Count");
 		powerupButtons.Add(new PowerupButtonAssignments { powerupStat = stat, powerupButton = prefab });
 		return button;
 	}

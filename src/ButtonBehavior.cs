@@ -3,11 +3,14 @@ using UnityEngine;
 /// <summary>
 /// Base of the in-game power-up buttons. A button is ready once the cooldown (SetCooldown: from
 /// turnCooldown and the upgrade level) has passed in turns since it was last used, or since the
-/// game began; a click on a ready button during a game runs ButtonAction.
+/// game began; a click on a ready button during a game spends one of the power-up's stock
+/// (inventoryStat) and runs ButtonAction. With none left the button does nothing.
 /// </summary>
 public class ButtonBehavior : MonoBehaviour
 {
 	public int turnCooldown;
+	// The power-up's stock, e.g. BombCount beside BombUpgrade.
+	public TransactionalNames inventoryStat;
 
 	protected Puzzle puzzle;
 	// Turns counted since the button was last used.
@@ -62,8 +65,12 @@ public class ButtonBehavior : MonoBehaviour
 	// NGUI sends this on a tap.
 	void OnClick()
 	{
-		if (puzzle.GameInProgress && lastTurn >= cooldown)
+		Statistics stats = Statistics.GetInstance();
+		if (puzzle.GameInProgress && lastTurn >= cooldown && stats.GetTransactional(inventoryStat) > 0)
 		{
+			stats.AddAnonymousPurchaseTransaction(inventoryStat, -1);
+			// The count the button shows (ShowInventoryAmount) follows.
+			SendMessage("ShowAmount", SendMessageOptions.DontRequireReceiver);
 			lastTurn = 0;
 			cooldown = SetCooldown();
 			ButtonAction();

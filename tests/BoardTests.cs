@@ -308,6 +308,8 @@ public class BoardTests : EngineTest
 		SpawnPieceButton button = new GameObject("Button").AddComponent<SpawnPieceButton>();
 		button.turnCooldown = 1;
 		button.pieceToSpawn = bomb;
+		button.inventoryStat = TransactionalNames.BombCount;
+		Give(TransactionalNames.BombCount, 2);
 		Begin();
 
 		button.SendMessage("OnClick");

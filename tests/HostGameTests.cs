@@ -256,7 +256,7 @@ public class HostGameTests : EngineTest
 	public void CupcakeCountsTheCupcakesABombPops()
 	{
 		seed = 4;
-		Puzzle puzzle = Frozen("Cupcake", TransactionalNames.BombUpgrade);
+		Puzzle puzzle = Frozen("Cupcake", TransactionalNames.BombUpgrade, TransactionalNames.BombCount);
 		GameObject[] cupcakes = GameObject.FindGameObjectsWithTag("Cupcake").Where(o => o.GetComponent<BoardObject>() != null).ToArray();
 		BoardObject blob;
 		int column = TopBlob(out blob, cupcakes.Select(o => o.GetComponent<BoardObject>().color).ToArray());
@@ -275,7 +275,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void BombTakenByABlobPopsEveryBlobOfItsColour()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.BombUpgrade);
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.BombUpgrade, TransactionalNames.BombCount);
 		BoardObject blob;
 		int column = TopBlob(out blob);
 		commands.Run("click Powerups/Right/Bomb(Clone)");
@@ -307,7 +307,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void FruitSmasherPopsTheTopFruit()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.FruitSmasherUpgrade);
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.FruitSmasherUpgrade, TransactionalNames.FruitSmasherCount);
 		int fruit = GameObject.FindGameObjectsWithTag("Fruit").Count(o => o.GetComponent<BoardObject>().Row >= 0);
 		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
 		Assert.Equal(Math.Max(0, fruit - 3), GameObject.FindGameObjectsWithTag("Fruit").Count(o => o.GetComponent<BoardObject>().Row >= 0));
@@ -316,9 +316,23 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void APowerupUseSpendsOneOfItsStockAndWithNoneLeftTheButtonDoesNothing()
+	{
+		Frozen("Easy", TransactionalNames.FruitSmasherUpgrade, TransactionalNames.FruitSmasherCount);
+		Assert.Contains("x1", commands.Look());
+		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
+		Assert.Equal(0, Has(TransactionalNames.FruitSmasherCount));
+		Assert.Contains("x0", commands.Look());
+		Drop(3);
+		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.FruitSmashersUsed));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void NukeClearsTheBoardForOneNewLineAndPaysItsCoins()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade);
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade, TransactionalNames.NukeCount);
 		Drop(2);
 		int coins = Count("Coin");
 		commands.Run("click Powerups/Left/Nuke(Clone)");
@@ -333,7 +347,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void ClockMagnetCollectsTwoClocksForTheirTime()
 	{
-		Puzzle puzzle = Frozen("Timed", TransactionalNames.ClockMagnetUpgrade);
+		Puzzle puzzle = Frozen("Timed", TransactionalNames.ClockMagnetUpgrade, TransactionalNames.ClockMagnetCount);
 		int clocks = Count("Clock");
 		float time = puzzle.Rules.TimeRemaining();
 		commands.Run("click Powerups/Left/Clock Magnet(Clone)");
@@ -345,7 +359,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void SkullSmasherPopsTheSkullClosestToGoingOff()
 	{
-		Puzzle puzzle = Frozen("Skulls", TransactionalNames.CountdownDestroyUpgrade);
+		Puzzle puzzle = Frozen("Skulls", TransactionalNames.CountdownDestroyUpgrade, TransactionalNames.CountdownDestroyCount);
 		commands.Run("click Powerups/Right/Skull Smasher(Clone)");
 		Assert.Equal(1, Count("Countdown"));
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NumberSkullsCollected));
@@ -356,7 +370,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void BarrierStandsForThreeTurns()
 	{
-		Frozen("Easy", TransactionalNames.ForcefieldUpgrade);
+		Frozen("Easy", TransactionalNames.ForcefieldUpgrade, TransactionalNames.ForcefieldCount);
 		Drop(2);
 		commands.Run("click Powerups/Left/Barrier(Clone)");
 		Assert.Contains("Barrier Field", commands.Look());
