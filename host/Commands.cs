@@ -172,9 +172,11 @@ public class Commands
 		return text.ToString();
 	}
 
-	/// <summary>Rows from the top down, one cell per column: upper case a blob (with * when loaded),
-	/// lower case a fruit, @ a rainbow piece, . empty. The column the camera faces is marked with ^.
-	/// Then the falling and the next piece, and the specials the loaded blobs hold.</summary>
+	/// <summary>Rows from the top down, one cell per column: upper case a blob (with * when loaded
+	/// with fruit, which a tap pops; with + when it holds a special), lower case a fruit, @ a rainbow
+	/// piece, . empty. The column the camera faces is marked with ^. Then the falling and the next
+	/// piece, the specials the blobs hold (with the turns a countdown shows), and Expert's colour
+	/// sequence.</summary>
 	private static string Board(Puzzle puzzle)
 	{
 		StringBuilder text = new StringBuilder();
@@ -191,10 +193,10 @@ public class Commands
 					text.Append(" . ");
 					continue;
 				}
-				text.Append(' ').Append(Letter(piece)).Append(piece.Loaded ? '*' : ' ');
 				SpecialPower power = piece.Loaded ? piece.GetComponentInChildren<SpecialPower>() : null;
+				text.Append(' ').Append(Letter(piece)).Append(!piece.Loaded ? ' ' : power != null ? '+' : '*');
 				if (power != null)
-					specials.Add(row + " " + column + " " + power.GetType().Name.Replace("Power", ""));
+					specials.Add(row + " " + column + " " + power.GetType().Name.Replace("Power", "") + Countdown(power));
 			}
 			text.AppendLine("|");
 		}
@@ -210,7 +212,41 @@ public class Commands
 			text.AppendLine("  Next: " + Letter(piece));
 		if (specials.Count > 0)
 			text.AppendLine("  Specials: " + string.Join(", ", specials));
+		if (puzzle.Score.normalModeHud.activeInHierarchy)
+			text.AppendLine("  Sequence: " + Sequence(puzzle.Score));
 		return text.ToString();
+	}
+
+	/// <summary>The turns left that a skull or a star shows.</summary>
+	private static string Countdown(SpecialPower power)
+	{
+		CountdownPower skull = power as CountdownPower;
+		BonusCountdownPower star = power as BonusCountdownPower;
+		return skull != null ? " " + skull.CountdownTime : star != null ? " " + star.CountdownTime : "";
+	}
+
+	/// <summary>Expert's colour sequence as the HUD draws it, a letter per coloured blob, and how many
+	/// of it are popped (their highlights lit).</summary>
+	private static string Sequence(ScoreController score)
+	{
+		List<string> letters = new List<string>();
+		int popped = 0;
+		for (int i = 0; i < score.normalModeHighlights.Length; i++)
+		{
+			UISprite highlight = score.normalModeHighlights[i];
+			Color drawn = highlight.transform.parent.Find("Normal Blob " + (i + 1)).GetComponent<UISprite>().color;
+			foreach (BoardObject.BoardColor color in Enum.GetValues(typeof(BoardObject.BoardColor)))
+			{
+				if (drawn == score.BoardColorToColor32(color))
+				{
+					letters.Add(BoardObject.BoardColorToChar(color));
+					break;
+				}
+			}
+			if (highlight.enabled)
+				popped++;
+		}
+		return string.Join(" ", letters) + " (" + popped + " popped)";
 	}
 
 	private static string Letter(BoardObject piece)

@@ -161,6 +161,7 @@ public class HostGameTests : EngineTest
 		Assert.Equal(GameFlowController.GameModeType.Normal, scene.Flow.GameMode);
 		Assert.True(scene.Score.normalModeHud.activeInHierarchy);
 		Assert.NotEqual(scene.Score.whiteColor, (Color32)GameObject.Find("Normal Blob 1").GetComponent<UISprite>().color);
+		Assert.Matches(@"Sequence: [ROYGBPK]( [ROYGBPK]){3} \(0 popped\)", commands.Look());
 		Assert.Equal(FailStateNames.BlobsOverflow, Ended());
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NormalGamesPlayed));
 	}
@@ -301,6 +302,26 @@ public class HostGameTests : EngineTest
 		commands.Run("tap " + blob.Row + " " + column);
 		Assert.False(blob.gameObject.activeSelf);
 		Assert.True(puzzle.Score.Score >= 60);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void LookTellsAFruitLoadedBlobFromASpecialAndShowsEachSkullsTurnsLeft()
+	{
+		Puzzle puzzle = Frozen("Skulls");
+		BoardObject blob;
+		int column = TopBlob(out blob);
+		puzzle.Spawner.QueuePiece(scene.RainbowFruit);
+		Drop();
+		Face(column);
+		Drop();
+		string look = commands.Look();
+		string[] rows = look.Split('\n').Where(line => line.StartsWith("  |")).ToArray();
+		Func<BoardObject, string> cell = piece => rows[puzzle.RowCount - 1 - piece.Row].Substring(3 + 3 * piece.Column, 3);
+		Assert.EndsWith("*", cell(blob));
+		BoardObject skull = GameObject.FindGameObjectsWithTag("Countdown").Select(o => o.GetComponent<BoardObject>()).First(o => o != null);
+		Assert.EndsWith("+", cell(skull));
+		Assert.Contains(skull.Row + " " + skull.Column + " Countdown " + skull.GetComponentInChildren<CountdownPower>().CountdownTime, look);
 		Assert.Empty(Engine.Exceptions);
 	}
 
