@@ -162,6 +162,7 @@ public class HostGameTests : EngineTest
 		Assert.Equal(GameFlowController.GameModeType.Normal, scene.Flow.GameMode);
 		Assert.True(scene.Score.normalModeHud.activeInHierarchy);
 		Assert.NotEqual(scene.Score.whiteColor, (Color32)GameObject.Find("Normal Blob 1").GetComponent<UISprite>().color);
+		Assert.Matches(@"Sequence: [ROYGBPK]( [ROYGBPK]){3} \(0 popped\)", commands.Look());
 		Assert.Equal(FailStateNames.BlobsOverflow, Ended());
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NormalGamesPlayed));
 	}
@@ -323,7 +324,7 @@ public class HostGameTests : EngineTest
 	public void CupcakeCountsTheCupcakesABombPops()
 	{
 		seed = 4;
-		Puzzle puzzle = Frozen("Cupcake", TransactionalNames.BombUpgrade);
+		Puzzle puzzle = Frozen("Cupcake", TransactionalNames.BombUpgrade, TransactionalNames.BombCount);
 		GameObject[] cupcakes = GameObject.FindGameObjectsWithTag("Cupcake").Where(o => o.GetComponent<BoardObject>() != null).ToArray();
 		BoardObject blob;
 		int column = TopBlob(out blob, cupcakes.Select(o => o.GetComponent<BoardObject>().color).ToArray());
@@ -342,7 +343,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void BombTakenByABlobPopsEveryBlobOfItsColour()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.BombUpgrade);
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.BombUpgrade, TransactionalNames.BombCount);
 		BoardObject blob;
 		int column = TopBlob(out blob);
 		commands.Run("click Powerups/Right/Bomb(Clone)");
@@ -372,9 +373,29 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void LookTellsAFruitLoadedBlobFromASpecialAndShowsEachSkullsTurnsLeft()
+	{
+		Puzzle puzzle = Frozen("Skulls");
+		BoardObject blob;
+		int column = TopBlob(out blob);
+		puzzle.Spawner.QueuePiece(scene.RainbowFruit);
+		Drop();
+		Face(column);
+		Drop();
+		string look = commands.Look();
+		string[] rows = look.Split('\n').Where(line => line.StartsWith("  |")).ToArray();
+		Func<BoardObject, string> cell = piece => rows[puzzle.RowCount - 1 - piece.Row].Substring(3 + 3 * piece.Column, 3);
+		Assert.EndsWith("*", cell(blob));
+		BoardObject skull = GameObject.FindGameObjectsWithTag("Countdown").Select(o => o.GetComponent<BoardObject>()).First(o => o != null);
+		Assert.EndsWith("+", cell(skull));
+		Assert.Contains(skull.Row + " " + skull.Column + " Countdown " + skull.GetComponentInChildren<CountdownPower>().CountdownTime, look);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void FruitSmasherPopsTheTopFruit()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.FruitSmasherUpgrade);
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.FruitSmasherUpgrade, TransactionalNames.FruitSmasherCount);
 		int fruit = GameObject.FindGameObjectsWithTag("Fruit").Count(o => o.GetComponent<BoardObject>().Row >= 0);
 		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
 		Assert.Equal(Math.Max(0, fruit - 3), GameObject.FindGameObjectsWithTag("Fruit").Count(o => o.GetComponent<BoardObject>().Row >= 0));
@@ -383,9 +404,23 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void APowerupUseSpendsOneOfItsStockAndWithNoneLeftTheButtonDoesNothing()
+	{
+		Frozen("Easy", TransactionalNames.FruitSmasherUpgrade, TransactionalNames.FruitSmasherCount);
+		Assert.Contains("x1", commands.Look());
+		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
+		Assert.Equal(0, Has(TransactionalNames.FruitSmasherCount));
+		Assert.Contains("x0", commands.Look());
+		Drop(3);
+		commands.Run("click Powerups/Right/Fruit Smasher(Clone)");
+		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.FruitSmashersUsed));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void NukeClearsTheBoardForOneNewLineAndPaysItsCoins()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade);
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade, TransactionalNames.NukeCount);
 		Drop(2);
 		int coins = Count("Coin");
 		commands.Run("click Powerups/Left/Nuke(Clone)");
@@ -400,7 +435,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void ClockMagnetCollectsTwoClocksForTheirTime()
 	{
-		Puzzle puzzle = Frozen("Timed", TransactionalNames.ClockMagnetUpgrade);
+		Puzzle puzzle = Frozen("Timed", TransactionalNames.ClockMagnetUpgrade, TransactionalNames.ClockMagnetCount);
 		int clocks = Count("Clock");
 		float time = puzzle.Rules.TimeRemaining();
 		commands.Run("click Powerups/Left/Clock Magnet(Clone)");
@@ -412,7 +447,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void SkullSmasherPopsTheSkullClosestToGoingOff()
 	{
-		Puzzle puzzle = Frozen("Skulls", TransactionalNames.CountdownDestroyUpgrade);
+		Puzzle puzzle = Frozen("Skulls", TransactionalNames.CountdownDestroyUpgrade, TransactionalNames.CountdownDestroyCount);
 		commands.Run("click Powerups/Right/Skull Smasher(Clone)");
 		Assert.Equal(1, Count("Countdown"));
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NumberSkullsCollected));
@@ -423,7 +458,7 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void BarrierStandsForThreeTurns()
 	{
-		Frozen("Easy", TransactionalNames.ForcefieldUpgrade);
+		Frozen("Easy", TransactionalNames.ForcefieldUpgrade, TransactionalNames.ForcefieldCount);
 		Drop(2);
 		commands.Run("click Powerups/Left/Barrier(Clone)");
 		Assert.Contains("Barrier Field", commands.Look());
