@@ -484,6 +484,10 @@ public partial class Scene
 			send = item.AddComponent<SendMessageOnSelection>();
 			send.functionName = "Selected";
 			send.target = play.gameObject;
+			// Game Setup opens on the mode last set, which GameFlowController saves under "lastGameMode".
+			ScrollingSelectionItem saved = item.AddComponent<ScrollingSelectionItem>();
+			saved.savedStorageKey = "lastGameMode";
+			saved.savedStorageValue = setters[i].Replace("Set", "").Replace("Mode", "");
 			DisplayStat stat = Child<DisplayStat>(item, "Best");
 			stat.stat = best[i];
 			stat.titleLabel = Label(stat.gameObject, "Title");

@@ -4,8 +4,9 @@ using UnityEngine;
 /// A strip of selectable children (each with ScrollingPanelContents) that scrolls by moving this
 /// object. One child is selected at a time: it gets the "Selected" message (broadcast to its
 /// hierarchy), the one before it "Deselected", and the panel glides to centre it. Dragging moves
-/// the strip freely; letting go selects the closest child. Motion runs on real time, so the panel
-/// also works in the pause menus.
+/// the strip freely; letting go selects the closest child. When shown, the child whose
+/// ScrollingSelectionItem matches its saved value is selected, else the one selected before. Motion
+/// runs on real time, so the panel also works in the pause menus.
 /// </summary>
 public class ScrollingPanel : MonoBehaviour
 {
@@ -139,8 +140,16 @@ public class ScrollingPanel : MonoBehaviour
 		if (selectPending && Time.frameCount > enableFrame)
 		{
 			selectPending = false;
-			GameObject child = (selectedChild != null) ? selectedChild : FindClosestChild();
-			selectedChild = null;
+			GameObject child = SavedChild();
+			if (child == null)
+			{
+				child = (selectedChild != null) ? selectedChild : FindClosestChild();
+			}
+			// The child selected before gets its message again.
+			if (child == selectedChild)
+			{
+				selectedChild = null;
+			}
 			SelectChild(child, true);
 		}
 		
@@ -224,6 +233,21 @@ public class ScrollingPanel : MonoBehaviour
 			}
 		}
 		return closest;
+	}
+	
+	/// <summary>
+	/// The child whose ScrollingSelectionItem matches the value saved under its key, or null.
+	/// </summary>
+	private GameObject SavedChild()
+	{
+		foreach (ScrollingSelectionItem item in gameObject.GetComponentsInChildren<ScrollingSelectionItem>())
+		{
+			if (item.ShouldSelect())
+			{
+				return item.gameObject;
+			}
+		}
+		return null;
 	}
 	
 	/// <summary>

@@ -224,6 +224,19 @@ public class HostStoreTests : EngineTest
 	}
 
 	[Fact]
+	public void GameSetupOpensOnTheModeTryItNowSet()
+	{
+		Start();
+		FinishTutorial();
+		Run("click Main Menu/Play", "back");
+		Statistics.GetInstance().Record(StatNames.TotalGamesPlayed, 3);
+		commands.Settle();
+		Run("click Unlocked/Try It Now", "click Unlocked/OK", "click Main Menu/Play");
+		Assert.Equal("Timed", Text("Game Setup/Title"));
+		Assert.Equal(GameFlowController.GameModeType.Timed, scene.Flow.GameMode);
+	}
+
+	[Fact]
 	public void TheRewardOpensBehindTheCurtainsAndCollectingItMakesNewMissions()
 	{
 		Start();
