@@ -77,12 +77,25 @@ public class Commands
 		return !Application.QuitRequested;
 	}
 
-	/// <summary>A click on the active object at the path, which needs an enabled collider as NGUI's raycast does.</summary>
+	/// <summary>A click on the active object at the path, which needs an enabled collider as NGUI's raycast does,
+	/// that no popup covers.</summary>
 	public bool Click(string path)
 	{
 		GameObject target = GameObject.Find(path);
 		Collider collider = target != null ? target.GetComponent<Collider>() : null;
-		return Press(collider != null && collider.enabled ? collider : null, "Nothing to click at " + path);
+		return Press(collider != null && collider.enabled && Reached(collider) ? collider : null, "Nothing to click at " + path);
+	}
+
+	/// <summary>Whether a tap reaches the collider. In NGUI a popup's collider takes the tap before the screen
+	/// beneath it: while GameFlowController shows a popup, only the popup's own buttons take one, and the
+	/// freeze drop button that the freeze drop lesson's popup points at (TutorialFreezeDrop rides on it).</summary>
+	private bool Reached(Collider collider)
+	{
+		Transform popup = GameFlowController.GetInstance().PopupShowing ? scene.ScreenStack.Peek().transform : null;
+		for (Transform t = collider.transform; popup != null && t != null; t = t.parent)
+			if (t == popup)
+				return true;
+		return popup == null || collider.GetComponentInParent<TutorialFreezeDrop>() != null;
 	}
 
 	/// <summary>A tap on the board piece at a cell.</summary>
@@ -161,7 +174,7 @@ public class Commands
 			}
 			foreach (Collider collider in root.GetComponentsInChildren<Collider>())
 			{
-				if (collider.enabled && collider.GetComponent<MonoBehaviour>() != null && collider.GetComponent<BoardObject>() == null)
+				if (collider.enabled && collider.GetComponent<MonoBehaviour>() != null && collider.GetComponent<BoardObject>() == null && Reached(collider))
 					buttons.Add(PathOf(collider.transform));
 			}
 		}

@@ -114,6 +114,7 @@ public class HostCoreTests : EngineTest
 	{
 		Start();
 		FinishTutorial();
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.FreezeDropTutorialPlayed, true);
 		scene.Flow.SetEasyMode();
 		scene.Flow.StartGameMode();
 		commands.Settle();
@@ -206,6 +207,17 @@ public class HostCoreTests : EngineTest
 		commands.Run("back");
 		Assert.Contains("Application.Quit", Printed(() => commands.Run("click Confirmation Dialog/Accept")));
 		Assert.True(Application.QuitRequested);
+	}
+
+	[Fact]
+	public void APopupTakesTheClicksMeantForTheScreenBeneathIt()
+	{
+		Start();
+		FinishTutorial();
+		commands.Run("back");
+		Assert.DoesNotContain("Main Menu/Play", commands.Look());
+		Assert.False(commands.Click("Main Menu/Play"));
+		Assert.Equal("Confirmation Dialog", Top);
 	}
 
 	[Fact]
