@@ -522,11 +522,16 @@ public partial class Scene
 		ShowRank rank = Child<ShowRank>(GameSetupScreen, "Rank");
 		rank.rankText = Label(rank.gameObject, "Text");
 		rank.rankSlider = Child<UISlider>(rank.gameObject, "Bar");
+		// Each area shows its name from the text: its unlock's title (the island, open from the start, has no unlock; its key is its name).
+		Dictionary<string, string> areaNames = new Dictionary<string, string> { { "Island", "Island" }, { "Desert", "DesertUnlocked" },
+			{ "Arctic", "ArcticUnlocked" }, { "Swamp", "SwampUnlocked" }, { "Forest", "ForestUnlocked" }, { "Moon", "MoonAreaUnlocked" },
+			{ "Candy", "CandylandUnlocked" }, { "WukArea", "WukAreaUnlocked" } };
 		foreach (string area in new[] { "Island", "Desert", "Arctic", "Swamp", "Forest", "Moon", "Candy", "WukArea" })
 		{
 			UIButtonMessage set = Button<UIButtonMessage>(StateSelectScreen, area, area);
 			set.target = Levels.gameObject;
 			set.functionName = "Set" + area;
+			set.transform.Find("Label").gameObject.AddComponent<UILocalize>().key = areaNames[area];
 		}
 
 		// A development build can give itself power-ups, perks, freeze drops and coins.

@@ -10,6 +10,9 @@ using UnityEngine;
 /// </summary>
 public partial class Scene
 {
+	// The coins a like, a follow or a +1 pays, from the store's list or the coin store alike.
+	private const int FreeCoins = 500;
+
 	public FriendsList Friends;
 	private GameObject leaderboardRow;
 	private ProfilePictureCache pictures;
@@ -82,11 +85,11 @@ public partial class Scene
 		foreach (PayCoinsForSocialActionButton.ActionType action in new[] { PayCoinsForSocialActionButton.ActionType.FacebookLike, PayCoinsForSocialActionButton.ActionType.TwitterFollow })
 		{
 			bool like = action == PayCoinsForSocialActionButton.ActionType.FacebookLike;
-			PayCoinsForSocialActionButton pay = Offer(offers, like ? "Like Us" : "Follow Us", "100 free coins").AddComponent<PayCoinsForSocialActionButton>();
+			PayCoinsForSocialActionButton pay = Offer(offers, like ? "Like Us" : "Follow Us", FreeCoins + " free coins").AddComponent<PayCoinsForSocialActionButton>();
 			pay.action = action;
 			pay.stat = like ? TransactionalNames.FacebookCoinsUsed : TransactionalNames.TwitterCoinsUsed;
 			pay.gameObject.AddComponent<FilterByUpgrade>().stat = pay.stat;
-			pay.coinPayout = 100;
+			pay.coinPayout = FreeCoins;
 		}
 		Offer(offers, "Offers", "free coins for trying apps").AddComponent<TapjoyButton>();
 

@@ -409,7 +409,7 @@ public partial class Scene
 			CoinStoreItem item = Entry<CoinStoreItem>(coins, (string)pack[0], sku ? "CoinPack" : "Coins" + ((string)pack[0]).Replace(" ", ""), title, description);
 			item.itemType = sku ? CoinStoreItem.CoinStoreItemType.CoinPackItem : (CoinStoreItem.CoinStoreItemType)pack[1];
 			item.coinPackSku = sku ? (PurchaseManager.PurchaseSKU)pack[1] : PurchaseManager.PurchaseSKU.Invalid;
-			item.socialAmount = sku ? 0 : 500;
+			item.socialAmount = sku ? 0 : FreeCoins;
 			item.coverFlow = coins;
 			item.buyButton = buy;
 			item.buyTextLabel = buyText;

@@ -179,16 +179,17 @@ public class HostSocialTests : EngineTest
 	{
 		Start();
 		string list = StoreList();
+		Assert.Contains("Like Us: 500 free coins", commands.Look());
 		Assert.Contains("launchFacebook()", Printed(() => commands.Run("click " + list + "/Like Us")));
 		commands.Run("wait 2");
-		Assert.Contains("Thanks! You earned 100 coins.", commands.Look());
+		Assert.Contains("Thanks! You earned 500 coins.", commands.Look());
 		commands.Run("click Confirmation Dialog/Accept");
 		Assert.Null(GameObject.Find(list + "/Like Us"));
 		Assert.Contains("launchTwitter()", Printed(() => commands.Run("click " + list + "/Follow Us")));
 		commands.Run("wait 2");
 		commands.Run("click Confirmation Dialog/Accept");
 		Assert.Null(GameObject.Find(list + "/Follow Us"));
-		Assert.Equal(200, Has(TransactionalNames.CoinCount));
+		Assert.Equal(1000, Has(TransactionalNames.CoinCount));
 		Assert.Empty(Engine.Exceptions);
 	}
 

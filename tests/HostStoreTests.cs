@@ -108,6 +108,19 @@ public class HostStoreTests : EngineTest
 	}
 
 	[Fact]
+	public void TheCoinDoublerAndTheAreasAreCalledWhatTheTextCallsThem()
+	{
+		Start();
+		FinishTutorial();
+		Run("click Main Menu/Store", "click Store/Panel/Special Offers/Open", "click Special Offers/Panel/Coin Doubler");
+		Assert.Contains("Double the coins and XP from every game", commands.Look());
+		Run("back", "back", "click Main Menu/Play", "click Game Setup/Play");
+		string areas = commands.Look();
+		Assert.Contains("Candyland", areas);
+		Assert.Contains("Wuk's Place", areas);
+	}
+
+	[Fact]
 	public void BadgesCountWhatTheCoinsBuyAndSalesWearBannersWithTheOldPrice()
 	{
 		Start();
@@ -247,7 +260,7 @@ public class HostStoreTests : EngineTest
 		Run("click Main Menu/Missions", "click Missions/Reward");
 		Assert.Equal("Rewards", Top);
 		Assert.True(scene.Curtains.gameObject.activeSelf);
-		Assert.Contains("Tap to open your daily reward!", commands.Look());
+		Assert.Contains("Tap to open your reward for the missions!", commands.Look());
 		Run("click Rewards Scene/Present");
 		Assert.DoesNotContain("Tap to open", commands.Look());
 		Assert.True(Has(TN.CoinCount) + Has(TN.TokenCount) + Has(TN.FreezeDropCount) > before);

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's Localization: the current language's "key = value" strings. Setting
 // currentLanguage loads the file Languages/<language>.txt beside the program, saves the choice in
-// PlayerPrefs "Language" and sends OnLocalize(this) through every active root object.
+// PlayerPrefs "Language" and sends OnLocalize(this) through every active root object. And for
+// NGUI's UILocalize: the label on its object shows the string for its key.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -53,5 +54,22 @@ public class Localization : MonoBehaviour
     {
         string value;
         return strings.TryGetValue(key, out value) ? value : key;
+    }
+}
+
+// The label on this object shows the current language's string for key, each time it is shown and
+// when the language changes.
+public class UILocalize : MonoBehaviour
+{
+    public string key;
+
+    private void OnEnable()
+    {
+        OnLocalize(Localization.instance);
+    }
+
+    private void OnLocalize(Localization localization)
+    {
+        GetComponent<UILabel>().text = localization.Get(key);
     }
 }
