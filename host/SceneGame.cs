@@ -490,6 +490,10 @@ public partial class Scene
 			send = item.AddComponent<SendMessageOnSelection>();
 			send.functionName = "Selected";
 			send.target = play.gameObject;
+			// Game Setup opens on the mode last set, which GameFlowController saves under "lastGameMode".
+			ScrollingSelectionItem saved = item.AddComponent<ScrollingSelectionItem>();
+			saved.savedStorageKey = "lastGameMode";
+			saved.savedStorageValue = setters[i].Replace("Set", "").Replace("Mode", "");
 			DisplayStat stat = Child<DisplayStat>(item, "Best");
 			stat.stat = best[i];
 			stat.titleLabel = Label(stat.gameObject, "Title");
@@ -524,11 +528,16 @@ public partial class Scene
 		ShowRank rank = Child<ShowRank>(GameSetupScreen, "Rank");
 		rank.rankText = Label(rank.gameObject, "Text");
 		rank.rankSlider = Child<UISlider>(rank.gameObject, "Bar");
+		// Each area shows its name from the text: its unlock's title (the island, open from the start, has no unlock; its key is its name).
+		Dictionary<string, string> areaNames = new Dictionary<string, string> { { "Island", "Island" }, { "Desert", "DesertUnlocked" },
+			{ "Arctic", "ArcticUnlocked" }, { "Swamp", "SwampUnlocked" }, { "Forest", "ForestUnlocked" }, { "Moon", "MoonAreaUnlocked" },
+			{ "Candy", "CandylandUnlocked" }, { "WukArea", "WukAreaUnlocked" } };
 		foreach (string area in new[] { "Island", "Desert", "Arctic", "Swamp", "Forest", "Moon", "Candy", "WukArea" })
 		{
 			UIButtonMessage set = Button<UIButtonMessage>(StateSelectScreen, area, area);
 			set.target = Levels.gameObject;
 			set.functionName = "Set" + area;
+			set.transform.Find("Label").gameObject.AddComponent<UILocalize>().key = areaNames[area];
 		}
 
 		// A "New!" marker on each mode and area that unlocks, from its unlock until the item is
