@@ -27,6 +27,9 @@ public abstract class EngineTest : IDisposable
 
 	protected string Top { get { return scene.ScreenStack.Peek().name; } }
 
+	// The stand-in Facebook user's name, from the setting the device reads.
+	protected static readonly string PlayerName = Environment.GetEnvironmentVariable("GAME_FB_NAME") ?? "Local Player";
+
 	/// <summary>Builds the start's scene. A development build is set once the scene is awake, as
 	/// the singletons assert in one when a previous scene's instance is still held.</summary>
 	protected void Build(bool development = false)

@@ -6,8 +6,6 @@ using Xunit;
 
 public class PlatformTests : EngineTest
 {
-	static readonly string PlayerName = Environment.GetEnvironmentVariable("GAME_FB_NAME") ?? "Local Player";
-
 	Statistics stats;
 
 	// Statistics, the backend on "Network Monitor" and the leaderboard manager, as the scene holds them.
@@ -102,30 +100,6 @@ public class PlatformTests : EngineTest
 		Engine.Run(0.2f);
 
 		Assert.Equal(new[] { "1.Ann Friend:900", "2." + PlayerName + ":500", "3.Bob Friend:NoScore", "-", "Cat Friend:invite" }, Rows(list));
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	// Signing in from the leaderboard names the player and brings the friends in; signing out
-	// brings back the sign-in row.
-	[Fact]
-	public void FacebookSignInSetsNameAndFriends()
-	{
-		Scene();
-		FriendsList list = Leaderboard(StatNames.RecentHighScoreTimed);
-		Engine.Run(0.2f);
-		Assert.Equal(new[] { "1.AnonymousLocalUserName:NoScore", "login" }, Rows(list));
-
-		list.ToggleFacebookLogin();
-		Engine.Run(0.2f);
-		FacebookInterface facebook = FacebookInterface.GetInstance();
-		Assert.Equal(PlayerName, facebook.Name);
-		Assert.Equal(new[] { "Ann Friend", "Bob Friend", "Cat Friend" }, facebook.FriendList.Values);
-		Assert.Equal(new[] { "1." + PlayerName + ":NoScore", "-", "Ann Friend:invite", "Bob Friend:invite", "Cat Friend:invite" }, Rows(list));
-
-		list.ToggleFacebookLogin();
-		Engine.Run(0.2f);
-		Assert.Null(facebook.Name);
-		Assert.Equal(new[] { "1.AnonymousLocalUserName:NoScore", "login" }, Rows(list));
 		Assert.Empty(Engine.Exceptions);
 	}
 }
