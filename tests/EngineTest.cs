@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -47,6 +48,14 @@ public abstract class EngineTest : IDisposable
 		Engine.Reset();
 		Build(development);
 		commands.Settle();
+	}
+
+	/// <summary>The stand-in Facebook user's friends (IDs 100000000000002 on), listed in the save
+	/// folder where the device reads them.</summary>
+	protected void FacebookFriends(params string[] names)
+	{
+		Directory.CreateDirectory(saveFolder);
+		File.WriteAllText(Path.Combine(saveFolder, "facebook-friends.json"), "[" + string.Join(",", names.Select((name, i) => "{\"id\":\"" + (100000000000002 + i) + "\",\"name\":\"" + name + "\"}")) + "]");
 	}
 
 	protected static long Has(TransactionalNames stat) { return Statistics.GetInstance().GetTransactional(stat); }

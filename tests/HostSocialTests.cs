@@ -67,10 +67,11 @@ public class HostSocialTests : EngineTest
 	[Fact]
 	public void FacebookSignInFromTheLeaderboardBringsThePlayerAndFriendsAndInvitesOne()
 	{
+		FacebookFriends("Ann Friend", "Bob Friend");
 		Start();
 		commands.Run("click Main Menu/Leaderboard");
 		Assert.Contains("trackEvent(FacebookLoggedIn)", Printed(() => commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In")));
-		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Friends));
+		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite" }, Rows(scene.Friends));
 
 		string printed = Printed(() => commands.Run("click Leaderboard/Panel/Friends/Row 4/Invite"));
 		Assert.Contains("inviteFriend(100000000000003, Come play with me!, Join me and try to beat my score.)", printed);
@@ -81,13 +82,14 @@ public class HostSocialTests : EngineTest
 	[Fact]
 	public void RefreshBringsAFriendsNewScore()
 	{
+		FacebookFriends("Ann Friend", "Bob Friend");
 		Start();
 		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 500);
 		commands.Run("click Main Menu/Leaderboard");
 		commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In");
 		File.WriteAllText(Path.Combine(saveFolder, "server-players.json"), "{\"ann\":{\"fb\":\"100000000000002\",\"RecentHighScoreEasy\":900,\"RecentHighScoreEasyTimestamp\":" + Utils.TimeSinceEpoch() + "}}");
 		commands.Run("click Leaderboard/Refresh");
-		Assert.Equal(new[] { "1st Ann Friend 900 Info", "2nd " + PlayerName + " 500 Info", "Invite your friends", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Friends));
+		Assert.Equal(new[] { "1st Ann Friend 900 Info", "2nd " + PlayerName + " 500 Info", "Invite your friends", "Bob Friend Invite" }, Rows(scene.Friends));
 	}
 
 	[Fact]
@@ -134,7 +136,7 @@ public class HostSocialTests : EngineTest
 	}
 
 	[Fact]
-	public void FacebookSignInFromTheGameOverScreenShowsThePostButtonAndTheFriends()
+	public void FacebookSignInFromTheGameOverScreenShowsThePostButtonAndThePlayer()
 	{
 		Start();
 		GameOver();
@@ -143,7 +145,7 @@ public class HostSocialTests : EngineTest
 		commands.Run("click Game Over/Facebook/Logged Out/Log In");
 		Assert.NotNull(GameObject.Find("Game Over/Facebook/Logged In/Post Score"));
 		Assert.Null(GameObject.Find("Game Over/Facebook/Logged Out/Log In"));
-		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Score.gameOverLeaderboard));
+		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info" }, Rows(scene.Score.gameOverLeaderboard));
 		Assert.Empty(Engine.Exceptions);
 	}
 

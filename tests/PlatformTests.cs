@@ -93,6 +93,7 @@ public class PlatformTests : EngineTest
 		File.WriteAllText(Path.Combine(Application.persistentDataPath, "server-players.json"),
 			"{\"a\":{\"fb\":\"100000000000002\",\"RecentHighScore\":900,\"RecentHighScoreTimestamp\":" + now + "},"
 			+ "\"b\":{\"fb\":\"100000000000003\",\"RecentHighScore\":2000,\"RecentHighScoreTimestamp\":" + (LeaderboardManager.CurrentTermStart() - 60) + "}}");
+		FacebookFriends("Ann Friend", "Bob Friend", "Cat Friend");
 		Scene();
 		stats.Record(StatNames.RecentHighScore, 500);
 		FacebookInterface.GetInstance().Login();

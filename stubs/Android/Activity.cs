@@ -1,6 +1,7 @@
 // Stand-in for the Android device side: the game's Java activity (the player's currentActivity),
 // answering each Java method AndroidExternalInterface calls by name. Answers to the game go by
-// message to a named object, as UnitySendMessage does. Facebook is a local stand-in user; billing
+// message to a named object, as UnitySendMessage does. Facebook is a local stand-in user whose
+// friends are those listed in the save folder's facebook-friends.json (none without it); billing
 // answers unpaid unless a test marks the SKU paid; services only print what they would do.
 using System;
 using System.Collections.Generic;
@@ -79,7 +80,7 @@ namespace AndroidDevice
                     Answer("FacebookInterface", "OnFacebookUserData", Friend(FacebookUserId, Environment.GetEnvironmentVariable("GAME_FB_NAME") ?? "Local Player"));
                     return null;
                 case "requestUserFriends":
-                    Answer("FacebookInterface", "OnFacebookFriends", "[" + Friend("100000000000002", "Ann Friend") + "," + Friend("100000000000003", "Bob Friend") + "," + Friend("100000000000004", "Cat Friend") + "]");
+                    Answer("FacebookInterface", "OnFacebookFriends", File.Exists(SavedFile("facebook-friends.json")) ? File.ReadAllText(SavedFile("facebook-friends.json")) : "[]");
                     return null;
 
                 case "purchaseDataAvailable":
