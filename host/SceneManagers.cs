@@ -161,6 +161,8 @@ public partial class Scene
 		Powerups.normalPowerups = Powerups.timedPowerups = Powerups.skullPowerups = Powerups.fungusPowerups = new TransactionalNames[0];
 		Powerups.scaleOfButtons = Vector3.one;
 		Facebook = Root("FacebookInterface").AddComponent<FacebookInterface>();
+		Facebook.postLink = "http://game.example/";
+		Facebook.postImageURL = "http://game.example/icon.png";
 		Leaderboards = Root("LeaderboardManager").AddComponent<LeaderboardManager>();
 		Leaderboards.facebook = Facebook;
 		Leaderboards.backend = Backend;

@@ -225,6 +225,21 @@ public class HostGameTests : EngineTest
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.BeatQuickplayMode));
 	}
 
+	// The game over screen posts and tweets the score of the game just played, with the game's link
+	// and picture on the post.
+	[Fact]
+	public void GameOverPostsAndTweetsTheScore()
+	{
+		Open();
+		Rules<QuickPlayGameRules>(scene.Flow.quickplayModePrefab).levelUpTurns = 3;
+		Play("Quickplay");
+		Drop(3);
+		Ended();
+		commands.Run("click Game Over/Facebook/Logged Out/Log In");
+		Assert.Contains("postToWall(3,000, I just scored 3,000 points in quickplay mode!, http://game.example/, http://game.example/icon.png, Can you beat my score?)", Printed(() => commands.Run("click Game Over/Facebook/Logged In/Post Score")));
+		Assert.Contains("sendTweet(I just scored 3,000 points in quickplay mode!)", Printed(() => commands.Run("click Game Over/Tweet")));
+	}
+
 	[Fact]
 	public void FungusGrowsMushroomsAndItsFruitPopsTheBlobItLoads()
 	{

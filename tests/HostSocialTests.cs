@@ -29,10 +29,9 @@ public class HostSocialTests : EngineTest
 			row.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text))).ToArray();
 	}
 
-	// The game over screen as a Timed game leaves it: its last score and mode, and the mode's board.
+	// The game over screen as a Timed game leaves it: its last mode and the mode's board.
 	private void GameOver()
 	{
-		Statistics.GetInstance().Record(StatNames.LastGameScore, 4321);
 		Statistics.GetInstance().Record(StatNames.LastGameModePlayed, (long)GameFlowController.GameModeType.Timed);
 		scene.Score.gameOverLeaderboard.LeaderboardStat = StatNames.RecentHighScoreTimed;
 		scene.Flow.PushMenu(scene.GameOverScreen, null);
@@ -147,16 +146,6 @@ public class HostSocialTests : EngineTest
 		Assert.Null(GameObject.Find("Game Over/Facebook/Logged Out/Log In"));
 		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info" }, Rows(scene.Score.gameOverLeaderboard));
 		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void ScoreIsPostedToFacebookAndTweeted()
-	{
-		Start();
-		FacebookInterface.GetInstance().Login();
-		GameOver();
-		Assert.Contains("postToWall(4,321, I just scored 4,321 points in timed mode!, , , Can you beat my score?)", Printed(() => commands.Run("click Game Over/Facebook/Logged In/Post Score")));
-		Assert.Contains("sendTweet(I just scored 4,321 points in timed mode!)", Printed(() => commands.Run("click Game Over/Tweet")));
 	}
 
 	[Fact]
