@@ -244,7 +244,7 @@ public class BoardTests : EngineTest
 		Assert.Equal(4, puzzle.Level);
 		Assert.Equal(FailStateNames.MaxLevelReached, rules.FailStateCause);
 		string[] texts = puzzle.Score.centerParent.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Equal(new[] { "NextWave", "LastWave", "ReachedMaxLevelWin" }, texts);
+		Assert.Equal(new[] { "Next Wave!", "Last Wave!", "You Win!" }, texts);
 	}
 
 	[Fact]

@@ -48,6 +48,16 @@ public class HostCoreTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// Only English text ships: a device in another language keeps it.
+	[Fact]
+	public void FirstRunInAnotherLanguageShowsTheEnglishText()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_LOCALE", "de");
+		try { Start(); }
+		finally { System.Environment.SetEnvironmentVariable("GAME_LOCALE", null); }
+		Assert.Contains("Swipe left or right to turn the tower.", commands.Look());
+	}
+
 	[Fact]
 	public void LaterRunShowsTheMainMenuWithATipThatEscapeClosesWithoutAskingToQuit()
 	{

@@ -1,6 +1,7 @@
-// Stand-in for NGUI's Localization: the current language's "key = value" strings. Setting
-// currentLanguage loads the file Languages/<language>.txt beside the program, saves the choice in
-// PlayerPrefs "Language" and sends OnLocalize(this) through every active root object.
+// Stand-in for NGUI's Localization: the current language's "key = value" strings, English from the
+// start. Setting currentLanguage loads the file Languages/<language>.txt beside the program, saves
+// the choice in PlayerPrefs "Language" and sends OnLocalize(this) through every active root object;
+// with no file for the language, the language loaded stays, as NGUI keeps it with no asset.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -25,17 +26,22 @@ public class Localization : MonoBehaviour
         }
     }
 
+    private void Awake()
+    {
+        if (language == null)
+            currentLanguage = "en";
+    }
+
     public string currentLanguage
     {
         get { return language; }
         set
         {
-            if (value == language) return;
-            language = value;
             string path = Path.Combine(System.AppContext.BaseDirectory, "Languages", value + ".txt");
-            string text = File.Exists(path) ? File.ReadAllText(path) : null;
+            if (value == language || !File.Exists(path)) return;
+            language = value;
             strings.Clear();
-            foreach (string raw in (text ?? "").Split('\n'))
+            foreach (string raw in File.ReadAllText(path).Split('\n'))
             {
                 string line = raw.Trim();
                 int eq = line.IndexOf('=');
