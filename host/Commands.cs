@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class Commands
 {
-	public const string Help = "click PATH | tap ROW COL | swipe left|right|X1 Y1 X2 Y2 | back | wait SECONDS | look | example NAME | quit";
+	public const string Help = "click PATH | tap ROW COL | swipe left|right|X1 Y1 X2 Y2 | back | home | wait SECONDS | look | example NAME | quit";
 
 	// NGUI's colour codes in label text ([RRGGBB] ... [-]) are drawn as colour, not printed.
 	private static readonly System.Text.RegularExpressions.Regex ColourCodes = new System.Text.RegularExpressions.Regex(@"\[([0-9A-Fa-f]{6}|-)\]");
@@ -51,6 +51,12 @@ public class Commands
 				break;
 			case "back":
 				Input.PressKey(KeyCode.Escape);
+				Settle();
+				break;
+			case "home":
+				// The device's home button and the return to the app: no frames run while it is away.
+				Engine.SendToAll("OnApplicationPause", true);
+				Engine.SendToAll("OnApplicationPause", false);
 				Settle();
 				break;
 			case "wait":

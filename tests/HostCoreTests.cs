@@ -147,6 +147,23 @@ public class HostCoreTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// Leaving the app by the home button and coming back pauses the game, saves the stats and syncs
+	// them with the server, and polls the offer wall.
+	[Fact]
+	public void HomeButtonPausesTheGameSyncsTheStatsAndPollsTheOffers()
+	{
+		Start();
+		FinishTutorial();
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.FreezeDropTutorialPlayed, true);
+		scene.Flow.SetEasyMode();
+		scene.Flow.StartGameMode();
+		commands.Settle();
+		Statistics.GetInstance().Record(StatNames.HighCombo, 7);
+		Assert.Contains("tapjoyRefresh()", Printed(() => commands.Run("home")));
+		Assert.Equal("Pause", Top);
+		Assert.Contains("\"HighCombo\":7", System.IO.File.ReadAllText(System.IO.Path.Combine(saveFolder, "server-state.json")));
+	}
+
 	[Fact]
 	public void SoundAndMusicOffAreKeptAfterARestartAndAClickOnAnotherButtonAtOnceIsIgnored()
 	{
