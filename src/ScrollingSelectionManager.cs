@@ -4,9 +4,11 @@ using System.Collections.Generic;
 /// <summary>
 /// Scrolls its children (ScrollingSelectionItems that snap) by moving this object, and keeps one
 /// of them centred and selected: it gets "Selected" (broadcast to its hierarchy), the one before
-/// it "Deselected". When shown, the item matching the saved value is selected, else the default
-/// one, else the first. A tap selects the item, a drag selects the item nearest the centre on
-/// release, and the arrows step through them. Motion runs on real time.
+/// it "Deselected". When first shown, and when shown after the saved value has changed, the item
+/// matching the saved value is selected, else the default one, else the first; otherwise the item
+/// selected before is selected again (as when the screen comes back from a popup over it). A tap
+/// selects the item, a drag selects the item nearest the centre on release, and the arrows step
+/// through them. Motion runs on real time.
 /// </summary>
 public class ScrollingSelectionManager : MonoBehaviour
 {
@@ -17,6 +19,7 @@ public class ScrollingSelectionManager : MonoBehaviour
 	
 	private List<Transform> children = new List<Transform>();
 	private Transform selected;
+	private Transform savedChoice;
 	private Vector3 restPosition;
 	private Vector3 offset;
 	private Vector3 targetOffset;
@@ -165,6 +168,10 @@ public class ScrollingSelectionManager : MonoBehaviour
 				if (item.isDefault)
 					choice = children[i];
 			}
+			if (choice == savedChoice && selected != null)
+				choice = selected;
+			else
+				savedChoice = choice;
 			selected = null;
 			Select(choice, true);
 		}

@@ -54,13 +54,18 @@ public class HostSocialTests : EngineTest
 	}
 
 	[Fact]
-	public void LastModePlayedIsTheBoardShown()
+	public void LastModePlayedIsTheBoardShownAndATabPickedStaysAfterInfo()
 	{
 		Start();
 		scene.Flow.SetTimedMode();
 		Statistics.GetInstance().Record(StatNames.RecentHighScoreTimed, 77);
+		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 300);
 		commands.Run("click Main Menu/Leaderboard");
 		Assert.Equal("1st You 77 Info", Rows(scene.Friends)[0]);
+		commands.Run("click Leaderboard/Modes/Easy");
+		commands.Run("click Leaderboard/Panel/Friends/Row 1/Info");
+		commands.Run("back");
+		Assert.Equal(new[] { "1st You 300 Info", "Log in with Facebook" }, Rows(scene.Friends));
 	}
 
 	[Fact]
