@@ -111,18 +111,32 @@ public class HostSocialTests : EngineTest
 		Assert.Equal(120, scene.Friends.transform.GetChild(0).localPosition.y);
 	}
 
+	// The player's own rank and past weeks come from the stats; a friend's score from an earlier
+	// week is none this week, on the row and on the graph.
 	[Fact]
 	public void InfoShowsThePlayersWeeksAsABarGraph()
 	{
+		FacebookFriends("Ann Friend");
 		Start();
 		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 300);
+		Statistics.GetInstance().RecordByString("HistoryHighScoreEasy1", 150);
+		Statistics.GetInstance().Record(StatNames.GameRank, 2);
+		File.WriteAllText(Path.Combine(saveFolder, "server-players.json"), "{\"ann\":{\"fb\":\"100000000000002\",\"GameRank\":7,\"RecentHighScoreEasy\":900,\"RecentHighScoreEasyTimestamp\":"
+			+ (LeaderboardManager.CurrentTermStart() - 60) + ",\"HistoryHighScoreEasy1\":600}}");
 		commands.Run("click Main Menu/Leaderboard");
+		commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In");
+		Assert.Equal("2nd Ann Friend No score this week Info", Rows(scene.Friends)[1]);
+		commands.Run("click Leaderboard/Panel/Friends/Row 2/Info");
+		BarGraph graph = scene.LeaderboardInfoPopup.GetComponentInChildren<BarGraph>();
+		Assert.Equal(new[] { "0", "600", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
+		Assert.Equal("Rank 7", graph.rankLabel.text);
+		commands.Run("back");
 		commands.Run("click Leaderboard/Panel/Friends/Row 1/Info");
 		Assert.Equal("Leaderboard Info", Top);
-		BarGraph graph = scene.LeaderboardInfoPopup.GetComponentInChildren<BarGraph>();
-		Assert.Equal(new[] { "300", "0", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
-		Assert.Equal(new[] { 100.0f, 0, 0, 0, 0 }, graph.bars.Select(b => b.localScale.y));
-		Assert.Equal("You", graph.nameLabel.text);
+		Assert.Equal(new[] { "300", "150", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
+		Assert.Equal(new[] { 100.0f, 50.0f, 0, 0, 0 }, graph.bars.Select(b => b.localScale.y));
+		Assert.Equal(PlayerName, graph.nameLabel.text);
+		Assert.Equal("Rank 2", graph.rankLabel.text);
 		commands.Run("back");
 		Assert.Equal("Leaderboard", Top);
 	}
