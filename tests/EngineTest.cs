@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -27,6 +28,9 @@ public abstract class EngineTest : IDisposable
 
 	protected string Top { get { return scene.ScreenStack.Peek().name; } }
 
+	// The stand-in Facebook user's name, from the setting the device reads.
+	protected static readonly string PlayerName = Environment.GetEnvironmentVariable("GAME_FB_NAME") ?? "Local Player";
+
 	/// <summary>Builds the start's scene. A development build is set once the scene is awake, as
 	/// the singletons assert in one when a previous scene's instance is still held.</summary>
 	protected void Build(bool development = false)
@@ -44,6 +48,14 @@ public abstract class EngineTest : IDisposable
 		Engine.Reset();
 		Build(development);
 		commands.Settle();
+	}
+
+	/// <summary>The stand-in Facebook user's friends (IDs 100000000000002 on), listed in the save
+	/// folder where the device reads them.</summary>
+	protected void FacebookFriends(params string[] names)
+	{
+		Directory.CreateDirectory(saveFolder);
+		File.WriteAllText(Path.Combine(saveFolder, "facebook-friends.json"), "[" + string.Join(",", names.Select((name, i) => "{\"id\":\"" + (100000000000002 + i) + "\",\"name\":\"" + name + "\"}")) + "]");
 	}
 
 	protected static long Has(TransactionalNames stat) { return Statistics.GetInstance().GetTransactional(stat); }

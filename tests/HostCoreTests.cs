@@ -49,6 +49,16 @@ public class HostCoreTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// Only English text ships: a device in another language keeps it.
+	[Fact]
+	public void FirstRunInAnotherLanguageShowsTheEnglishText()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_LOCALE", "de");
+		try { Start(); }
+		finally { System.Environment.SetEnvironmentVariable("GAME_LOCALE", null); }
+		Assert.Contains("Swipe left or right to turn the tower.", commands.Look());
+	}
+
 	[Fact]
 	public void LaterRunShowsTheMainMenuWithATipThatEscapeClosesWithoutAskingToQuit()
 	{
@@ -137,6 +147,23 @@ public class HostCoreTests : EngineTest
 		Assert.Equal(1.0f, Time.timeScale);
 		Assert.False(scene.PauseScreen.activeSelf);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	// Leaving the app by the home button and coming back pauses the game, saves the stats and syncs
+	// them with the server, and polls the offer wall.
+	[Fact]
+	public void HomeButtonPausesTheGameSyncsTheStatsAndPollsTheOffers()
+	{
+		Start();
+		FinishTutorial();
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.FreezeDropTutorialPlayed, true);
+		scene.Flow.SetEasyMode();
+		scene.Flow.StartGameMode();
+		commands.Settle();
+		Statistics.GetInstance().Record(StatNames.HighCombo, 7);
+		Assert.Contains("tapjoyRefresh()", Printed(() => commands.Run("home")));
+		Assert.Equal("Pause", Top);
+		Assert.Contains("\"HighCombo\":7", System.IO.File.ReadAllText(System.IO.Path.Combine(saveFolder, "server-state.json")));
 	}
 
 	[Fact]

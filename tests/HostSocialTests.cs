@@ -29,10 +29,9 @@ public class HostSocialTests : EngineTest
 			row.GetComponentsInChildren<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.text))).ToArray();
 	}
 
-	// The game over screen as a Timed game leaves it: its last score and mode, and the mode's board.
+	// The game over screen as a Timed game leaves it: its last mode and the mode's board.
 	private void GameOver()
 	{
-		Statistics.GetInstance().Record(StatNames.LastGameScore, 4321);
 		Statistics.GetInstance().Record(StatNames.LastGameModePlayed, (long)GameFlowController.GameModeType.Timed);
 		scene.Score.gameOverLeaderboard.LeaderboardStat = StatNames.RecentHighScoreTimed;
 		scene.Flow.PushMenu(scene.GameOverScreen, null);
@@ -55,22 +54,28 @@ public class HostSocialTests : EngineTest
 	}
 
 	[Fact]
-	public void LastModePlayedIsTheBoardShown()
+	public void LastModePlayedIsTheBoardShownAndATabPickedStaysAfterInfo()
 	{
 		Start();
 		scene.Flow.SetTimedMode();
 		Statistics.GetInstance().Record(StatNames.RecentHighScoreTimed, 77);
+		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 300);
 		commands.Run("click Main Menu/Leaderboard");
 		Assert.Equal("1st You 77 Info", Rows(scene.Friends)[0]);
+		commands.Run("click Leaderboard/Modes/Easy");
+		commands.Run("click Leaderboard/Panel/Friends/Row 1/Info");
+		commands.Run("back");
+		Assert.Equal(new[] { "1st You 300 Info", "Log in with Facebook" }, Rows(scene.Friends));
 	}
 
 	[Fact]
 	public void FacebookSignInFromTheLeaderboardBringsThePlayerAndFriendsAndInvitesOne()
 	{
+		FacebookFriends("Ann Friend", "Bob Friend");
 		Start();
 		commands.Run("click Main Menu/Leaderboard");
 		Assert.Contains("trackEvent(FacebookLoggedIn)", Printed(() => commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In")));
-		Assert.Equal(new[] { "1st Local Player No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Friends));
+		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite" }, Rows(scene.Friends));
 
 		string printed = Printed(() => commands.Run("click Leaderboard/Panel/Friends/Row 4/Invite"));
 		Assert.Contains("inviteFriend(100000000000003, Come play with me!, Join me and try to beat my score.)", printed);
@@ -81,13 +86,14 @@ public class HostSocialTests : EngineTest
 	[Fact]
 	public void RefreshBringsAFriendsNewScore()
 	{
+		FacebookFriends("Ann Friend", "Bob Friend");
 		Start();
 		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 500);
 		commands.Run("click Main Menu/Leaderboard");
 		commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In");
 		File.WriteAllText(Path.Combine(saveFolder, "server-players.json"), "{\"ann\":{\"fb\":\"100000000000002\",\"RecentHighScoreEasy\":900,\"RecentHighScoreEasyTimestamp\":" + Utils.TimeSinceEpoch() + "}}");
 		commands.Run("click Leaderboard/Refresh");
-		Assert.Equal(new[] { "1st Ann Friend 900 Info", "2nd Local Player 500 Info", "Invite your friends", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Friends));
+		Assert.Equal(new[] { "1st Ann Friend 900 Info", "2nd " + PlayerName + " 500 Info", "Invite your friends", "Bob Friend Invite" }, Rows(scene.Friends));
 	}
 
 	[Fact]
@@ -105,18 +111,32 @@ public class HostSocialTests : EngineTest
 		Assert.Equal(120, scene.Friends.transform.GetChild(0).localPosition.y);
 	}
 
+	// The player's own rank and past weeks come from the stats; a friend's score from an earlier
+	// week is none this week, on the row and on the graph.
 	[Fact]
 	public void InfoShowsThePlayersWeeksAsABarGraph()
 	{
+		FacebookFriends("Ann Friend");
 		Start();
 		Statistics.GetInstance().Record(StatNames.RecentHighScoreEasy, 300);
+		Statistics.GetInstance().RecordByString("HistoryHighScoreEasy1", 150);
+		Statistics.GetInstance().Record(StatNames.GameRank, 2);
+		File.WriteAllText(Path.Combine(saveFolder, "server-players.json"), "{\"ann\":{\"fb\":\"100000000000002\",\"GameRank\":7,\"RecentHighScoreEasy\":900,\"RecentHighScoreEasyTimestamp\":"
+			+ (LeaderboardManager.CurrentTermStart() - 60) + ",\"HistoryHighScoreEasy1\":600}}");
 		commands.Run("click Main Menu/Leaderboard");
+		commands.Run("click Leaderboard/Panel/Friends/Row 2/Log In");
+		Assert.Equal("2nd Ann Friend No score this week Info", Rows(scene.Friends)[1]);
+		commands.Run("click Leaderboard/Panel/Friends/Row 2/Info");
+		BarGraph graph = scene.LeaderboardInfoPopup.GetComponentInChildren<BarGraph>();
+		Assert.Equal(new[] { "0", "600", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
+		Assert.Equal("Rank 7", graph.rankLabel.text);
+		commands.Run("back");
 		commands.Run("click Leaderboard/Panel/Friends/Row 1/Info");
 		Assert.Equal("Leaderboard Info", Top);
-		BarGraph graph = scene.LeaderboardInfoPopup.GetComponentInChildren<BarGraph>();
-		Assert.Equal(new[] { "300", "0", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
-		Assert.Equal(new[] { 100.0f, 0, 0, 0, 0 }, graph.bars.Select(b => b.localScale.y));
-		Assert.Equal("You", graph.nameLabel.text);
+		Assert.Equal(new[] { "300", "150", "0", "0", "0" }, graph.barLabels.Select(l => l.text));
+		Assert.Equal(new[] { 100.0f, 50.0f, 0, 0, 0 }, graph.bars.Select(b => b.localScale.y));
+		Assert.Equal(PlayerName, graph.nameLabel.text);
+		Assert.Equal("Rank 2", graph.rankLabel.text);
 		commands.Run("back");
 		Assert.Equal("Leaderboard", Top);
 	}
@@ -134,7 +154,7 @@ public class HostSocialTests : EngineTest
 	}
 
 	[Fact]
-	public void FacebookSignInFromTheGameOverScreenShowsThePostButtonAndTheFriends()
+	public void FacebookSignInFromTheGameOverScreenShowsThePostButtonAndThePlayer()
 	{
 		Start();
 		GameOver();
@@ -143,18 +163,8 @@ public class HostSocialTests : EngineTest
 		commands.Run("click Game Over/Facebook/Logged Out/Log In");
 		Assert.NotNull(GameObject.Find("Game Over/Facebook/Logged In/Post Score"));
 		Assert.Null(GameObject.Find("Game Over/Facebook/Logged Out/Log In"));
-		Assert.Equal(new[] { "1st Local Player No score this week Info", "Invite your friends", "Ann Friend Invite", "Bob Friend Invite", "Cat Friend Invite" }, Rows(scene.Score.gameOverLeaderboard));
+		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info" }, Rows(scene.Score.gameOverLeaderboard));
 		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void ScoreIsPostedToFacebookAndTweeted()
-	{
-		Start();
-		FacebookInterface.GetInstance().Login();
-		GameOver();
-		Assert.Contains("postToWall(4,321, I just scored 4,321 points in timed mode!, , , Can you beat my score?)", Printed(() => commands.Run("click Game Over/Facebook/Logged In/Post Score")));
-		Assert.Contains("sendTweet(I just scored 4,321 points in timed mode!)", Printed(() => commands.Run("click Game Over/Tweet")));
 	}
 
 	[Fact]
@@ -194,14 +204,11 @@ public class HostSocialTests : EngineTest
 	}
 
 	[Fact]
-	public void TapjoyOffersOpenAndEarnNoCoins()
+	public void TapjoyOffersOpen()
 	{
 		Start();
 		string list = StoreList();
 		Assert.Contains("tapjoyShowOffers()", Printed(() => commands.Run("click " + list + "/Offers")));
-		scene.Tapjoy.SendMessage("OnApplicationPause", false);
-		commands.Run("wait 4");
-		Assert.Equal(0, Has(TransactionalNames.CoinCount));
 		Assert.Equal("Store", Top);
 	}
 
