@@ -239,17 +239,23 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void TutorialGameIsWonAfterEightFruitAndEndsOnTheMainMenu()
 	{
+		UnityEngine.Random.seed = seed;
 		Build();
 		commands.Settle();
 		for (int i = 0; i < 4; i++)
 			commands.Run("click Tutorial/Next");
 		Assert.True(scene.Game.GameInProgress);
 		Drop(8);
+		Until(() => commands.Look().Contains("Tutorial passed!"), 10.0f);
 		Until(() => commands.Look().Contains("Well Done!"), 10.0f);
 		commands.Run("click Tutorial/Next");
 		commands.Run("click Tutorial/Next");
 		Assert.Equal("Main Menu", Top);
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.TutorialGamesPlayed));
+		// The win's text does not come back in the next game.
+		commands.Run("click Main Menu/Play");
+		Play("Easy");
+		Assert.DoesNotContain("You Win!", commands.Look());
 	}
 
 	[Fact]
