@@ -119,9 +119,7 @@ public partial class Scene
 		BuildLevelSelect();
 		Background = Root("Background");
 		Child<UISprite>(Background, "Tiles");
-		MalPortrait = Root("Mal");
 		MalWear = Root("MalWearManager").AddComponent<MalWearManager>();
-		MalWear.malUI = MalFace(MalPortrait);
 		MalWear.wearPrefabs = new GameObject[Enum.GetNames(typeof(MalWearManager.MalWearNames)).Length];
 		for (int i = 0; i < MalWear.wearPrefabs.Length; i++)
 		{
@@ -179,7 +177,6 @@ public partial class Scene
 		Flow.levelSelectController = Levels;
 		Flow.titleMusic = Clip("Title");
 		Flow.backgroundUI = Background;
-		Flow.malUI = MalPortrait;
 
 		// Always active: it holds the dialog, which is a popup screen.
 		Confirmation = Root("ConfirmationDialog").AddComponent<ConfirmationDialog>();
@@ -283,6 +280,10 @@ public partial class Scene
 		Flow.mainMenuUI = MainMenu = ScreenRoot("Main Menu", Analytics.Event.ShowMainMenu);
 		MainMenu.AddComponent<QuitGame>().mainMenuRoot = MainMenu;
 		Flow.gameOverUI = GameOverScreen = ScreenRoot("Game Over", Analytics.Event.ShowGameOver);
+		// Mal beside the results (EndGame shows him there); the main menu and the tutorial hold
+		// their own, so one Mal shows on each screen.
+		Flow.malUI = MalPortrait = Child(GameOverScreen, "Mal");
+		MalWear.malUI = MalFace(MalPortrait);
 		Flow.tutorialUI = TutorialScreen = ScreenRoot("Tutorial");
 		Flow.storeUI = StoreScreen = ScreenRoot("Store", Analytics.Event.ShowStoreOverall);
 		Flow.coinsUI = CoinsScreen = ScreenRoot("Coin Store", Analytics.Event.ShowCoinStore);

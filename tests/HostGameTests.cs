@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -252,7 +253,8 @@ public class HostGameTests : EngineTest
 		commands.Run("click Tutorial/Next");
 		Assert.Equal("Main Menu", Top);
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.TutorialGamesPlayed));
-		// The win's text does not come back in the next game.
+		// One Mal on the menu, and the win's text does not come back in the next game.
+		Assert.Single(Regex.Matches(commands.Look(), "Mal wears"));
 		commands.Run("click Main Menu/Play");
 		Play("Easy");
 		Assert.DoesNotContain("You Win!", commands.Look());
