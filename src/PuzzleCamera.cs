@@ -32,6 +32,9 @@ public class PuzzleCamera : MonoBehaviour
 	{
 		angle = targetAngle = LaneAngle(0);
 		PlaceCamera();
+		// A drop sent down after the last piece landed (a swipe as a game ends) does not carry
+		// into the next game.
+		puzzle.RegisterNewGameCallback(delegate { CurrentDropMode = DropMode.Normal; });
 	}
 
 	/// <summary>

@@ -227,6 +227,23 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void ASwipeAsTheResultsComeUpDoesNotDropTheNextGamesFirstFruit()
+	{
+		Open();
+		Rules<QuickPlayGameRules>(scene.Flow.quickplayModePrefab).levelUpTurns = 1;
+		Puzzle puzzle = Play("Quickplay");
+		Drop();
+		// The last fruit has ended the game; the results are on their way.
+		commands.Run("swipe 480 400 480 200");
+		Ended();
+		commands.Run("click Game Over/Replay");
+		int pieces = puzzle.ObjectCount();
+		Engine.Run(5.0f);
+		Assert.Equal(pieces, puzzle.ObjectCount());
+		Assert.Contains("Fruit Left: 1", commands.Look());
+	}
+
+	[Fact]
 	public void FungusGrowsMushroomsAndItsFruitPopsTheBlobItLoads()
 	{
 		Open();
