@@ -541,8 +541,8 @@ public partial class Scene
 	private void BuildMissionScreens()
 	{
 		// The missions: three rows with their progress, a skip for coins while open, and the
-		// reward once all three are done. After a game that completed one, the buttons wait for a
-		// tap.
+		// reward once all three are done. After a game that completed one, Back waits for a tap;
+		// it leads on to the game's results, whose tally pays a rank-up.
 		MissionRequirementsScreen list = MissionsScreen.AddComponent<MissionRequirementsScreen>();
 		MissionsScreen.AddComponent<SetNotificationLevel>();
 		GameObject skipPopup = ScreenRoot("Skip Mission");
@@ -565,8 +565,7 @@ public partial class Scene
 			skipRow.missionReqScreen = list;
 			list.rows[i].skipButton = skipRow.gameObject;
 		}
-		list.topButtons = Child(MissionsScreen, "Top");
-		Button<GoToMainMenu>(list.topButtons, "Main Menu", "Main Menu").parentMenu = MissionsScreen;
+		list.topButtons = MissionsScreen.transform.Find("Back").gameObject;
 		list.tapToContinue = Button<ShowMissionReqTopButtons>(MissionsScreen, "Continue", "Tap to continue").gameObject;
 		list.tapToContinue.GetComponent<ShowMissionReqTopButtons>().missionReq = list;
 		list.rewardsButton = Button<GoToRewards>(MissionsScreen, "Reward", "Open your reward!").gameObject;

@@ -379,6 +379,26 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void AfterAGameTheMissionsLeadOnlyBackToTheResultsWhoseTallyPaysTheRankUp()
+	{
+		Frozen("Easy", TransactionalNames.NukeUpgrade, TransactionalNames.NukeCount, TransactionalNames.MalwearHeadphones);
+		Drop(2);
+		commands.Run("click Powerups/Left/Nuke(Clone)");
+		Drop(40);
+		Until(() => Top == "Missions" && scene.Flow.NotificationsAllowed != GameFlowController.NotificationLevel.None, 10.0f);
+		commands.Run("click Missions/Continue");
+		long owned = Has(TransactionalNames.CoinCount) + Has(TransactionalNames.TokenCount);
+		// The results lie beneath: no button skips them.
+		Assert.DoesNotContain("Main Menu", commands.Look());
+		commands.Run("click Missions/Back");
+		Until(() => Top == "Rank Up", 5.0f);
+		commands.Run("click Rank Up/Collect");
+		Assert.Equal(1, scene.Ranks.Rank);
+		Assert.True(Has(TransactionalNames.CoinCount) + Has(TransactionalNames.TokenCount) > owned);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void BarrierStandsForThreeTurns()
 	{
 		Frozen("Easy", TransactionalNames.ForcefieldUpgrade);
