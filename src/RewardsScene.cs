@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The rewards scene behind the curtains: each time it is shown it picks one of the daily rewards
-/// at random and sets up the present with it.
+/// at random, sets up the present with it and pays it. The set of missions it rewards is replaced
+/// as it pays, so leaving before Collect (closing the app) leaves no set to pay again.
 /// </summary>
 public class RewardsScene : MonoBehaviour
 {
@@ -30,5 +31,6 @@ public class RewardsScene : MonoBehaviour
 	void OnEnable()
 	{
 		dailyReward.SetUp( dailyRewards[ Random.Range( 0, dailyRewards.Length ) ] );
+		MissionManager.GetInstance().CreateNewMissions();
 	}
 }

@@ -247,6 +247,20 @@ public class HostStoreTests : EngineTest
 	}
 
 	[Fact]
+	public void ASetOfMissionsPaysOneRewardThoughTheAppClosesBeforeCollect()
+	{
+		Start();
+		FinishTutorial();
+		for (int i = 0; i < 3; i++)
+			scene.Missions.SetMissionComplete(i);
+		Run("click Main Menu/Missions", "click Missions/Reward", "click Rewards Scene/Present");
+		long paid = Has(TN.CoinCount) + Has(TN.TokenCount) + Has(TN.FreezeDropCount);
+		Restart();
+		Run("click Tip/Close", "click Main Menu/Missions", "click Missions/Reward", "click Rewards Scene/Present");
+		Assert.Equal(paid, Has(TN.CoinCount) + Has(TN.TokenCount) + Has(TN.FreezeDropCount));
+	}
+
+	[Fact]
 	public void WearIsBoughtAndChangeGoesThroughTheOwnedPiecesThenOff()
 	{
 		Start(2000);
