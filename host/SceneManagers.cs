@@ -34,7 +34,7 @@ public partial class Scene
 
 	// The screens (inactive roots); each part adds its content to them.
 	public GameObject MainMenu, GameOverScreen, TutorialScreen, StoreScreen, CoinsScreen, PowerupsScreen, PerksScreen,
-		SpecialOffersScreen, MalwearScreen, ModeSelectScreen, StateSelectScreen, GameSetupScreen, MissionsScreen,
+		SpecialOffersScreen, MalwearScreen, StateSelectScreen, GameSetupScreen, MissionsScreen,
 		OptionsScreen, MoreStuffScreen, RewardsScreen, RewardsWorld, LeaderboardInfoPopup, PauseScreen, TipPopup, ConfirmationPopup;
 	public GameObject Background, MalPortrait;
 	public CurtainsController Curtains;
@@ -146,7 +146,7 @@ public partial class Scene
 		// From RankManager's worked examples: 100 xp for the first rank, 10 points an xp.
 		Ranks.startingXpToRankUp = 100;
 		Ranks.scoreToXpConversion = 10;
-		Ranks.rankPayouts = Ranks.randomPayouts = new RankPayout[0];
+		Ranks.randomPayouts = new RankPayout[0];
 		Ranks.backend = Backend;
 		Rewards = Root("RewardManager").AddComponent<RewardManager>();
 		Rewards.unlockRewards = new RandomUnlockRewards[0];
@@ -291,7 +291,6 @@ public partial class Scene
 		Flow.perksStoreUI = PerksScreen = ScreenRoot("Perks Store", Analytics.Event.ShowPerksStore);
 		Flow.specialOffersStoreUI = SpecialOffersScreen = ScreenRoot("Special Offers", Analytics.Event.ShowSpecialOffers);
 		Flow.malwearStoreUI = MalwearScreen = ScreenRoot("Malwear Store", Analytics.Event.ShowMalwearStore);
-		Flow.modeSelectUI = ModeSelectScreen = ScreenRoot("Mode Select", Analytics.Event.ShowModeSelect);
 		Flow.stateSelectUI = StateSelectScreen = ScreenRoot("Area Select");
 		Flow.gameSetupUI = GameSetupScreen = ScreenRoot("Game Setup", Analytics.Event.ShowGameSetup);
 		Flow.missionsUI = MissionsScreen = ScreenRoot("Missions");

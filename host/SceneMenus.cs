@@ -87,7 +87,7 @@ public partial class Scene
 		done.parentMenu = GameOverScreen;
 		done.acceptBackButton = done.showInterstitial = true;
 		foreach (GameObject screen in new[] { GameSetupScreen, StoreScreen, CoinsScreen, PowerupsScreen, PerksScreen, SpecialOffersScreen,
-			MalwearScreen, ModeSelectScreen, StateSelectScreen, MissionsScreen, OptionsScreen, MoreStuffScreen, CreditsScreen,
+			MalwearScreen, StateSelectScreen, MissionsScreen, OptionsScreen, MoreStuffScreen, CreditsScreen,
 			StatsScreen, LeaderboardScreen, LeaderboardInfoPopup })
 			Button<GoToPreviousMenu>(screen, "Back", "Back").parentMenu = screen;
 	}

@@ -244,8 +244,6 @@ public partial class Scene
 		// headphones every player owns after the first run, or the power-up's level.
 		Ranks.randomPayouts = new[] { Payout(0, TN.CoinCount, 500, TN.MalwearHeadphones), Payout(0, TN.CoinCount, 1000, TN.MalwearHeadphones),
 			Payout(0, TN.TokenCount, 2, TN.MalwearHeadphones), Payout(0, TN.BombCount, 3, TN.BombUpgrade), Payout(0, TN.ClockMagnetCount, 3, TN.ClockMagnetUpgrade) };
-		Ranks.rankCapForSpecificRewards = 10;
-		Ranks.rankPayouts = new[] { Payout(5, TN.CoinCount, 2500, TN.MalwearHeadphones), Payout(10, TN.CoinCount, 5000, TN.MalwearHeadphones) };
 		Rewards.unlockRewards = new[]
 		{
 			new RandomUnlockRewards { transactionalStat = TN.CoinCount, rewardName = "RewardCoins", lowAmount = 250, highAmount = 1000, isCoinReward = true },
