@@ -34,7 +34,7 @@ public partial class Scene
 
 	// The screens (inactive roots); each part adds its content to them.
 	public GameObject MainMenu, GameOverScreen, TutorialScreen, StoreScreen, CoinsScreen, PowerupsScreen, PerksScreen,
-		SpecialOffersScreen, MalwearScreen, ModeSelectScreen, StateSelectScreen, GameSetupScreen, MissionsScreen,
+		SpecialOffersScreen, MalwearScreen, StateSelectScreen, GameSetupScreen, MissionsScreen,
 		OptionsScreen, MoreStuffScreen, RewardsScreen, RewardsWorld, LeaderboardInfoPopup, PauseScreen, TipPopup, ConfirmationPopup;
 	public GameObject Background, MalPortrait;
 	public CurtainsController Curtains;
@@ -119,9 +119,7 @@ public partial class Scene
 		BuildLevelSelect();
 		Background = Root("Background");
 		Child<UISprite>(Background, "Tiles");
-		MalPortrait = Root("Mal");
 		MalWear = Root("MalWearManager").AddComponent<MalWearManager>();
-		MalWear.malUI = MalFace(MalPortrait);
 		MalWear.wearPrefabs = new GameObject[Enum.GetNames(typeof(MalWearManager.MalWearNames)).Length];
 		for (int i = 0; i < MalWear.wearPrefabs.Length; i++)
 		{
@@ -148,7 +146,7 @@ public partial class Scene
 		// From RankManager's worked examples: 100 xp for the first rank, 10 points an xp.
 		Ranks.startingXpToRankUp = 100;
 		Ranks.scoreToXpConversion = 10;
-		Ranks.rankPayouts = Ranks.randomPayouts = new RankPayout[0];
+		Ranks.randomPayouts = new RankPayout[0];
 		Ranks.backend = Backend;
 		Rewards = Root("RewardManager").AddComponent<RewardManager>();
 		Rewards.unlockRewards = new RandomUnlockRewards[0];
@@ -181,7 +179,6 @@ public partial class Scene
 		Flow.levelSelectController = Levels;
 		Flow.titleMusic = Clip("Title");
 		Flow.backgroundUI = Background;
-		Flow.malUI = MalPortrait;
 
 		// Always active: it holds the dialog, which is a popup screen.
 		Confirmation = Root("ConfirmationDialog").AddComponent<ConfirmationDialog>();
@@ -288,6 +285,10 @@ public partial class Scene
 		Flow.mainMenuUI = MainMenu = ScreenRoot("Main Menu", Analytics.Event.ShowMainMenu);
 		MainMenu.AddComponent<QuitGame>().mainMenuRoot = MainMenu;
 		Flow.gameOverUI = GameOverScreen = ScreenRoot("Game Over", Analytics.Event.ShowGameOver);
+		// Mal beside the results (EndGame shows him there); the main menu and the tutorial hold
+		// their own, so one Mal shows on each screen.
+		Flow.malUI = MalPortrait = Child(GameOverScreen, "Mal");
+		MalWear.malUI = MalFace(MalPortrait);
 		Flow.tutorialUI = TutorialScreen = ScreenRoot("Tutorial");
 		Flow.storeUI = StoreScreen = ScreenRoot("Store", Analytics.Event.ShowStoreOverall);
 		Flow.coinsUI = CoinsScreen = ScreenRoot("Coin Store", Analytics.Event.ShowCoinStore);
@@ -295,7 +296,6 @@ public partial class Scene
 		Flow.perksStoreUI = PerksScreen = ScreenRoot("Perks Store", Analytics.Event.ShowPerksStore);
 		Flow.specialOffersStoreUI = SpecialOffersScreen = ScreenRoot("Special Offers", Analytics.Event.ShowSpecialOffers);
 		Flow.malwearStoreUI = MalwearScreen = ScreenRoot("Malwear Store", Analytics.Event.ShowMalwearStore);
-		Flow.modeSelectUI = ModeSelectScreen = ScreenRoot("Mode Select", Analytics.Event.ShowModeSelect);
 		Flow.stateSelectUI = StateSelectScreen = ScreenRoot("Area Select");
 		Flow.gameSetupUI = GameSetupScreen = ScreenRoot("Game Setup", Analytics.Event.ShowGameSetup);
 		Flow.missionsUI = MissionsScreen = ScreenRoot("Missions");

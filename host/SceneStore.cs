@@ -245,8 +245,6 @@ public partial class Scene
 		// headphones every player owns after the first run, or the power-up's level.
 		Ranks.randomPayouts = new[] { Payout(0, TN.CoinCount, 500, TN.MalwearHeadphones), Payout(0, TN.CoinCount, 1000, TN.MalwearHeadphones),
 			Payout(0, TN.TokenCount, 2, TN.MalwearHeadphones), Payout(0, TN.BombCount, 3, TN.BombUpgrade), Payout(0, TN.ClockMagnetCount, 3, TN.ClockMagnetUpgrade) };
-		Ranks.rankCapForSpecificRewards = 10;
-		Ranks.rankPayouts = new[] { Payout(5, TN.CoinCount, 2500, TN.MalwearHeadphones), Payout(10, TN.CoinCount, 5000, TN.MalwearHeadphones) };
 		Rewards.unlockRewards = new[]
 		{
 			new RandomUnlockRewards { transactionalStat = TN.CoinCount, rewardName = "RewardCoins", lowAmount = 250, highAmount = 1000, isCoinReward = true },
@@ -542,8 +540,8 @@ public partial class Scene
 	private void BuildMissionScreens()
 	{
 		// The missions: three rows with their progress, a skip for coins while open, and the
-		// reward once all three are done. After a game that completed one, the buttons wait for a
-		// tap.
+		// reward once all three are done. After a game that completed one, Back waits for a tap;
+		// it leads on to the game's results, whose tally pays a rank-up.
 		MissionRequirementsScreen list = MissionsScreen.AddComponent<MissionRequirementsScreen>();
 		MissionsScreen.AddComponent<SetNotificationLevel>();
 		GameObject skipPopup = ScreenRoot("Skip Mission");
@@ -566,8 +564,7 @@ public partial class Scene
 			skipRow.missionReqScreen = list;
 			list.rows[i].skipButton = skipRow.gameObject;
 		}
-		list.topButtons = Child(MissionsScreen, "Top");
-		Button<GoToMainMenu>(list.topButtons, "Main Menu", "Main Menu").parentMenu = MissionsScreen;
+		list.topButtons = MissionsScreen.transform.Find("Back").gameObject;
 		list.tapToContinue = Button<ShowMissionReqTopButtons>(MissionsScreen, "Continue", "Tap to continue").gameObject;
 		list.tapToContinue.GetComponent<ShowMissionReqTopButtons>().missionReq = list;
 		list.rewardsButton = Button<GoToRewards>(MissionsScreen, "Reward", "Open your reward!").gameObject;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -275,6 +276,23 @@ public class HostGameTests : EngineTest
 	}
 
 	[Fact]
+	public void ASwipeAsTheResultsComeUpDoesNotDropTheNextGamesFirstFruit()
+	{
+		Open();
+		Rules<QuickPlayGameRules>(scene.Flow.quickplayModePrefab).levelUpTurns = 1;
+		Puzzle puzzle = Play("Quickplay");
+		Drop();
+		// The last fruit has ended the game; the results are on their way.
+		commands.Run("swipe 480 400 480 200");
+		Ended();
+		commands.Run("click Game Over/Replay");
+		int pieces = puzzle.ObjectCount();
+		Engine.Run(5.0f);
+		Assert.Equal(pieces, puzzle.ObjectCount());
+		Assert.Contains("Fruit Left: 1", commands.Look());
+	}
+
+	[Fact]
 	public void FungusGrowsMushroomsAndItsFruitPopsTheBlobItLoads()
 	{
 		Open();
@@ -288,17 +306,24 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void TutorialGameIsWonAfterEightFruitAndEndsOnTheMainMenu()
 	{
+		UnityEngine.Random.seed = seed;
 		Build();
 		commands.Settle();
 		for (int i = 0; i < 4; i++)
 			commands.Run("click Tutorial/Next");
 		Assert.True(scene.Game.GameInProgress);
 		Drop(8);
+		Until(() => commands.Look().Contains("Tutorial passed!"), 10.0f);
 		Until(() => commands.Look().Contains("Well Done!"), 10.0f);
 		commands.Run("click Tutorial/Next");
 		commands.Run("click Tutorial/Next");
 		Assert.Equal("Main Menu", Top);
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.TutorialGamesPlayed));
+		// One Mal on the menu, and the win's text does not come back in the next game.
+		Assert.Single(Regex.Matches(commands.Look(), "Mal wears"));
+		commands.Run("click Main Menu/Play");
+		Play("Easy");
+		Assert.DoesNotContain("You Win!", commands.Look());
 	}
 
 	[Fact]
@@ -467,6 +492,26 @@ public class HostGameTests : EngineTest
 		Assert.Equal(1, Count("Countdown"));
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.NumberSkullsCollected));
 		Assert.Equal("1", scene.Score.skullText.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AfterAGameTheMissionsLeadOnlyBackToTheResultsWhoseTallyPaysTheRankUp()
+	{
+		Frozen("Easy", TransactionalNames.NukeUpgrade, TransactionalNames.NukeCount, TransactionalNames.MalwearHeadphones);
+		Drop(2);
+		commands.Run("click Powerups/Left/Nuke(Clone)");
+		Drop(40);
+		Until(() => Top == "Missions" && scene.Flow.NotificationsAllowed != GameFlowController.NotificationLevel.None, 10.0f);
+		commands.Run("click Missions/Continue");
+		long owned = Has(TransactionalNames.CoinCount) + Has(TransactionalNames.TokenCount);
+		// The results lie beneath: no button skips them.
+		Assert.DoesNotContain("Main Menu", commands.Look());
+		commands.Run("click Missions/Back");
+		Until(() => Top == "Rank Up", 5.0f);
+		commands.Run("click Rank Up/Collect");
+		Assert.Equal(1, scene.Ranks.Rank);
+		Assert.True(Has(TransactionalNames.CoinCount) + Has(TransactionalNames.TokenCount) > owned);
 		Assert.Empty(Engine.Exceptions);
 	}
 
