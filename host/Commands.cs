@@ -193,9 +193,9 @@ public class Commands
 
 	/// <summary>Rows from the top down, one cell per column: upper case a blob (with * when loaded
 	/// with fruit, which a tap pops; with + when it holds a special), lower case a fruit, @ a rainbow
-	/// piece, . empty. The column the camera faces is marked with ^. Then the falling and the next
-	/// piece, the specials the blobs hold (with the turns a countdown shows), and Expert's colour
-	/// sequence.</summary>
+	/// piece, &amp; a coconut bomb, . empty. The column the camera faces is marked with ^. Then the
+	/// falling and the next piece, the specials the blobs hold (with the turns a countdown shows),
+	/// and Expert's colour sequence.</summary>
 	private static string Board(Puzzle puzzle)
 	{
 		StringBuilder text = new StringBuilder();
@@ -270,7 +270,7 @@ public class Commands
 
 	private static string Letter(BoardObject piece)
 	{
-		string letter = BoardObject.BoardColorToChar(piece.color) ?? "@";
+		string letter = piece.GetComponent<BombPower>() != null ? "&" : BoardObject.BoardColorToChar(piece.color) ?? "@";
 		return piece.IsFruit ? letter.ToLowerInvariant() : letter.ToUpperInvariant();
 	}
 

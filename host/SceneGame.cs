@@ -528,20 +528,16 @@ public partial class Scene
 		ShowRank rank = Child<ShowRank>(GameSetupScreen, "Rank");
 		rank.rankText = Label(rank.gameObject, "Text");
 		rank.rankSlider = Child<UISlider>(rank.gameObject, "Bar");
-		// Each area shows its name from the text: its unlock's title (the island, open from the start, has no unlock; its key is its name).
-		Dictionary<string, string> areaNames = new Dictionary<string, string> { { "Island", "Island" }, { "Desert", "DesertUnlocked" },
-			{ "Arctic", "ArcticUnlocked" }, { "Swamp", "SwampUnlocked" }, { "Forest", "ForestUnlocked" }, { "Moon", "MoonAreaUnlocked" },
-			{ "Candy", "CandylandUnlocked" }, { "WukArea", "WukAreaUnlocked" } };
 		foreach (string area in new[] { "Island", "Desert", "Arctic", "Swamp", "Forest", "Moon", "Candy", "WukArea" })
 		{
 			UIButtonMessage set = Button<UIButtonMessage>(StateSelectScreen, area, area);
 			set.target = Levels.gameObject;
 			set.functionName = "Set" + area;
-			set.transform.Find("Label").gameObject.AddComponent<UILocalize>().key = areaNames[area];
 		}
 
 		// A "New!" marker on each mode and area that unlocks, from its unlock until the item is
-		// clicked or tried from its unlock popup. Areas are found by the message their button sends.
+		// clicked or tried from its unlock popup. Areas are found by the message their button sends;
+		// each shows its name from the text once unlocked (the island is open from the start).
 		NewMarker(expert, "NormalMode");
 		NewMarker(panel.transform.Find("Timed").gameObject, "TimedMode");
 		NewMarker(panel.transform.Find("Skulls").gameObject, "SurvivalMode");
@@ -549,7 +545,11 @@ public partial class Scene
 			{ "SetSwamp", "Swamp" }, { "SetForest", "Forest" }, { "SetMoon", "MoonArea" }, { "SetCandy", "Candyland" }, { "SetWukArea", "WukArea" } };
 		foreach (UIButtonMessage area in StateSelectScreen.GetComponentsInChildren<UIButtonMessage>(true))
 			if (areaFlags.ContainsKey(area.functionName))
-				NewMarker(area.gameObject, areaFlags[area.functionName]);
+			{
+				UnlockWithProgression named = NewMarker(area.gameObject, areaFlags[area.functionName]);
+				named.labelKey = areaFlags[area.functionName] + "Unlocked";
+				named.areaName = area.transform.Find("Label").GetComponent<UILabel>();
+			}
 
 		// A development build can give itself power-ups, perks, freeze drops and coins.
 		if (!Debug.isDebugBuild)
@@ -568,7 +568,7 @@ public partial class Scene
 
 	/// <summary>The "New!" marker on an item whose flags are named NAMEUnlocked and NAMEClicked: it
 	/// shows with the item's unlocked art and goes once the clicked flag is set.</summary>
-	private static void NewMarker(GameObject item, string flags)
+	private static UnlockWithProgression NewMarker(GameObject item, string flags)
 	{
 		UnlockWithProgression unlock = item.GetComponent<UnlockWithProgression>();
 		if (unlock == null)
@@ -583,6 +583,7 @@ public partial class Scene
 		UnlockedNewItem marker = item.AddComponent<UnlockedNewItem>();
 		marker.unlockedItem = (BooleanStore.BooleanName)System.Enum.Parse(typeof(BooleanStore.BooleanName), flags + "Clicked");
 		marker.removeOnClick = new[] { Label(unlock.unlockedGameObject, "New", "New!").gameObject };
+		return unlock;
 	}
 
 	private void BuildGameOver()

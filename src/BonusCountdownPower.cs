@@ -48,6 +48,11 @@ public class BonusCountdownPower : SpecialPower
 		}
 	}
 
+	// A tap does not pop it; only a chain through its blob does, as with the other specials.
+	public override void Activate(Puzzle puzzle, int row, int column)
+	{
+	}
+
 	public override void Explode(Puzzle puzzle, int row, int column)
 	{
 		LimitedMovesGameRules rules = (LimitedMovesGameRules)puzzle.Rules;

@@ -39,6 +39,11 @@ public class CountdownPower : SpecialPower
 		return true;
 	}
 
+	// A tap does not pop it; only a chain through its blob does, as with the other specials.
+	public override void Activate(Puzzle puzzle, int row, int column)
+	{
+	}
+
 	public override void Explode(Puzzle puzzle, int row, int column)
 	{
 		puzzle.Rules.AddSpecial(worth, transform);

@@ -789,8 +789,8 @@ public class UnlockManager : MonoBehaviour
 	
 	/// <summary>
 	/// Called from the popup's second button. With more queued, the next popup reuses the open
-	/// menu, except a rank reward, which pops the menu first so ShowNotification pushes the rank-up
-	/// prefab. Returns false once the queue is drained, after restoring notifications and unpausing
+	/// menu, except a rank reward, or any popup after one, which pops the menu first so
+	/// ShowNotification pushes its own prefab. Returns false once the queue is drained, after restoring notifications and unpausing
 	/// in the pop callback.
 	/// </summary>
 	public bool AcknowledgedNotification()
@@ -799,7 +799,7 @@ public class UnlockManager : MonoBehaviour
 		{
 			PendingUnlockNotification thisOne = notificationQueue[0];
 			notificationQueue.RemoveAt(0);
-			if (thisOne.type == PendingUnlockNotification.UnlockNotificationType.RankReward)
+			if (thisOne.type == PendingUnlockNotification.UnlockNotificationType.RankReward || rankUpRewardNotification.activeSelf)
 			{
 				GameFlowController.GetInstance().PopMenu(null);
 				notificationVisible = false;

@@ -275,8 +275,15 @@ public class BoardTests : EngineTest
 		skull.AddComponent<CountdownPower>().startingCountdown = 2;
 		BoardObject blob = Put(Piece(Color.Green, false), 0, 3);
 		blob.LoadObject((GameObject)UnityEngine.Object.Instantiate(skull));
+		// A tap on the skull's own blob pops nothing; a tap on a loaded blob beside it pops both.
+		blob.SendMessage("OnClick");
+		Engine.Run(0.3f);
 		if (popFirst)
-			blob.SendMessage("OnClick");
+		{
+			BoardObject loaded = Put(Piece(Color.Green, false), 0, 4);
+			loaded.LoadObject(new GameObject("Loaded"));
+			loaded.SendMessage("OnClick");
+		}
 
 		Drop();
 		Assert.Equal(FailStateNames.NotDetermined, rules.FailStateCause);

@@ -388,6 +388,7 @@ public class HostGameTests : EngineTest
 		int column = TopBlob(out blob);
 		commands.Run("click Powerups/Right/Bomb(Clone)");
 		Drop();
+		Assert.Contains("Falling: &", commands.Look());
 		Face(column);
 		Drop();
 		Assert.Equal(0, GameObject.FindGameObjectsWithTag("Piece " + blob.color).Length);

@@ -114,10 +114,11 @@ public class HostStoreTests : EngineTest
 		FinishTutorial();
 		Run("click Main Menu/Store", "click Store/Panel/Special Offers/Open", "click Special Offers/Panel/Coin Doubler");
 		Assert.Contains("Double the coins and XP from every game", commands.Look());
+		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.WukAreaUnlocked, true);
 		Run("back", "back", "click Main Menu/Play", "click Game Setup/Play");
 		string areas = commands.Look();
-		Assert.Contains("Candyland", areas);
 		Assert.Contains("Wuk's Place", areas);
+		Assert.Contains("???", areas);
 	}
 
 	[Fact]
@@ -208,6 +209,14 @@ public class HostStoreTests : EngineTest
 		Assert.Equal("Stats", Top);
 		Assert.Equal(1, newRank);
 		Assert.True(Has(TN.CoinCount) + Has(TN.TokenCount) > before);
+
+		// Rank 2 unlocks the clock magnet: its popup follows the prize's, once collected.
+		Statistics.GetInstance().Record(StatNames.GameRank, newRank);
+		scene.Ranks.AddXp(10000, true);
+		commands.Settle();
+		Run("click Rank Up/Collect");
+		Assert.Equal("Unlocked", Top);
+		Assert.Contains("Clock Magnet", commands.Look());
 	}
 
 	[Fact]

@@ -1,8 +1,7 @@
 // Stand-in for NGUI's Localization: the current language's "key = value" strings, English from the
 // start. Setting currentLanguage loads the file Languages/<language>.txt beside the program, saves
 // the choice in PlayerPrefs "Language" and sends OnLocalize(this) through every active root object;
-// with no file for the language, the language loaded stays, as NGUI keeps it with no asset. And for
-// NGUI's UILocalize: the label on its object shows the string for its key.
+// with no file for the language, the language loaded stays, as NGUI keeps it with no asset.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -63,19 +62,3 @@ public class Localization : MonoBehaviour
     }
 }
 
-// The label on this object shows the current language's string for key, each time it is shown and
-// when the language changes.
-public class UILocalize : MonoBehaviour
-{
-    public string key;
-
-    private void OnEnable()
-    {
-        OnLocalize(Localization.instance);
-    }
-
-    private void OnLocalize(Localization localization)
-    {
-        GetComponent<UILabel>().text = localization.Get(key);
-    }
-}
