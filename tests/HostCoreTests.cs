@@ -120,8 +120,8 @@ public class HostCoreTests : EngineTest
 		Assert.Equal("Main Menu", Top);
 	}
 
-	[Fact]
-	public void PauseStopsTheGameClockAndResumeOrEscapeGoesBack()
+	// A game of Easy, past the tutorial and the freeze drop lesson.
+	private void StartEasyGame()
 	{
 		Start();
 		FinishTutorial();
@@ -129,6 +129,12 @@ public class HostCoreTests : EngineTest
 		scene.Flow.SetEasyMode();
 		scene.Flow.StartGameMode();
 		commands.Settle();
+	}
+
+	[Fact]
+	public void PauseStopsTheGameClockAndResumeOrEscapeGoesBack()
+	{
+		StartEasyGame();
 		Assert.True(scene.Game.GameInProgress);
 
 		commands.Run("click Puzzle/HUD/Pause");
@@ -154,12 +160,7 @@ public class HostCoreTests : EngineTest
 	[Fact]
 	public void HomeButtonPausesTheGameSyncsTheStatsAndPollsTheOffers()
 	{
-		Start();
-		FinishTutorial();
-		BooleanStore.GetInstance().Set(BooleanStore.BooleanName.FreezeDropTutorialPlayed, true);
-		scene.Flow.SetEasyMode();
-		scene.Flow.StartGameMode();
-		commands.Settle();
+		StartEasyGame();
 		Statistics.GetInstance().Record(StatNames.HighCombo, 7);
 		Assert.Contains("tapjoyRefresh()", Printed(() => commands.Run("home")));
 		Assert.Equal("Pause", Top);

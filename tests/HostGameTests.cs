@@ -396,25 +396,10 @@ public class HostGameTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// Look tells the loaded blob, which a tap pops, from one holding a special, and shows each
+	// skull's turns left.
 	[Fact]
 	public void RainbowFruitLoadsABlobOfAnyColourAndATapPopsItsChain()
-	{
-		Puzzle puzzle = Frozen("Easy");
-		BoardObject blob;
-		int column = TopBlob(out blob);
-		puzzle.Spawner.QueuePiece(scene.RainbowFruit);
-		Drop();
-		Face(column);
-		Drop();
-		Assert.True(blob.Loaded);
-		commands.Run("tap " + blob.Row + " " + column);
-		Assert.False(blob.gameObject.activeSelf);
-		Assert.True(puzzle.Score.Score >= 60);
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void LookTellsAFruitLoadedBlobFromASpecialAndShowsEachSkullsTurnsLeft()
 	{
 		Puzzle puzzle = Frozen("Skulls");
 		BoardObject blob;
@@ -423,6 +408,7 @@ public class HostGameTests : EngineTest
 		Drop();
 		Face(column);
 		Drop();
+		Assert.True(blob.Loaded);
 		string look = commands.Look();
 		string[] rows = look.Split('\n').Where(line => line.StartsWith("  |")).ToArray();
 		Func<BoardObject, string> cell = piece => rows[puzzle.RowCount - 1 - piece.Row].Substring(3 + 3 * piece.Column, 3);
@@ -430,6 +416,9 @@ public class HostGameTests : EngineTest
 		BoardObject skull = GameObject.FindGameObjectsWithTag("Countdown").Select(o => o.GetComponent<BoardObject>()).First(o => o != null);
 		Assert.EndsWith("+", cell(skull));
 		Assert.Contains(skull.Row + " " + skull.Column + " Countdown " + skull.GetComponentInChildren<CountdownPower>().CountdownTime, look);
+		commands.Run("tap " + blob.Row + " " + column);
+		Assert.False(blob.gameObject.activeSelf);
+		Assert.True(puzzle.Score.Score >= 60);
 		Assert.Empty(Engine.Exceptions);
 	}
 
