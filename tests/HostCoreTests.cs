@@ -49,6 +49,21 @@ public class HostCoreTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// A new install whose server holds a rank: the unlocks it brings wait for the tutorial's end.
+	[Fact]
+	public void FirstRunOfAPlayerWithARankOnTheServerShowsItsUnlocksAfterTheTutorial()
+	{
+		System.IO.Directory.CreateDirectory(saveFolder);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(saveFolder, "server-state.json"), "{\"GameRank\":2}");
+		Start();
+		Assert.Equal("Tutorial", Top);
+		commands.Run("click Tutorial/Skip");
+		Assert.Equal("Unlocked", Top);
+		commands.Run("click Unlocked/OK");
+		commands.Run("click Unlocked/OK");
+		Assert.Equal("Main Menu", Top);
+	}
+
 	// Only English text ships: a device in another language keeps it.
 	[Fact]
 	public void FirstRunInAnotherLanguageShowsTheEnglishText()

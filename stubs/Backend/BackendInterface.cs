@@ -1,6 +1,7 @@
 // Stand-in for the game's server and its client (the "Network Monitor" object): the player's
 // state, the transaction log and the other players' scores are kept in files on this machine
-// (Application.persistentDataPath), and each request is answered within the call.
+// (Application.persistentDataPath), and each request is answered within the call; the first sync
+// lands a frame after the start, as a network answer would.
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,10 +43,12 @@ public class BackendInterface : MonoBehaviour
 		}
 	}
 
-	private void Start()
+	private IEnumerator Start()
 	{
 		// The first sync brings back what the server keeps and this device lacks, and the config
-		// when the device's copy differs.
+		// when the device's copy differs. Its answer comes over the network, so a frame after the
+		// scene starts, not within it.
+		yield return null;
 		SaveGameState(true, false);
 		string config = File.Exists(ServerPath(configFile)) ? File.ReadAllText(ServerPath(configFile)) : null;
 		string saved;
