@@ -391,7 +391,7 @@ public class HostGameTests : EngineTest
 		Assert.Contains("Falling: &", commands.Look());
 		Face(column);
 		Drop();
-		Assert.Equal(0, GameObject.FindGameObjectsWithTag("Piece " + blob.color).Length);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Piece " + blob.color));
 		Assert.True(puzzle.Score.Score > 0);
 		Assert.Empty(Engine.Exceptions);
 	}
