@@ -36,7 +36,7 @@ public partial class Scene
 	public GameObject MainMenu, GameOverScreen, TutorialScreen, StoreScreen, CoinsScreen, PowerupsScreen, PerksScreen,
 		SpecialOffersScreen, MalwearScreen, StateSelectScreen, GameSetupScreen, MissionsScreen,
 		OptionsScreen, MoreStuffScreen, RewardsScreen, RewardsWorld, LeaderboardInfoPopup, PauseScreen, TipPopup, ConfirmationPopup;
-	public GameObject Background, MalPortrait;
+	public GameObject Background;
 	public CurtainsController Curtains;
 
 	// The game world, completed by the game part: the puzzle with its score HUD, the power-up
@@ -287,8 +287,8 @@ public partial class Scene
 		Flow.gameOverUI = GameOverScreen = ScreenRoot("Game Over", Analytics.Event.ShowGameOver);
 		// Mal beside the results (EndGame shows him there); the main menu and the tutorial hold
 		// their own, so one Mal shows on each screen.
-		Flow.malUI = MalPortrait = Child(GameOverScreen, "Mal");
-		MalWear.malUI = MalFace(MalPortrait);
+		Flow.malUI = Child(GameOverScreen, "Mal");
+		MalWear.malUI = MalFace(Flow.malUI);
 		Flow.tutorialUI = TutorialScreen = ScreenRoot("Tutorial");
 		Flow.storeUI = StoreScreen = ScreenRoot("Store", Analytics.Event.ShowStoreOverall);
 		Flow.coinsUI = CoinsScreen = ScreenRoot("Coin Store", Analytics.Event.ShowCoinStore);
