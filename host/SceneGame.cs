@@ -254,6 +254,16 @@ public partial class Scene
 		mode.rules = rules;
 		Rules(rules, levelUpTurns, maxLevel, stackTurns, specials);
 		mode.fruitSpawner = Fruit(Child<DefaultSpawner>(prefab, "Spawner"));
+		// Each game's TNT upgrade level raises what a TNT pop scores, on the rules the mode starts.
+		TNTUpgrade tntScore = prefab.AddComponent<TNTUpgrade>();
+		tntScore.TNTScoreMultiplierIncrease2 = 1.25f;
+		tntScore.TNTScoreMultiplierIncrease3 = 1.5f;
+		tntScore.TNTScoreMultiplierIncrease4 = 1.75f;
+		tntScore.TNTScoreMultiplierIncrease5 = 2.0f;
+		tntScore.TNTScoreIncrement2 = 50;
+		tntScore.TNTScoreIncrement3 = 100;
+		tntScore.TNTScoreIncrement4 = 150;
+		tntScore.TNTScoreIncrement5 = 200;
 		return rules;
 	}
 

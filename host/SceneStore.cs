@@ -631,7 +631,7 @@ public partial class Scene
 		Button<GoToPreviousMenu>(requirementsPopup, "Close", "Close").parentMenu = requirementsPopup;
 
 		// The achievements, from More Stuff, with the points earned.
-		GameObject achievements = ScreenRoot("Achievements");
+		GameObject achievements = ScreenRoot("Achievements", Analytics.Event.ShowAchievements);
 		MenuButton(MoreStuffScreen, "Achievements", achievements);
 		Button<GoToPreviousMenu>(achievements, "Back", "Back").parentMenu = achievements;
 		ShowNumberOfAchievements count = Label(achievements, "Points").gameObject.AddComponent<ShowNumberOfAchievements>();

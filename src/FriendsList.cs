@@ -96,6 +96,15 @@ public class FriendsList : MonoBehaviour
 		}
 	}
 
+	// A screen shown again turns on every part of every row; the rows are laid out again.
+	private void OnEnable()
+	{
+		if (rows.Count > 0)
+		{
+			Refresh(false);
+		}
+	}
+
 	private void Update()
 	{
 		if (rows.Count > 0 && FacebookInterface.GetInstance().LoggedIn() != facebookLoggedIn)

@@ -77,7 +77,8 @@ public class PuzzleCamera : MonoBehaviour
 	void Update()
 	{
 		InputManager input = InputManager.Instance;
-		if (input.GetTouchPointCount() > 0)
+		// While the game's time is stopped (paused, or a lesson's popup), swipes do nothing.
+		if (input.GetTouchPointCount() > 0 && Time.timeScale > 0f)
 		{
 			Vector2 point = input.GetTouchPoint(0);
 			if (input.GetTouchTriggered(0))

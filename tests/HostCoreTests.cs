@@ -158,6 +158,11 @@ public class HostCoreTests : EngineTest
 		Assert.False(scene.PowerupFX.activeSelf);
 		commands.Run("click Puzzle/HUD/Pause");
 		Assert.Equal("Pause", Top);
+		// The stopped game takes no swipe: the tower stays put and nothing is sent down.
+		commands.Run("swipe left");
+		commands.Run("swipe 480 400 480 200");
+		Assert.Equal(0, scene.GameCamera.FindClosestLane());
+		Assert.Equal(PuzzleCamera.DropMode.Normal, scene.GameCamera.CurrentDropMode);
 
 		commands.Run("click Pause/Resume");
 		Assert.Equal(1.0f, Time.timeScale);

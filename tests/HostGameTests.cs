@@ -562,6 +562,20 @@ public class HostGameTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void EachGameScoresATNTPopByTheTNTUpgradeLevelItStartsWith()
+	{
+		Open(TransactionalNames.TNTUpgrade);
+		int levelOne = Play("Easy").Rules.CalculateScore(3, 0, 0, SpecialBombType.TNT);
+		commands.Run("click Puzzle/HUD/Pause");
+		commands.Run("click Pause/Main Menu");
+		Statistics.GetInstance().AddAnonymousPurchaseTransaction(TransactionalNames.TNTUpgrade, 2);
+		commands.Run("click Main Menu/Play");
+		Assert.Equal(200, levelOne);
+		Assert.Equal(350, Play("Zen").Rules.CalculateScore(3, 0, 0, SpecialBombType.TNT));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Theory]
 	[InlineData("Timed")]
 	[InlineData("Quickplay")]

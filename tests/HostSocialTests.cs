@@ -164,6 +164,10 @@ public class HostSocialTests : EngineTest
 		Assert.NotNull(GameObject.Find("Game Over/Facebook/Logged In/Post Score"));
 		Assert.Null(GameObject.Find("Game Over/Facebook/Logged Out/Log In"));
 		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info" }, Rows(scene.Score.gameOverLeaderboard));
+		// Back from a row's Info, the rows show as they did.
+		commands.Run("click Game Over/Leaderboard/Row 1/Info");
+		commands.Run("back");
+		Assert.Equal(new[] { "1st " + PlayerName + " No score this week Info" }, Rows(scene.Score.gameOverLeaderboard));
 		Assert.Empty(Engine.Exceptions);
 	}
 

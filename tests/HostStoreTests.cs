@@ -322,7 +322,8 @@ public class HostStoreTests : EngineTest
 		string look = commands.Look();
 		Assert.Contains("Who Made This?", look);
 		Assert.Contains("250 Coins", look);
-		Run("click Unlocked/OK", "back", "click More Stuff/Achievements");
+		Run("click Unlocked/OK", "back");
+		Assert.Contains("trackEvent(ShowAchievements)", Printed(() => Run("click More Stuff/Achievements")));
 		Assert.Equal(250, Has(TN.CoinCount));
 		Assert.Equal("5/160", Text("Achievements/Points"));
 	}
