@@ -61,4 +61,3 @@ public class Localization : MonoBehaviour
         return strings.TryGetValue(key, out value) ? value : key;
     }
 }
-

@@ -279,6 +279,5 @@ namespace UnityEngine
     {
         public bool enableEmission = true;
         public Color startColor = Color.white;
-
     }
 }

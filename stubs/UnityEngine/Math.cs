@@ -49,7 +49,6 @@ namespace UnityEngine
             while (p < value) p <<= 1;
             return p;
         }
-
     }
 
     public static class Random
@@ -72,7 +71,6 @@ namespace UnityEngine
             if (max <= min) return min;
             return generator.Next(min, max);
         }
-
     }
 
     [Serializable]
@@ -213,7 +211,6 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -232,8 +229,6 @@ namespace UnityEngine
             float len = Mathf.Sqrt(Dot(r, r));
             return new Quaternion(r.x / len, r.y / len, r.z / len, r.w / len);
         }
-
-
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {

@@ -160,7 +160,6 @@ namespace UnityEngine
 
         public Collider collider { get { return GetComponent<Collider>(); } }
 
-
         public void SetActive(bool value)
         {
             if (activeSelfState == value)
@@ -385,7 +384,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-
 
         public T GetComponent<T>() where T : class { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }

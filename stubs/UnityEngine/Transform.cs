@@ -110,7 +110,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         }
 
-
         public Matrix4x4 localToWorldMatrix
         {
             get
