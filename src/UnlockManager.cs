@@ -790,8 +790,8 @@ public class UnlockManager : MonoBehaviour
 	/// <summary>
 	/// Called from the popup's second button. With more queued, the next popup reuses the open
 	/// menu, except a rank reward, or any popup after one, which pops the menu first so
-	/// ShowNotification pushes its own prefab. Returns false once the queue is drained, after restoring notifications and unpausing
-	/// in the pop callback.
+	/// ShowNotification pushes its own prefab. Returns false once the queue is drained, after
+	/// restoring notifications and unpausing in the pop callback.
 	/// </summary>
 	public bool AcknowledgedNotification()
 	{
