@@ -123,6 +123,7 @@ public class AudioChannelBank : MonoBehaviour {
 		recentlyUsedChannels.Add(channel);
 		
 		channel.fake3D = false;
+		channelsIn3D.Remove(channel);
 		channel.maxVolume = volume;
 		channel.position = Vector3.zero;
 		// While sound is disabled, a new sound is marked as not playing, so ToggleSound(true) will
@@ -133,6 +134,7 @@ public class AudioChannelBank : MonoBehaviour {
 		source.Stop();
 		
 		source.volume = volume;
+		source.pan = 0;
 		source.priority = priority;
 		source.clip = clip;
 		source.Play();

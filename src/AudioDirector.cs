@@ -88,9 +88,7 @@ public class AudioDirector : MonoBehaviour {
 		else if (collapse) {
 			float lastTimePlayed = 0;
 			if (lastPlayedTime.TryGetValue(clip, out lastTimePlayed)) {
-				// The stored time comes from Time.time but is compared with realtimeSinceStartup.
-				// The two clocks differ, so the gap seen here is not the true time since the last
-				// play.
+				// Real time, so repeats are still collapsed while the game's time is stopped or scaled.
 				if (Time.realtimeSinceStartup - lastTimePlayed < collapseTimeTolerance) {
 					result = false;
 				}
@@ -110,7 +108,7 @@ public class AudioDirector : MonoBehaviour {
 		// if the clip passes, play it and store the time it was played
 		if (passed && clip != null) {
 			audioBank.PlayOneShot(clip, volume, 128);
-			lastPlayedTime[clip] = Time.time;
+			lastPlayedTime[clip] = Time.realtimeSinceStartup;
 		}
 	}
 	
@@ -120,7 +118,7 @@ public class AudioDirector : MonoBehaviour {
 		// if the clip passes, play it and store the time it was played
 		if (passed && clip != null) {
 			audioBank.PlayOneShot(clip, source.volume, source.priority);
-			lastPlayedTime[clip] = Time.time;
+			lastPlayedTime[clip] = Time.realtimeSinceStartup;
 		}
 	}
 	
@@ -130,7 +128,7 @@ public class AudioDirector : MonoBehaviour {
 		// if the clip passes, play it and store the time it was played
 		if (passed && clip != null) {
 			audioBank.PlayOneShot3D(clip, source.volume, source.priority, source.transform.position, source.minDistance, source.maxDistance);
-			lastPlayedTime[clip] = Time.time;
+			lastPlayedTime[clip] = Time.realtimeSinceStartup;
 		}
 	}
 	
@@ -140,7 +138,7 @@ public class AudioDirector : MonoBehaviour {
 		// if the clip passes, play it and store the time it was played
 		if (passed && clip != null) {
 			audioBank.PlayOneShot(clip, volume, priority);
-			lastPlayedTime[clip] = Time.time;
+			lastPlayedTime[clip] = Time.realtimeSinceStartup;
 		}
 	}
 
@@ -148,7 +146,7 @@ public class AudioDirector : MonoBehaviour {
 	public void PlayOneShotForce(AudioClip clip, float volume) {
 		if (clip != null) {
 			audioBank.PlayOneShot(clip, volume, 128);
-			lastPlayedTime[clip] = Time.time;
+			lastPlayedTime[clip] = Time.realtimeSinceStartup;
 		}
 	}
 	
@@ -217,7 +215,7 @@ public class AudioDirector : MonoBehaviour {
 	
 	/// <summary>
 	/// Sets volume and pan from the distance to the camera. Example: min 2, max 12, distance 7
-	/// gives vol 1 - 7/10 = 0.3 and pan 0.7, negated when the sound is to the listener's left.
+	/// gives vol 1 - 5/10 = 0.5 and pan 0.5, negated when the sound is to the listener's left.
 	/// </summary>
 	public void Fake3DSound(AudioSource source, Vector3 position, float maxVolume) {
 		float distSq = (position - listener.transform.position).sqrMagnitude;
@@ -228,7 +226,7 @@ public class AudioDirector : MonoBehaviour {
 			float vol = 1;
 			if (dist > source.minDistance) {
 				float distRange = (source.maxDistance - source.minDistance);
-				vol = 1 - dist / distRange;
+				vol = 1 - (dist - source.minDistance) / distRange;
 			}
 	
 			float pan = 1 - vol;
@@ -249,13 +247,12 @@ public class AudioDirector : MonoBehaviour {
 		// make the audio bank pause channels as approriate
 		audioBank.ToggleSound(soundEnabled);
 
-		// Changed struct values are gathered into a new dictionary, because entries cannot be
-		// replaced while the original is being enumerated.
-		Dictionary<AudioClip , LoopingClip> newLoopingClips = new Dictionary<AudioClip, LoopingClip>();
-				
+		// The clips are copied first and each record is read when its turn comes, because starting
+		// a loop can take another loop's channel, and OnSourceReuse then changes that loop's record.
+		
 		// loop over all of the sounds and either play, or pause looping sounds
-		foreach (KeyValuePair<AudioClip, LoopingClip> clip in loopingClips) {
-			LoopingClip loop = clip.Value;
+		foreach (AudioClip clip in new List<AudioClip>(loopingClips.Keys)) {
+			LoopingClip loop = loopingClips[clip];
 			
 			if (soundEnabled) {
 				if (!soundPaused) {
@@ -271,10 +268,8 @@ public class AudioDirector : MonoBehaviour {
 				}
 			}
 			
-			newLoopingClips[loop.clip] = loop;
+			loopingClips[loop.clip] = loop;
 		}
-		
-		loopingClips = newLoopingClips;
 		
 		// save sound enabled state to the player prefs
 		PlayerPrefs.SetInt(SOUND_ENABLED_KEY, soundEnabled ? 1 : 0);
@@ -283,11 +278,9 @@ public class AudioDirector : MonoBehaviour {
 	public void PauseLoopingSound(bool paused) {
 		// pause all of the looping sounds that are playing
 		if (soundEnabled && soundPaused != paused) {
-			Dictionary<AudioClip , LoopingClip> newLoopingClips = new Dictionary<AudioClip, LoopingClip>();
-			
 			// loop over all of the sounds and either play, or pause looping sounds
-			foreach (KeyValuePair<AudioClip, LoopingClip> clip in loopingClips) {
-				LoopingClip loop = clip.Value;
+			foreach (AudioClip clip in new List<AudioClip>(loopingClips.Keys)) {
+				LoopingClip loop = loopingClips[clip];
 				
 				if (paused) {
 					if (loop.source != null) {
@@ -301,10 +294,8 @@ public class AudioDirector : MonoBehaviour {
 					}
 				}
 				
-				newLoopingClips[loop.clip] = loop;
+				loopingClips[loop.clip] = loop;
 			}
-			
-			loopingClips = newLoopingClips;
 		}
 		
 		soundPaused = paused;

@@ -36,7 +36,12 @@ public class AudioMixer : MonoBehaviour {
 	
 	public float Volume {
 		get { return maxVolume; }
-		set { maxVolume = value; }
+		set {
+			maxVolume = value;
+			// Rescales both sources at their fade levels, so the change is heard at once.
+			SetMainLoopChannelVolume(GetMainChannelVolume());
+			SetAlternateLoopChannelVolume(GetAlternateChannelVolume());
+		}
 	}
 
 	void Awake() {

@@ -17,7 +17,7 @@ public class ScrollingUVs : MonoBehaviour {
   void Start ()
   {
     currentOffset = uvOffset;
-    renderer.material.SetTextureScale(textureName, uvScale);
+    renderer.materials[materialIndex].SetTextureScale(textureName, uvScale);
     // Seeded here so the first real-time delta measures only the time since Start.
     lastTime = Time.realtimeSinceStartup;
   }

@@ -216,6 +216,62 @@ public class HostCoreTests : EngineTest
 		AudioSource playing = mixer.loopingChannel1.isPlaying ? mixer.loopingChannel1 : mixer.loopingChannel2;
 		Assert.True(playing.isPlaying);
 		Assert.Equal("Title", playing.clip.name);
+		// Once faded in, a new music volume is heard at once.
+		commands.Run("wait 2");
+		mixer.Volume = 0.5f;
+		Assert.Equal(0.5f, playing.volume);
+	}
+
+	// Every channel loops a lesser sound; a loop asked for while sound is off, or while the game is
+	// paused, takes one of their channels when sound comes back or the game resumes.
+	[Fact]
+	public void ALoopWaitingForSoundOrResumeTakesTheChannelOfALesserLoop()
+	{
+		Start();
+		AudioDirector director = AudioDirector.GetDirector();
+		AudioSource[] channels = director.GetComponents<AudioSource>();
+		for (int i = 0; i < channels.Length; i++)
+			director.PlayLooping(new AudioClip { name = "Lesser " + i }, 1, 200);
+
+		AudioClip waited = new AudioClip { name = "Waited" };
+		director.SoundEnabled = false;
+		director.PlayLooping(waited, 1, 100);
+		director.SoundEnabled = true;
+		Assert.Single(channels, c => c.clip == waited && c.isPlaying);
+
+		AudioClip resumed = new AudioClip { name = "Resumed" };
+		director.PauseLoopingSound(true);
+		director.PlayLooping(resumed, 1, 100);
+		director.PauseLoopingSound(false);
+		Assert.Single(channels, c => c.clip == resumed && c.isPlaying);
+	}
+
+	// While the game's time is stopped a repeat is still collapsed, and a channel taken from a
+	// sound placed to the left plays the next plain sound centred at its own volume.
+	[Fact]
+	public void OneShotsCollapseWhileTimeIsStoppedAndAPlainOneOnAFormer3DChannelIsCentred()
+	{
+		Start();
+		AudioDirector director = AudioDirector.GetDirector();
+		AudioSource[] channels = director.GetComponents<AudioSource>();
+		AudioSource placed = new GameObject("Placed").AddComponent<AudioSource>();
+		placed.transform.position = scene.Flow.gameCamera.transform.position + new Vector3(-5, 0, 0);
+		placed.priority = 200;
+		placed.maxDistance = 20;
+		director.PlayOneShot3D(new AudioClip { name = "Placed", length = 60 }, placed, false);
+		for (int i = 1; i < channels.Length; i++)
+			director.PlayLooping(new AudioClip { name = "Loop " + i }, 1, 200);
+		Engine.Frame(Engine.FrameTime);
+
+		Time.timeScale = 0;
+		Engine.Run(2);
+		AudioClip click = new AudioClip { name = "Click" };
+		director.PlayOneShotWithPriority(click, 0.5f, true, 100);
+		director.PlayOneShotWithPriority(click, 0.5f, true, 100);
+		Engine.Frame(Engine.FrameTime);
+		AudioSource played = Assert.Single(channels, c => c.clip == click && c.isPlaying);
+		Assert.Equal(0, played.pan);
+		Assert.Equal(0.5f, played.volume);
 	}
 
 	[Fact]
