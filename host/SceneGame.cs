@@ -338,6 +338,10 @@ public partial class Scene
 		smasher.timeBeforeSmashFX = smasher.hammerDownTime = 0.3f;
 		NukeButton nuke = PowerupButton<NukeButton>("Nuke", TransactionalNames.NukeUpgrade, 5);
 		nuke.nukeScore1 = 1000;
+		nuke.nukeScore2 = 1500;
+		nuke.nukeScore3 = 2000;
+		nuke.nukeScore4 = 2500;
+		nuke.nukeScore5 = 3000;
 		nuke.cameraShakeParameters = Shake();
 		ClockMagnetButton magnet = PowerupButton<ClockMagnetButton>("Clock Magnet", TransactionalNames.ClockMagnetUpgrade, 3);
 		magnet.numberOfClocksCollected1 = 2;

@@ -16,6 +16,7 @@ public class ForceField : MonoBehaviour
 
     int numberLastingTurns;
     int numberTurns = 0;
+    bool dying = false;
 
     public GameObject spawnFX;
     public GameObject deathFX;
@@ -81,8 +82,12 @@ public class ForceField : MonoBehaviour
      */
     private void Die()
     {
-        // Trigger the clean-up coroutine.
-        StartCoroutine("RemoveNow");
+        // Trigger the clean-up coroutine, once.
+        if (!this.dying)
+        {
+            this.dying = true;
+            StartCoroutine("RemoveNow");
+        }
     }
 
     /// <summary>
@@ -129,8 +134,8 @@ public class ForceField : MonoBehaviour
         }
         else if (this.numberTurns >= this.numberLastingTurns)
         {
-            // Every later turn also lands here until the listeners are gone, so Die can start
-            // RemoveNow more than once.
+            // Every later turn also lands here until the listeners are gone; Die starts RemoveNow
+            // only once.
             this.Die();
         }
 

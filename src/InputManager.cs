@@ -195,7 +195,7 @@ public class InputManager
             Reset();
             timeToReset = false;
         }
-        else if (touchPointCount > 0)
+        else
         {
             lastTouchPointCount = touchPointCount;
             touchPointCount = 0;

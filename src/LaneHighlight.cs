@@ -19,6 +19,10 @@ public class LaneHighlight : MonoBehaviour
 	void Start ()
 	{
         puzzleCamera = puzzle.MainCamera;
+        if (puzzleCamera == null)
+        {
+            return;
+        }
         targetColumn = puzzleCamera.FindClosestLane();
         
         Transform lane = puzzle.Lanes[targetColumn];
@@ -35,6 +39,10 @@ public class LaneHighlight : MonoBehaviour
         if (puzzleCamera == null)
         {
             puzzleCamera = puzzle.MainCamera;
+            if (puzzleCamera == null)
+            {
+                return;
+            }
         }
         
         targetColumn = puzzleCamera.FindClosestLane();

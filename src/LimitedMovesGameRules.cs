@@ -37,6 +37,7 @@ public class LimitedMovesGameRules : DefaultGameRules {
     PuzzleController.Score.SetQuickplayText(levelUpTurns, levelUpTurns);
     PuzzleController.Score.ShowStarNotice(false);
     numFruitDropped = 0;
+    numMushroomsPopped = 0;
 
     PuzzleController.DropSpeedFactor = startingDropSpeedIncrease;
 

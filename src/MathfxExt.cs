@@ -58,7 +58,7 @@ public class MathfxExt
 		float result = current;
 		
 		if (forward){
-			if (current < target)
+			if (current <= target)
 			{
 				if (current + maxDelta >= target) result = target;
 				else result = current + maxDelta;
@@ -73,7 +73,7 @@ public class MathfxExt
 			}
 		}
 		else{
-			if (current > target)
+			if (current >= target)
 			{
 				if (current - maxDelta <= target) result = target;
 				else result = current - maxDelta;

@@ -59,8 +59,27 @@ public class NukeButton : ButtonBehavior
 		puzzle.SpawnNewLine();
 		puzzle.MainCamera.CurrentDropMode = PuzzleCamera.DropMode.Immediate;
 		Statistics.GetInstance().RecordAdditive(StatNames.NukesUsed, 1);
-		// Only nukeScore1 is awarded, whatever the upgrade level.
-		puzzle.Score.AddScore(nukeScore1, transform, ScoreController.ScoreType.Boost, 0, false);
+		// The score follows the upgrade level 2 to 5; level 1 or any other level gives nukeScore1.
+		int nukeScore;
+		switch (Statistics.GetInstance().GetTransactional(TransactionalNames.NukeUpgrade))
+		{
+		case 2:
+			nukeScore = nukeScore2;
+			break;
+		case 3:
+			nukeScore = nukeScore3;
+			break;
+		case 4:
+			nukeScore = nukeScore4;
+			break;
+		case 5:
+			nukeScore = nukeScore5;
+			break;
+		default:
+			nukeScore = nukeScore1;
+			break;
+		}
+		puzzle.Score.AddScore(nukeScore, transform, ScoreController.ScoreType.Boost, 0, false);
 		
 		// One drip effect per colour that still has a tagged piece in the scene;
 		// FindGameObjectWithTag returns null when none exists.
@@ -128,6 +147,7 @@ public class NukeButton : ButtonBehavior
 	public override void NewGame(Puzzle puzzle)
 	{
 		base.NewGame(puzzle);
+		nukesUsed = 0;
 	}
 	public override void GameOver(Puzzle puzzle)
 	{

@@ -329,6 +329,46 @@ public class BoardTests : EngineTest
 	}
 
 	[Fact]
+	public void ASecondQuickplayGameOnTheSameRulesStartsWithNoStars()
+	{
+		QuickPlayGameRules rules = Scene<QuickPlayGameRules>(Piece(Color.Red, true));
+		Begin();
+		rules.IncrementNumberMushrooms();
+		puzzle.ResetGame();
+		Begin();
+		Assert.Equal(0, rules.GetNumMushrooms());
+	}
+
+	[Fact]
+	public void LaneHighlightWaitsForTheCamera()
+	{
+		Scene<DefaultGameRules>(Piece(Color.Red, true));
+		puzzle.mainCamera = null;
+		new GameObject("Highlight").AddComponent<LaneHighlight>().puzzle = puzzle;
+		Engine.Run(0.1f);
+		Assert.DoesNotContain(Engine.Exceptions, e => e.StackTrace.Contains("LaneHighlight"));
+	}
+
+	[Fact]
+	public void AFrameWithNoTouchesPublishesNone()
+	{
+		InputManager input = InputManager.Instance;
+		input.Reset();
+		input.RecordTouch(new Vector2(10, 20), InputManager.KeyEventType.Triggered);
+		input.TouchComplete();
+		Assert.Equal(1, input.GetTouchPointCount());
+		input.TouchComplete();
+		Assert.Equal(0, input.GetTouchPointCount());
+	}
+
+	[Fact]
+	public void AnAngleAtItsTargetStaysThere()
+	{
+		Assert.Equal(90.0f, MathfxExt.MoveTowardsAngleDirection(90.0f, 90.0f, 30.0f, true));
+		Assert.Equal(90.0f, MathfxExt.MoveTowardsAngleDirection(90.0f, 90.0f, 30.0f, false));
+	}
+
+	[Fact]
 	public void PoolHandsBackARetiredPiece()
 	{
 		Scene<DefaultGameRules>(Piece(Color.Red, true));

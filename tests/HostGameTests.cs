@@ -450,13 +450,14 @@ public class HostGameTests : EngineTest
 	[Fact]
 	public void NukeClearsTheBoardForOneNewLineAndPaysItsCoins()
 	{
-		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade, TransactionalNames.NukeCount);
+		// Upgraded to level 2, whose score is 1500.
+		Puzzle puzzle = Frozen("Easy", TransactionalNames.NukeUpgrade, TransactionalNames.NukeUpgrade, TransactionalNames.NukeCount);
 		Drop(2);
 		int coins = Count("Coin");
 		commands.Run("click Powerups/Left/Nuke(Clone)");
 		Assert.InRange(puzzle.ObjectCount(), 8, 9);
 		Assert.Equal(5 * coins, puzzle.Score.Coins);
-		Assert.True(puzzle.Score.Score >= 1000);
+		Assert.True(puzzle.Score.Score >= 1500);
 		// A fresh line reuses the popped coins' blobs.
 		Drop(5);
 		Assert.Empty(Engine.Exceptions);
@@ -514,6 +515,7 @@ public class HostGameTests : EngineTest
 		Assert.Contains("Barrier Field", commands.Look());
 		Drop(3);
 		Assert.DoesNotContain("Barrier Field", commands.Look());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), o => o.name == "Barrier Down(Clone)");
 		Assert.Equal(1, Statistics.GetInstance().GetLong(StatNames.BarriersUsed));
 		Assert.Empty(Engine.Exceptions);
 	}
