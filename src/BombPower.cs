@@ -34,6 +34,7 @@ public class BombPower : SpecialPower
     private int newExplosionRadius;
     private bool isLooping;
     private bool exploded;
+    private bool counting;
     
     public CameraShakeParameters cameraShakeParameters;
 
@@ -165,8 +166,9 @@ public class BombPower : SpecialPower
             boardObject = newParent;
             boardObject.PuzzleController.RegisterForActivation(boardObject.Row, boardObject.Column);
         }
-        else if (!IsInvoking("ExplodeAfterTime"))
+        else if (!counting)
         {
+            counting = true;
             boardObject = newParent;
             StartCoroutine("ExplodeAfterTime");
         }

@@ -127,13 +127,14 @@ public class ClockMagnetButton : ButtonBehavior
 	public override void NewGame(Puzzle puzzle)
 	{
 		base.NewGame(puzzle);
+		clockMagsUsed = 0;
 	}
 
 	public override void GameOver(Puzzle puzzle)
 	{
 		base.GameOver(puzzle);
 
-		// Reports the number of magnets used since Start. The count is not reset per game here.
+		// Reports the number of magnets used this game; NewGame resets the count.
 		Analytics.LogEventWithValue(Analytics.Event.ClockMagnetsUsed, clockMagsUsed);
 	}
 

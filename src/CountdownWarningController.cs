@@ -35,6 +35,14 @@ public class CountdownWarningController : MonoBehaviour
         puzzle.RegisterTurnCompleteCallback(turnCompleteCallback);
     }
 
+    void OnDestroy()
+    {
+        if (puzzle)
+        {
+            puzzle.UnregisterTurnCompleteCallback(turnCompleteCallback);
+        }
+    }
+
     public int GetMostDeadly { get { return mostDangerousOverall; } }
 
     public void TurnComplete(Puzzle puzzle)

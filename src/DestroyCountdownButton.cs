@@ -131,6 +131,7 @@ public class DestroyCountdownButton : ButtonBehavior
 	public override void NewGame(Puzzle puzzle)
 	{
 		base.NewGame(puzzle);
+		numSkullSmashersUsed = 0;
 	}
 	public override void GameOver(Puzzle puzzle)
 	{

@@ -279,13 +279,13 @@ public class GameRules: MonoBehaviour
         if (bombType == SpecialBombType.CoconutBomb && GameFlowController.GetInstance().GetGameMode != GameFlowController.GameModeType.Tutorial)
         {
             score = (int)(score * bombScoreMultiplier); // Keep your scores multipled by requested amount from design
-            score += 25 - (score % 25); //Round up to 25
+            score += (25 - (score % 25)) % 25; //Round up to 25
             score += bombScoreIntial;
         }
         else if (bombType == SpecialBombType.TNT)
         {
             score = (int)(score * TNTScoreMultiplier); // Keep your scores multiplied by requested amount from design
-            score += 25 - (score % 25); //Round up to 25
+            score += (25 - (score % 25)) % 25; //Round up to 25
             score += TNTScoreInitial;
         }
 

@@ -224,7 +224,7 @@ public class Puzzle : MonoBehaviour
 
         // An offset above the top row gives -1. Zero or a negative offset gives row 0. Otherwise
         // the row is proportional; for example with rowCount 10 and Height 9, offset 4.5 is 50
-        // percent and maps to row 5.
+        // percent and maps to row 5, and offset 9 (the top row) maps to row 9.
         if ( offset > Height )
         {
             row = -1;
@@ -232,7 +232,7 @@ public class Puzzle : MonoBehaviour
         else if ( offset > 0.0f )
         {
             float percent = offset / Height;
-            row = (int)( rowCount * percent );
+            row = Mathf.Min( (int)( rowCount * percent ), rowCount - 1 );
         }
 
         return row;

@@ -1155,6 +1155,7 @@ public class ScoreController : MonoBehaviour {
         // This stops the intro by name, which works because it was started by name in
         // StartNewGame.
         StopCoroutine("StartNewGameReadySetGo");
+        readySetGoOn = false;
     }
 
 	//time stuff
