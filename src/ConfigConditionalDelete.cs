@@ -12,6 +12,11 @@ public class ConfigConditionalDelete : MonoBehaviour
         ConfigChanged(Statistics.GetInstance().GetConfig());
     }
 
+    void OnDestroy()
+    {
+        Statistics.GetInstance().UnregisterConfigChangedCallback(new Statistics.ConfigChangedCallback(this.ConfigChanged));
+    }
+
     void ConfigChanged(System.Collections.Generic.Dictionary<string, System.Object> newState)
     {
         if (newState.ContainsKey(deleteKey))

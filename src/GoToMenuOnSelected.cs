@@ -15,9 +15,16 @@ public class GoToMenuOnSelected : MonoBehaviour
 		
 		GameFlowController gameFlowController = GameFlowController.GetInstance();
 		
-		// A click does nothing until the item has received the Selected message.
-		if(this.selected) {
-					gameFlowController.PushMenu(this.targetMenu, null, null);
+		// A click does nothing until the item has received the Selected message. As with GoToMenu,
+		// a popup is pushed only when no other popup is showing.
+		if(this.selected && gameFlowController.CanChangeMenu) {
+					if(this.isPopup) {
+						if(!gameFlowController.PopupShowing) {
+							gameFlowController.PushPopupMenu(this.targetMenu);
+						}
+					} else {
+						gameFlowController.PushMenu(this.targetMenu, null, null);
+					}
 				}
 	}
 	

@@ -102,7 +102,9 @@ public class LocalStorage{
             }
             int length = (int)end - (int)begin;
             int myLetterPosition = (int)toEncrypt[i];
-            if (myLetterPosition >= (int)begin && myLetterPosition <= (int)end) {
+            // '~' (end) is kept as it is: the shift wraps over the 93 characters below it, so a
+            // shifted '~' came back as '!'. No shift ever wrote a '~', so older saves read the same.
+            if (myLetterPosition >= (int)begin && myLetterPosition < (int)end) {
                 //shift by key character
                 int theirLetterPosition = key[j];
                 int encryptedVal = ((myLetterPosition - (int)begin) + (theirLetterPosition - (int)begin)) % length + (int)begin;
@@ -152,7 +154,7 @@ public class LocalStorage{
             }
             int length = (int)end - (int)begin;
             int myLetterPosition = (int)toDecrypt2[i];
-            if (myLetterPosition >= (int)begin && myLetterPosition <= (int)end) {
+            if (myLetterPosition >= (int)begin && myLetterPosition < (int)end) {
                 //shift back by key character
                 int theirLetterPosition = key[j];
                 int decryptedVal = (myLetterPosition - (int)begin) - (theirLetterPosition - (int)begin);

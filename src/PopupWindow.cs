@@ -93,9 +93,8 @@ public class PopupWindow : MonoBehaviour
 		Logger.Assert(GameFlowController.GetInstance().IsMenuCurrentTop(thisPanel), "PopupWindow is no longer the top menu!");
 		
 		thisInstructions.text = text;
-		// The button is only ever turned off here, never back on.
-		if(!showButton)
-			Utils.SetActiveRecursively(thisButton, false);
+		// The button is turned on or off on every call, so a later Show can bring it back.
+		Utils.SetActiveRecursively(thisButton, showButton);
 	}
 	
 	public void ShowWindow(string text, int windowNum)
@@ -111,11 +110,14 @@ public class PopupWindow : MonoBehaviour
 		}
 		Logger.Assert(GameFlowController.GetInstance().IsMenuCurrentTop(thisPanel), "PopupWindow is no longer the top menu!");
 		
-		// Window 0 hides the second window, window 1 hides the first; other values hide neither.
+		// Window 0 shows the first window and hides the second, window 1 the other way round;
+		// other values change neither.
 		if(windowNum == 0) {
+			Utils.SetActiveRecursively(panelMenuWindow, true);
 			Utils.SetActiveRecursively(panelMenuWindow2, false);
 		}
 		else if(windowNum == 1) {
+			Utils.SetActiveRecursively(panelMenuWindow2, true);
 			Utils.SetActiveRecursively(panelMenuWindow, false);
 		}
 		thisInstructions.text = text;

@@ -9,12 +9,18 @@ public class ShowCurrentCoinAmount : MonoBehaviour
 
     void Start ()
     {
-        // The label is filled at once, then kept current by both statistics callbacks. No callback
-        // is unregistered here.
+        // The label is filled at once, then kept current by both statistics callbacks until it is
+        // destroyed.
         RefreshCoinDisplay();
 
         Statistics.GetInstance().RegisterChangedCallback(RefreshCoinDisplay);
         Statistics.GetInstance().RegisterUpdateCallback(RefreshCoinDisplay);
+    }
+
+    void OnDestroy()
+    {
+        Statistics.GetInstance().UnregisterChangedCallback(RefreshCoinDisplay);
+        Statistics.GetInstance().UnregisterUpdateCallback(RefreshCoinDisplay);
     }
 
     void RefreshCoinDisplay()

@@ -160,6 +160,7 @@ public class UpgradeButton : MonoBehaviour {
 			upgradeText.text = Localization.instance.Get("Upgrade") + " " + Localization.instance.Get("Max");
 			
 			currentDescriptionText = string.Empty;
+			upgradeDescription.text = currentDescriptionText;
 
 			showUpgradeButton = false;
 		} else {

@@ -66,12 +66,20 @@ public class VersionManager : MonoBehaviour
 		if (newState.ContainsKey("version"))
 		{
 			string serverVersionString = newState["version"].ToString();
-			// Versions are compared as numbers, so "1.7" beats "1.6". Invariant culture keeps the
-			// '.' separator on every device locale.
-			float serverVersionFloat = float.Parse(serverVersionString, CultureInfo.InvariantCulture);
-			float clientVersionFloat = float.Parse(currentVersionString, CultureInfo.InvariantCulture);
+			// Versions are compared part by part as whole numbers, so "1.10" beats "1.9" and
+			// "1.8.1" beats "1.8"; a missing part counts as 0. Invariant culture keeps the digits
+			// the same on every device locale.
+			string[] serverParts = serverVersionString.Split('.');
+			string[] clientParts = currentVersionString.Split('.');
+			int compare = 0;
+			for (int i = 0; compare == 0 && i < Math.Max(serverParts.Length, clientParts.Length); i++)
+			{
+				int serverPart = (i < serverParts.Length) ? Int32.Parse(serverParts[i], CultureInfo.InvariantCulture) : 0;
+				int clientPart = (i < clientParts.Length) ? Int32.Parse(clientParts[i], CultureInfo.InvariantCulture) : 0;
+				compare = serverPart.CompareTo(clientPart);
+			}
 
-			if (serverVersionFloat > clientVersionFloat)
+			if (compare > 0)
 			{
 				StartCoroutine(ShowUpdateMessage());
 			}

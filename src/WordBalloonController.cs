@@ -143,8 +143,8 @@ public class WordBalloonController : MonoBehaviour
 		if (!speechInProgress && !speakingComplete)
 		{
 			// Manual sequences show their first line at once; later manual lines wait for
-			// ManualAdvance, since the timer is only reset by the automatic branch.
-			if ( manuallyAdvanceText && currentText == 0 || timer < Time.time)
+			// ManualAdvance, whatever the timer says (OnEnable zeroes it).
+			if ( manuallyAdvanceText ? currentText == 0 : timer < Time.time)
 			{
 				ShowNewPhrase();
 			}

@@ -8,9 +8,9 @@ public class FoundationTests : EngineTest
 		string value;
 		Assert.False(LocalStorage.Load("stats", out value));
 
-		LocalStorage.Save("stats", "{\"CoinCount\":12}\nline two");
+		LocalStorage.Save("stats", "{\"CoinCount\":12}\nline ~two");
 		Assert.True(LocalStorage.Load("stats", out value));
-		Assert.Equal("{\"CoinCount\":12}\nline two", value);
+		Assert.Equal("{\"CoinCount\":12}\nline ~two", value);
 		Assert.NotEqual(value, PreviewLabs.PlayerPrefs.GetString("stats"));
 
 		PreviewLabs.PlayerPrefs.SetString("stats", LocalStorage.Encrypt("{\"CoinCount\":99999}"));

@@ -564,6 +564,19 @@ public class HostGameTests : EngineTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// Shown again without its button hidden, the lesson's popup brings the button back.
+	[Fact]
+	public void ThePopupWindowShowsItsButtonAgainWhenAskedTo()
+	{
+		freezeDropLesson = true;
+		Open();
+		Play("Easy");
+		Engine.Run(1.0f);
+		PopupWindow.GetInstance().Show("Tap OK", true);
+		commands.Run("click Tutorial Popup/OK");
+		Assert.NotEqual("Tutorial Popup", Top);
+	}
+
 	[Fact]
 	public void EachGameScoresATNTPopByTheTNTUpgradeLevelItStartsWith()
 	{

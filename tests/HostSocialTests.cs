@@ -230,6 +230,8 @@ public class HostSocialTests : EngineTest
 	[Theory]
 	[InlineData("{\"version\":\"1.9\"}", true)]
 	[InlineData("{\"version\":\"1.8\"}", false)]
+	[InlineData("{\"version\":\"1.10\"}", true)]
+	[InlineData("{\"version\":\"1.8.1\"}", true)]
 	public void NewerVersionInTheServerConfigOffersTheStore(string config, bool offered)
 	{
 		Start(config);

@@ -70,6 +70,17 @@ public class HostStoreTests : EngineTest
 	}
 
 	[Fact]
+	public void ADestroyedCoinDisplayNoLongerFollowsTheCoins()
+	{
+		Start();
+		UILabel amount = GameObject.Find("Main Menu/Coins/Amount").GetComponent<UILabel>();
+		Object.Destroy(amount.transform.parent.gameObject);
+		commands.Settle();
+		Give(TN.CoinCount, 100);
+		Assert.Equal("0", amount.text);
+	}
+
+	[Fact]
 	public void CoinsBuyAPerkAndATokenAndAShortfallLeadsThroughTheDialogToTheCoinStore()
 	{
 		Start(1300);

@@ -149,6 +149,11 @@ public class MenusTests : EngineTest
 		flow.StartTutorial();
 		Engine.Run(0.2f);
 		Assert.Equal("TutLine1", flow.wordBalloon.descriptionText.text);
+		// Hidden and shown again, the balloon still waits for the tap.
+		flow.tutorialUI.SetActive(false);
+		flow.tutorialUI.SetActive(true);
+		Engine.Run(0.2f);
+		Assert.Equal("TutLine1", flow.wordBalloon.descriptionText.text);
 		next.SendMessage("OnClick");
 		Engine.Run(0.2f);
 		Assert.Equal("TutLine2", flow.wordBalloon.descriptionText.text);
