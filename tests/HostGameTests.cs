@@ -577,6 +577,22 @@ public class HostGameTests : EngineTest
 		Assert.NotEqual("Tutorial Popup", Top);
 	}
 
+	// The menu layout's two windows: the one asked for shows, the other hides.
+	[Fact]
+	public void ThePopupWindowShowsEachWindowAskedFor()
+	{
+		Open();
+		PopupWindow window = PopupWindow.GetInstance();
+		Fill(window);
+		window.panelMenu.SetActive(false);
+		window.SetPanel(PopupWindow.PanelStyle.menu);
+		window.ShowWindow("First", 0);
+		window.ShowWindow("Second", 1);
+		Assert.True(window.panelMenuWindow2.activeSelf);
+		Assert.False(window.panelMenuWindow.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void EachGameScoresATNTPopByTheTNTUpgradeLevelItStartsWith()
 	{
