@@ -333,8 +333,8 @@ public class Statistics : MonoBehaviour
 	{
         // A network write waits for the previous save result and for networkWriteDelay seconds
         // since the last write. A local save waits saveDelay seconds and is held while
-        // AllowImmediateSave is false.
-        if (!backend.WaitingForSaveResult && networkWritePending && Time.realtimeSinceStartup - lastNetworkWrite > networkWriteDelay)
+        // AllowImmediateSave is false. With no backend found, nothing awaits a save result.
+        if (!(backend && backend.WaitingForSaveResult) && networkWritePending && Time.realtimeSinceStartup - lastNetworkWrite > networkWriteDelay)
         {
 			SaveToBackend();
 		}

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class FoundationTests : EngineTest
@@ -18,6 +19,19 @@ public class FoundationTests : EngineTest
 
 		LocalStorage.Delete("stats");
 		Assert.False(LocalStorage.Load("stats", out value));
+	}
+
+	// A scene without the "Network Monitor" object still saves the stats on this device.
+	[Fact]
+	public void StatsAreSavedLocallyWithoutTheBackend()
+	{
+		new GameObject("Statistics").AddComponent<Statistics>().Record(StatNames.TotalGamesPlayed, 3);
+		Engine.Run(1.5f);
+
+		string saved;
+		Assert.True(LocalStorage.Load("stats", out saved));
+		Assert.Contains("\"TotalGamesPlayed\":3", saved);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Theory]

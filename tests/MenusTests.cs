@@ -11,7 +11,7 @@ public class MenusTests : EngineTest
 		return new GameObject(name).AddComponent<T>();
 	}
 
-	// Statistics and BooleanStore as the scene has them; Statistics' Update needs the backend.
+	// Statistics and BooleanStore as the scene has them, with Statistics' Update off.
 	private static void AddSaveState()
 	{
 		Add<Statistics>("Statistics").enabled = false;
