@@ -31,7 +31,7 @@ public class Statistics : MonoBehaviour
 			this.currency = currency;
 			this.amount = amount;
 			
-			this.value = 0;
+			this.value = value;
 		}
 	}
 

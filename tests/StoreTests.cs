@@ -161,6 +161,7 @@ public class StoreTests : EngineTest
 		Click(upgrade);
 		Assert.Equal(2, store.GetUpgradeLevel(T.ChainBoosterPerk));
 		Assert.Equal(700, Has(T.CoinCount));
+		Assert.Contains("{\"stat\":\"ChainBoosterPerk\",\"value\":2,\"change\":1,", Statistics.GetInstance().SerializeTransactions());
 		Assert.False(upgrade.SetupButton());
 		Assert.False(upgrade.coinImage.enabled);
 	}
