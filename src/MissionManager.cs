@@ -130,17 +130,16 @@ public class MissionManager : MonoBehaviour{
         else
         {
             float rand = UnityEngine.Random.Range( 0f, 1f );
-            // Ranks are tested highest-threshold last with the same roll, so any rank of 5 or more
-            // always lands in AboveRank5 when rand is below percentChanceOfHard; AboveRank10 and
-            // AboveRank20 are reached only by this order of checks as written.
-            if( Statistics.GetInstance().GetLong(StatNames.GameRank) >= 5 && rand < percentChanceOfHard ) {
-                currentPhase = MissionPhase.AboveRank5;
+            // Ranks are tested highest-threshold first with the same roll, so when rand is below
+            // percentChanceOfHard the player's rank picks the hardest phase it has reached.
+            if( Statistics.GetInstance().GetLong(StatNames.GameRank) >= 20 && rand < percentChanceOfHard ) {
+                currentPhase = MissionPhase.AboveRank20;
             }
             else if( Statistics.GetInstance().GetLong(StatNames.GameRank) >= 10 && rand < percentChanceOfHard ) {
                 currentPhase = MissionPhase.AboveRank10;
             }
-            else if( Statistics.GetInstance().GetLong( StatNames.GameRank ) >= 20 && rand < percentChanceOfHard ) {
-                currentPhase = MissionPhase.AboveRank20;
+            else if( Statistics.GetInstance().GetLong( StatNames.GameRank ) >= 5 && rand < percentChanceOfHard ) {
+                currentPhase = MissionPhase.AboveRank5;
             }
             else {
                 currentPhase = MissionPhase.Generic;
@@ -454,10 +453,11 @@ public class MissionManager : MonoBehaviour{
             Mission mission = missions[i];
             MissionDefinition baseMissionDef = missionList[mission.baseDefinitionIndex];
             // Single-game missions take a fresh snapshot each new game, so progress from earlier
-            // games does not count.
+            // games does not count. The snapshot is saved, so a reload keeps it.
             if( baseMissionDef.mustBeCompletedInASingleGame )
             {
                 mission.valueAtMissionStart = Statistics.GetInstance().GetLong( mission.stat );
+                SaveMission(i);
             }
         }
     }
@@ -563,11 +563,11 @@ public class MissionManager : MonoBehaviour{
                 }
                 else {
                     // If slot 2 could not be filled, a mission added here sits at list position 1
-                    // while being saved to slot 2, because SaveMission reads missions[2].
+                    // and is saved to slot 2, the slot SaveMission gives that position.
                     Mission newMission3 = SelectNewMission( missions );
                     if( newMission3 != null ) {
                         missions.Add( newMission3 );
-                        SaveMission(2);                           
+                        SaveMission(missions.Count - 1);                           
                     }
                 }           
             }

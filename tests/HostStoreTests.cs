@@ -306,6 +306,44 @@ public class HostStoreTests : EngineTest
 		Assert.Equal(paid, Has(TN.CoinCount) + Has(TN.TokenCount) + Has(TN.FreezeDropCount));
 	}
 
+	// A hard roll at rank 10 draws from the rank-10 missions, not from those of rank 5.
+	[Fact]
+	public void AHardRollAtRankTenDrawsARankTenMission()
+	{
+		Start();
+		FinishTutorial();
+		scene.Missions.missionList[14].missionPhase = MissionManager.MissionPhase.AboveRank10;
+		scene.Missions.percentChanceOfHard = 1;
+		Statistics.GetInstance().Record(StatNames.MissionsCompleted, 2);
+		Statistics.GetInstance().Record(StatNames.GameRank, 10);
+		scene.Missions.CreateNewMissions();
+		Assert.Equal(14, Statistics.GetInstance().GetLong(StatNames.Mission1BaseIndex));
+		Assert.Equal(0, Statistics.GetInstance().GetLong(StatNames.Mission2Valid));
+	}
+
+	// At rank 5 the second slot rolls hard and finds no rank-5 mission, then the third rolls an
+	// ordinary one (as the seed makes them): that one is kept in the second slot.
+	[Fact]
+	public void AMissionFoundForTheThirdSlotWhenNoneFitsTheSecondIsSavedToTheSecond()
+	{
+		Start();
+		FinishTutorial();
+		MissionManager.MissionDefinition[] all = scene.Missions.missionList;
+		scene.Missions.missionList = new[] { all[0], all[1], all[2], all[10] };
+		scene.Missions.percentChanceOfHard = 0.5f;
+		Statistics stats = Statistics.GetInstance();
+		stats.Record(StatNames.MissionsCompleted, 2);
+		stats.Record(StatNames.GameRank, 5);
+		stats.Record(StatNames.Mission2Valid, 0);
+		stats.Record(StatNames.Mission3Valid, 0);
+		UnityEngine.Random.seed = 9;
+		scene.Missions.NotifyStatsUpdated();
+		commands.Settle();
+		Assert.Equal(3, stats.GetLong(StatNames.Mission2BaseIndex));
+		Assert.Equal(0, stats.GetLong(StatNames.Mission3Valid));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void WearIsBoughtChangeGoesThroughTheOwnedPiecesThenOffAndTheWearIsKeptAfterARestart()
 	{
