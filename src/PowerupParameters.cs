@@ -248,12 +248,13 @@ public class PowerupParameters : MonoBehaviour
 				mask.spriteName = iconSpriteName;
 		}
 		
-		// This clamps to the divot count. Example: level 5 with 3 divots plays 3 tweens.
+		// Divots up to the level are filled and the rest emptied, as the panel is shared by items
+		// of other levels. This clamps to the divot count. Example: level 5 with 3 divots fills 3.
 		var max = Mathf.Min(upgradeLevel, upgradeDivots.Length);
-		for (int n=0; n<max; ++n)
+		for (int n=0; n<upgradeDivots.Length; ++n)
 		{
 			TweenColor tw = upgradeDivots[n].GetComponent<TweenColor>();
-			tw.Play(false);
+			tw.Play(n >= max);
 		}
 	}	
 }

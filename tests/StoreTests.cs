@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using T = TransactionalNames;
@@ -179,6 +180,31 @@ public class StoreTests : EngineTest
 		Assert.Equal(coins, Has(T.CoinCount));
 		Assert.Equal(newLevel, Has(stat));
 		Assert.Equal(boughtEarly, Has(T.BombBoughtEarly));
+	}
+
+	// The store's one details panel fills a divot per level of the item shown (its tween plays
+	// back to red) and empties the rest (on to white) when a lower item follows a higher one.
+	[Fact]
+	public void DetailsPanelShowsTheLevelOfEachItemInTurn()
+	{
+		store.storeItems = new StoreManager.StoreItem[0];
+		Give(T.ChainBoosterPerk, 3);
+		Give(T.BombUpgrade, 1);
+		PowerupParameters panel = Menu("Details").AddComponent<PowerupParameters>();
+		panel.iconSpriteName = string.Empty;
+		panel.upgradeDivots = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			TweenColor tween = (panel.upgradeDivots[i] = Ui<UISprite>(world).gameObject).AddComponent<TweenColor>();
+			tween.from = Color.red;
+		}
+		panel.stat = T.ChainBoosterPerk;
+		panel.Refresh();
+		Settle();
+		panel.stat = T.BombUpgrade;
+		panel.Refresh();
+		Engine.Run(1.5f);
+		Assert.Equal(new[] { Color.red, Color.white, Color.white }, panel.upgradeDivots.Select(d => d.GetComponent<UISprite>().color).ToArray());
 	}
 
 	[Fact]
