@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Parents costume pieces to face points and tracks which face features are shown. The body (Root)
@@ -29,9 +30,9 @@ public class MalFaceControl : MonoBehaviour
 
     /// <summary>
     /// Holds one flag per AttachNode, indexed by the enum's integer value, so the enum and this
-    /// array stay the same length.
+    /// array stay the same length. Every node starts shown.
     /// </summary>
-    private bool[] attachVisible = new bool[System.Enum.GetNames(typeof(AttachNode)).Length];
+    private bool[] attachVisible = Enumerable.Repeat(true, System.Enum.GetNames(typeof(AttachNode)).Length).ToArray();
     private List<Transform> attachments = new List<Transform>();
 
     public bool MouthVisible { get { return attachVisible[(int)AttachNode.Mouth]; } }
@@ -135,7 +136,7 @@ public class MalFaceControl : MonoBehaviour
 
     public bool IsNodeHidden(AttachNode node)
     {
-        return attachVisible[(int)node];
+        return !attachVisible[(int)node];
     }
 
     public void ResetVisibility()

@@ -93,6 +93,27 @@ public class MenusTests : EngineTest
 		Assert.Equal("Desert Canyon", MakeLevelSelect().GetSelectedEnvironment());
 	}
 
+	// Mal's face keeps its brows, eyes and mouth once it shows, until one of them is hidden.
+	[Fact]
+	public void MalsFaceShowsEveryNodeUntilOneIsHidden()
+	{
+		MalFaceControl face = Add<MalFaceControl>("Face");
+		face.body = Add<MeshRenderer>("Body").transform;
+		face.browLeft = Add<MeshRenderer>("Brow Left").transform;
+		face.browRight = Add<MeshRenderer>("Brow Right").transform;
+		face.eyeLeft = Add<MeshRenderer>("Eye Left").transform;
+		face.eyeRight = Add<MeshRenderer>("Eye Right").transform;
+		face.mouthAttach = Add<MeshRenderer>("Mouth").transform;
+		face.mouths = new[] { Add<MeshRenderer>("Smile").transform };
+		Engine.Run(0.1f);
+		Assert.True(face.browLeft.renderer.enabled && face.eyeRight.renderer.enabled && face.mouths[0].renderer.enabled);
+		Assert.False(face.IsNodeHidden(MalFaceControl.AttachNode.EyeLeft));
+
+		face.HideNode(MalFaceControl.AttachNode.EyeLeft);
+		Assert.True(face.IsNodeHidden(MalFaceControl.AttachNode.EyeLeft));
+		Assert.False(face.eyeLeft.renderer.enabled);
+	}
+
 	[Fact]
 	public void EveryLineKeyOfTheTextManagerHasEnglishText()
 	{
