@@ -256,6 +256,8 @@ public partial class Scene
 		face.eyeRight = node("Eye Right");
 		face.mouthAttach = node("Mouth");
 		face.mouths = new[] { node("Smile"), node("Open Mouth") };
+		// Only the first mouth shows until another is asked for.
+		face.mouths[1].renderer.enabled = false;
 		return face;
 	}
 
