@@ -249,7 +249,6 @@ public class AudioDirector : MonoBehaviour {
 
 		// The clips are copied first and each record is read when its turn comes, because starting
 		// a loop can take another loop's channel, and OnSourceReuse then changes that loop's record.
-		
 		// loop over all of the sounds and either play, or pause looping sounds
 		foreach (AudioClip clip in new List<AudioClip>(loopingClips.Keys)) {
 			LoopingClip loop = loopingClips[clip];
