@@ -229,10 +229,9 @@ public class AudioChannelBank : MonoBehaviour {
 
 	void Update() {
 		if (soundEnabled) {
-			int size = channelsIn3D.Count;
 			// Walks backwards because a finished entry is swapped with the last one and removed,
 			// so no unvisited entry is skipped.
-			for (int i = size - 1; i >= 0; --i) {
+			for (int i = channelsIn3D.Count - 1; i >= 0; --i) {
 				if (channelsIn3D[i].channel.isPlaying) {
 					director.Fake3DSound(channelsIn3D[i].channel, channelsIn3D[i].position, channelsIn3D[i].maxVolume);
 				} else {

@@ -54,8 +54,8 @@ public class AudioDirector : MonoBehaviour {
 	}
 
 	void Awake() {
-		// set the sound availible state
-		soundEnabled = PlayerPrefs.GetInt(SOUND_ENABLED_KEY, 1) == 0 ? false : true;
+		// set the sound available state
+		soundEnabled = PlayerPrefs.GetInt(SOUND_ENABLED_KEY, 1) != 0;
 		soundPaused = false;
 	}
 
@@ -203,8 +203,8 @@ public class AudioDirector : MonoBehaviour {
 	}
 	
 	public void StopAllLooping() {
-		foreach (KeyValuePair<AudioClip, LoopingClip> clip in loopingClips) {
-			LoopingClip loop = clip.Value;
+		foreach (KeyValuePair<AudioClip, LoopingClip> entry in loopingClips) {
+			LoopingClip loop = entry.Value;
 			
 			if (loop.source != null)
 				audioBank.StopLooping(loop.clip, loop.source);
@@ -244,7 +244,7 @@ public class AudioDirector : MonoBehaviour {
 	private void ToggleSound() {
 		soundEnabled = !soundEnabled;
 
-		// make the audio bank pause channels as approriate
+		// make the audio bank pause channels as appropriate
 		audioBank.ToggleSound(soundEnabled);
 
 		// The clips are copied first and each record is read when its turn comes, because starting
@@ -306,11 +306,11 @@ public class AudioDirector : MonoBehaviour {
 			
 			bool found = false;
 			
-			foreach (KeyValuePair<AudioClip, LoopingClip> clip in loopingClips) {
-				if (clip.Value.source != null) {
-					if (clip.Value.source == source) {
+			foreach (KeyValuePair<AudioClip, LoopingClip> entry in loopingClips) {
+				if (entry.Value.source != null) {
+					if (entry.Value.source == source) {
 						// reset looping record's source
-						loop = clip.Value;
+						loop = entry.Value;
 						loop.source = null;
 						found = true;
 						break;
