@@ -17,9 +17,8 @@ public class Billboard : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		var rotation = Vector3.up;
 		// Up is world up, so the marker turns about its vertical axis toward the camera each
 		// frame.
-		this.transform.LookAt(targetCamera.transform,rotation);
+		this.transform.LookAt(targetCamera.transform,Vector3.up);
 	}
 }

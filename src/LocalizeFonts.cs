@@ -42,12 +42,12 @@ public class LocalizeFonts : MonoBehaviour {
       // are left alone.
       if (newMainFont != oldMainFont || newAlternateFont != oldAlternateFont) {
         // Passing true includes labels on inactive children, so hidden panels switch fonts too.
-        UILabel[] componentsInChildren = gameObject.GetComponentsInChildren<UILabel>(true);
-        for (int i = 0; i < componentsInChildren.Length; ++i) {
-          if (componentsInChildren[i].font == oldMainFont) {
-            componentsInChildren[i].font = newMainFont;
-          } else if (componentsInChildren[i].font == oldAlternateFont) {
-            componentsInChildren[i].font = newAlternateFont;
+        UILabel[] labels = gameObject.GetComponentsInChildren<UILabel>(true);
+        for (int i = 0; i < labels.Length; ++i) {
+          if (labels[i].font == oldMainFont) {
+            labels[i].font = newMainFont;
+          } else if (labels[i].font == oldAlternateFont) {
+            labels[i].font = newAlternateFont;
           }
         }
       }

@@ -218,7 +218,7 @@ public class QualityControlManager : MonoBehaviour
 				// near-zero time.
 				if( this.frameSamples[i].frameCount >= 0 && this.frameSamples[i].accumulatedTime > 1.0/60.0 )
 				{
-					this.frameSamples[i].fps = (double)( this.frameSamples[i].frameCount ) / this.frameSamples[i].accumulatedTime;
+					this.frameSamples[i].fps = this.frameSamples[i].frameCount / this.frameSamples[i].accumulatedTime;
 					this.sampledFPSMean += this.frameSamples[i].fps;
 					
 					validSampleCount += 1;

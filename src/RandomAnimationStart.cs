@@ -3,9 +3,9 @@ using System.Collections;
 
 public class RandomAnimationStart : MonoBehaviour {
 	//Randomly sets the start time of all animations on a game object
-	System.Collections.IEnumerator Start()
+	IEnumerator Start()
 	{
-		// Wait 1 frame to perform magic
+		// Wait 1 frame, so the animations have started
 		yield return null;
 		
 		Animation[] animators = gameObject.GetComponentsInChildren<Animation>();
