@@ -96,7 +96,7 @@ public class FadeSwapText : IgnoreTimeScale
 	{
 		mainTweenColor = label.gameObject.GetComponent<TweenColor>();
 		
-		//dissables all of the "swap out" UI elements
+		//disables all of the "swap out" UI elements
 		if (alernativeObjectsRoot)
 		{
 			// The alternative objects are activated first so their tweens are found, then

@@ -13,7 +13,7 @@ public class FrameCounter : MonoBehaviour {
 		get { return frameCount; }
 	}
 	
-	//Being keeping track of frames
+	//Begin keeping track of frames
 	void LateUpdate()
 	{
 		// Counts once per frame after all Update calls, and logs on every frame.
