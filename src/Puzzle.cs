@@ -314,8 +314,8 @@ public class Puzzle : MonoBehaviour
                     }
                 }
 
-                Pair<int, int> colRowPair = new Pair<int, int>( row, col );
-                pendingActivations.Add( new Pair<BoardObject, Pair<int, int> >( obj, colRowPair )  );
+                Pair<int, int> rowColPair = new Pair<int, int>( row, col );
+                pendingActivations.Add( new Pair<BoardObject, Pair<int, int> >( obj, rowColPair )  );
             }
         }
     }
@@ -340,8 +340,8 @@ public class Puzzle : MonoBehaviour
                     }
                 }
 
-                Pair<int, int> colRowPair = new Pair<int, int>( row, col );
-                pendingRemovals.Add( new Pair<BoardObject, Pair<int, int> >( obj, colRowPair )  );
+                Pair<int, int> rowColPair = new Pair<int, int>( row, col );
+                pendingRemovals.Add( new Pair<BoardObject, Pair<int, int> >( obj, rowColPair )  );
             }
         }
     }
@@ -509,7 +509,7 @@ public class Puzzle : MonoBehaviour
         }
 
         board = new BoardObject[columnCount * rowCount];
-        // bottomRow must stay rowCount - 1 for the index mapping above. Awake sizes the board
+        // bottomRow must stay rowCount - 1 for the index mapping in CellToBoardIndex. Awake sizes the board
         // once, so changing rowCount or columnCount later will not resize it.
         bottomRow = rowCount - 1;
     }
@@ -766,19 +766,17 @@ public class Puzzle : MonoBehaviour
             for( int i = (activeBlobCount - 1); i >= 0; i-- )
             {
                 Pair<BoardObject, Pair<int, int>> targetPair = this.pendingActivations[i];
-                // The pair was stored as (row, col), so "col" here holds the row and "row" holds
-                // the column. The call below passes them back in the correct order.
-                int col = targetPair.Second.First;
-                int row = targetPair.Second.Second;
+                int row = targetPair.Second.First;
+                int col = targetPair.Second.Second;
                 this.pendingActivations.RemoveAt( i );
 
-                int boardIndex = CellToBoardIndex( col, row );
+                int boardIndex = CellToBoardIndex( row, col );
                 BoardObject obj = board[boardIndex];
                 if ( obj )
                 {
                     if ( targetPair.First != board[boardIndex] )
                     {
-                        Logger.UserLog( Logger.User.MitaRio, string.Concat( "Activating different object than we registered (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+                        Logger.UserLog( Logger.User.MitaRio, string.Concat( "Activating different object than we registered (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
                     }
                     else
                     {
@@ -790,7 +788,7 @@ public class Puzzle : MonoBehaviour
                 }
                 else
                 {
-                    Logger.UserLog( Logger.User.MitaRio, string.Concat( "Not activating NULL object at (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+                    Logger.UserLog( Logger.User.MitaRio, string.Concat( "Not activating NULL object at (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
                 }
             }
         }
@@ -804,24 +802,24 @@ public class Puzzle : MonoBehaviour
             for( int chain_index = 0; chain_index < pendingChains.Count; ++chain_index )
             {
                 Pair<BoardObject, Pair<int, int>> targetPair = this.pendingChains[chain_index];
-                int col = targetPair.Second.First;
-                int row = targetPair.Second.Second;
+                int row = targetPair.Second.First;
+                int col = targetPair.Second.Second;
 
-                int boardIndex = CellToBoardIndex( col, row );
+                int boardIndex = CellToBoardIndex( row, col );
                 if ( board[boardIndex] )
                 {
                     if ( targetPair.First != board[boardIndex] )
                     {
-                        Logger.UserLog( Logger.User.MitaRio, string.Concat( "Chaining different object than we registered (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+                        Logger.UserLog( Logger.User.MitaRio, string.Concat( "Chaining different object than we registered (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
                     }
                     else
                     {
-                        StartChain( col, row );
+                        StartChain( row, col );
                     }
                 }
                 else
                 {
-                    Logger.UserLog( Logger.User.MitaRio, string.Concat( "Chaining NULL object (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+                    Logger.UserLog( Logger.User.MitaRio, string.Concat( "Chaining NULL object (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
                 }
             }
 
@@ -835,19 +833,17 @@ public class Puzzle : MonoBehaviour
             for( int i = (popCount - 1); i >= 0; i-- )
             {
                 PopData targetData = pendingPops[i];
-                // PopData fields are swapped into these names the same way as in the pairs above,
-                // and the order is restored in the call.
-                int col = targetData.row;
-                int row = targetData.col;
+                int row = targetData.row;
+                int col = targetData.col;
                 pendingPops.RemoveAt( i );
 
-                int boardIndex = CellToBoardIndex( col, row );
+                int boardIndex = CellToBoardIndex( row, col );
                 BoardObject obj = board[boardIndex];
                 if ( obj )
                 {
                     if ( targetData.obj != board[boardIndex] )
                     {
-                        Logger.UserLog( Logger.User.MitaRio, string.Concat( "Popping different object than we registered (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+                        Logger.UserLog( Logger.User.MitaRio, string.Concat( "Popping different object than we registered (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
                     }
                     else
                     {
@@ -860,7 +856,7 @@ public class Puzzle : MonoBehaviour
                 }
                 else
                 {
-                    Logger.UserLog( Logger.User.MitaRio, string.Concat( "Popping NULL object (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+                    Logger.UserLog( Logger.User.MitaRio, string.Concat( "Popping NULL object (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
                 }
             }
         }
@@ -872,17 +868,17 @@ public class Puzzle : MonoBehaviour
         	for( int i = (removeCount - 1); i >= 0; i-- )
         	{
         		Pair<BoardObject, Pair<int, int>> targetPair = this.pendingRemovals[i];
-        		int col = targetPair.Second.First;
-        		int row = targetPair.Second.Second;
+        		int row = targetPair.Second.First;
+        		int col = targetPair.Second.Second;
         		this.pendingRemovals.RemoveAt( i );
         
-        		int boardIndex = CellToBoardIndex( col, row );
+        		int boardIndex = CellToBoardIndex( row, col );
         		BoardObject obj = board[boardIndex];
         		if ( obj )
         		{
         			if ( targetPair.First != board[boardIndex] )
         			{
-        				Logger.UserLog( Logger.User.MitaRio, string.Concat( "Removing different object than we registered (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+        				Logger.UserLog( Logger.User.MitaRio, string.Concat( "Removing different object than we registered (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
         			}
         			else
         			{
@@ -893,7 +889,7 @@ public class Puzzle : MonoBehaviour
         		}
         		else
         		{
-        			Logger.UserLog( Logger.User.MitaRio, string.Concat( "Removing NULL object (", col, ", ", row, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
+        			Logger.UserLog( Logger.User.MitaRio, string.Concat( "Removing NULL object (", row, ", ", col, ") camera is ", this.mainCamera.FindClosestLane(), "." ) );
         		}
             }
         }
@@ -915,11 +911,11 @@ public class Puzzle : MonoBehaviour
             }
         }
         
-        Pair<int, int> colRowPair = new Pair<int, int>( row, col );
+        Pair<int, int> rowColPair = new Pair<int, int>( row, col );
 
         int index = this.CellToBoardIndex( row, col );
         BoardObject obj = board[index];
-        pendingChains.Add( new Pair<BoardObject, Pair<int, int> >( obj, colRowPair )  );
+        pendingChains.Add( new Pair<BoardObject, Pair<int, int> >( obj, rowColPair )  );
     }
 
     // Calls the ChainReaction() method which determines which objects
@@ -1119,7 +1115,7 @@ public class Puzzle : MonoBehaviour
 
         // Mathf.Repeat wraps the neighbour column around the ring, so column 0's left neighbour is
         // the last column.
-        int leftCol = (int)Mathf.Repeat( (float)( col - 1 ), (float)columnCount );
+        int leftCol = (int)Mathf.Repeat( col - 1, columnCount );
         int leftIndex = CellToBoardIndex( row, leftCol );
         BoardObject leftObject = board[leftIndex];
 
@@ -1135,7 +1131,7 @@ public class Puzzle : MonoBehaviour
             }
         }
 
-        int rightCol = (int)Mathf.Repeat( (float)( col + 1 ), (float)columnCount );
+        int rightCol = (int)Mathf.Repeat( col + 1, columnCount );
         int rightIndex = CellToBoardIndex( row, rightCol );
         BoardObject rightObject = board[rightIndex];
 
@@ -1207,8 +1203,8 @@ public class Puzzle : MonoBehaviour
                 {
                     if ( IsFruit( myObject ) )
                     {
-                        int rightIndex = CellToBoardIndex( i, (int)Mathf.Repeat( (float)( j + 1 ), (float)columnCount ) );
-                        int rightmostIndex = CellToBoardIndex( i, (int)Mathf.Repeat( (float)( j + 2 ), (float)columnCount ) );
+                        int rightIndex = CellToBoardIndex( i, (int)Mathf.Repeat( j + 1, columnCount ) );
+                        int rightmostIndex = CellToBoardIndex( i, (int)Mathf.Repeat( j + 2, columnCount ) );
                         BoardObject rightObject = board[rightIndex];
                         BoardObject rightmostObject = board[rightmostIndex];
                         if ( rightObject && IsFruit( rightObject ) 
