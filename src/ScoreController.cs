@@ -30,7 +30,7 @@ public class ScoreController : MonoBehaviour {
 		
 	public FriendsList gameOverLeaderboard;
 
-	//on screen easymodeHud lables
+	//on screen easyModeHud labels
 	public GameObject easyModeHud;
 	public UILabel easyModeText;	
 	public TweenScale shapeBonusScale;
@@ -40,7 +40,7 @@ public class ScoreController : MonoBehaviour {
 	private float oldArrowAngle;
 	private float newArrowAngle;
 	
-	//on screen skulliodeHud lables
+	//on screen skullModeHud labels
 	public GameObject skullModeHud;
 	public UILabel skullText;
 	public UILabel countdownMostDangerousSkull;
@@ -584,31 +584,31 @@ public class ScoreController : MonoBehaviour {
 			Vector3 blobPos = puzzle.MainCamera.camera.WorldToScreenPoint( blob.position );
 			Camera uiCamera = NGUITools.FindCameraForLayer( scoreAdded.layer );
 	
-			GameObject newParant;
+			GameObject labelPrefab;
 			Color32 drawColor = whiteColor;
 			bool moveToCenterTop = false;
 			
             switch (scoreType)
             {
                 case ScoreType.Score:
-                    newParant = scoreAdded;
+                    labelPrefab = scoreAdded;
                     break;
                 case ScoreType.Coin:
-                    newParant = coinScoreAdded;
+                    labelPrefab = coinScoreAdded;
                     break;
                 case ScoreType.Time:
-                    newParant = timeAdded;
+                    labelPrefab = timeAdded;
                     break;
                 case ScoreType.Countdown:
-                    newParant = countdownAdded;
+                    labelPrefab = countdownAdded;
                     break;
                 case ScoreType.Boost:
-                    newParant = scoreAdded;
+                    labelPrefab = scoreAdded;
                     drawColor = redColor;
                     moveToCenterTop = true;
                     break;
                 default:
-                    newParant = scoreAdded;
+                    labelPrefab = scoreAdded;
                     break;
             }
 
@@ -618,7 +618,7 @@ public class ScoreController : MonoBehaviour {
             // from the blob.
             if (!moveToCenterTop)
             {
-                scoreParent = NGUITools.AddChild(scoreAddedParent, newParant);
+                scoreParent = NGUITools.AddChild(scoreAddedParent, labelPrefab);
                 blobPos.z = 0;
 
                 Vector3 newScorePos = uiCamera.ScreenToWorldPoint(blobPos);
@@ -626,7 +626,7 @@ public class ScoreController : MonoBehaviour {
             }
             else
             {
-                scoreParent = NGUITools.AddChild(centerParent, newParant);
+                scoreParent = NGUITools.AddChild(centerParent, labelPrefab);
                 blobPos.z = 0;
                 scoreParent.transform.localPosition -= new Vector3(0, 200, 0);
             }
@@ -708,7 +708,7 @@ public class ScoreController : MonoBehaviour {
 		
 		// The step is a fraction of the award, rounded up. For example, 250 points with an
 		// increment of 0.1 gives steps of 25, so about 11 frames of at least 0.01s each.
-		long increment = (long)Mathf.CeilToInt(newScore * scoreCountUpIncrement);
+		long increment = Mathf.CeilToInt(newScore * scoreCountUpIncrement);
 
 		long i = tempScore;
 		while (i <= finalScore) {
@@ -819,8 +819,8 @@ public class ScoreController : MonoBehaviour {
 				
 				normalModeBlobs[i].GetComponent<UISprite>().color = color;
 				
-				TweenScale[] tweens = normalModeBlobRoots[i].GetComponentsInChildren<TweenScale>() as TweenScale[];
-				Animation[] anim = normalModeBlobRoots[i].GetComponentsInChildren<Animation>() as Animation[];
+				TweenScale[] tweens = normalModeBlobRoots[i].GetComponentsInChildren<TweenScale>();
+				Animation[] anim = normalModeBlobRoots[i].GetComponentsInChildren<Animation>();
 					
 				if (blink) {
 					for (int j = 0; j < tweens.Length; j++) {
@@ -1226,7 +1226,7 @@ public class ScoreController : MonoBehaviour {
 		readySetGoOn = true;
 		Utils.SetActiveRecursively(readySetGoText, true);
 		
-		TweenScale zoomOut = readySetGoText.GetComponentInChildren<TweenScale>() as TweenScale;
+		TweenScale zoomOut = readySetGoText.GetComponentInChildren<TweenScale>();
 		if (zoomOut) zoomOut.Play(true);
 		
 		UILabel goText = readySetGoText.GetComponentInChildren<UILabel>();
@@ -1267,7 +1267,7 @@ public class ScoreController : MonoBehaviour {
 		GameObject timeUpText = NGUITools.AddChild(centerParent, gameOverBigText);
 		timeUpText.transform.position += gameOverBigTextOffset;
 		
-		AspectRatioScale scale = timeUpText.GetComponentInChildren<AspectRatioScale>() as AspectRatioScale;
+		AspectRatioScale scale = timeUpText.GetComponentInChildren<AspectRatioScale>();
 		scale.CalculateScale();
 		
 		UILabel text = timeUpText.GetComponentInChildren<UILabel>();
@@ -1283,7 +1283,7 @@ public class ScoreController : MonoBehaviour {
 		GameObject gameOverText = NGUITools.AddChild(centerParent, gameOverBigText);
 		gameOverText.transform.position += gameOverBigTextOffset;
 		
-		AspectRatioScale scale = gameOverText.GetComponentInChildren<AspectRatioScale>() as AspectRatioScale;
+		AspectRatioScale scale = gameOverText.GetComponentInChildren<AspectRatioScale>();
 		scale.CalculateScale();
 		
 		UILabel text = gameOverText.GetComponentInChildren<UILabel>();
@@ -1295,16 +1295,16 @@ public class ScoreController : MonoBehaviour {
 	
 	public void ShowMaxedLevelText()
 	{
-		GameObject levelZeroText = NGUITools.AddChild(centerParent, gameOverBigText);
-		UILabel text = levelZeroText.GetComponentInChildren<UILabel>();
+		GameObject maxedLevelText = NGUITools.AddChild(centerParent, gameOverBigText);
+		UILabel text = maxedLevelText.GetComponentInChildren<UILabel>();
 		
-		AspectRatioScale scale = levelZeroText.GetComponentInChildren<AspectRatioScale>() as AspectRatioScale;
+		AspectRatioScale scale = maxedLevelText.GetComponentInChildren<AspectRatioScale>();
 		scale.CalculateScale();
 		
 		text.text = Localization.instance.Get("ReachedMaxLevelWin");
 		text.color = new Color32(255, 255, 100, 255);
 		
-		ZoomOut levelZoom = levelZeroText.GetComponentInChildren<ZoomOut>();
+		ZoomOut levelZoom = maxedLevelText.GetComponentInChildren<ZoomOut>();
 		levelZoom.timerStart = 2f;
 	}	
 
@@ -1335,19 +1335,19 @@ public class ScoreController : MonoBehaviour {
 				break;
 			}
 			
-			Animation[] anim = currObj.GetComponentsInChildren<Animation>() as Animation[];			
+			Animation[] anim = currObj.GetComponentsInChildren<Animation>();			
 			for (int j=0; j<anim.Length; j++) {
 				anim[j].enabled = true;
 				anim[j].Stop();
 			}
 			
-			TweenScale[] tweens = currObj.GetComponentsInChildren<TweenScale>() as TweenScale[];
+			TweenScale[] tweens = currObj.GetComponentsInChildren<TweenScale>();
 			for (int j=0; j<tweens.Length; j++) {
 				tweens[j].Reset();
 				tweens[j].enabled = false;
 			}
 			
-			TweenColor[] tweenColors = currObj.GetComponentsInChildren<TweenColor>() as TweenColor[];
+			TweenColor[] tweenColors = currObj.GetComponentsInChildren<TweenColor>();
 			for (int j=0; j<tweenColors.Length; j++) {
 				tweenColors[j].Reset();
 				tweenColors[j].enabled = false;
@@ -1447,7 +1447,7 @@ public class ScoreController : MonoBehaviour {
 			{
 				Utils.SetActiveRecursively(starNotice, true);
 				
-				TweenAlpha[] tweens = starNotice.GetComponentsInChildren<TweenAlpha>() as TweenAlpha[];
+				TweenAlpha[] tweens = starNotice.GetComponentsInChildren<TweenAlpha>();
 				for (int i = 0; i < tweens.Length; i++) {
 					tweens[i].Reset();
 				}		
@@ -1457,7 +1457,7 @@ public class ScoreController : MonoBehaviour {
 			{
 				Utils.SetActiveRecursively(starNotice2, true);
 				
-				TweenAlpha[] tweens = starNotice2.GetComponentsInChildren<TweenAlpha>() as TweenAlpha[];
+				TweenAlpha[] tweens = starNotice2.GetComponentsInChildren<TweenAlpha>();
 				for (int i = 0; i < tweens.Length; i++) {
 					tweens[i].Reset();
 				}			
@@ -1469,7 +1469,7 @@ public class ScoreController : MonoBehaviour {
 		}
 	}
 	
-	//principally used for timr mode, but also for easymode CPP wave/x/:xx time display
+	//principally used for time mode, but also for easymode CPP wave/x/:xx time display
 	public void SetTime(float restSeconds, bool countdown, int timeToStartFlashing) {
 		
 		// Rounding up means 0.2 seconds left still shows 0:01. For example, 75.3 seconds becomes
@@ -1553,7 +1553,7 @@ public class ScoreController : MonoBehaviour {
 
 		// The text's default colour is taken from its tween's start colour, and ResetTime and
 		// SetTime restore it from here.
-		timeTextColor = timeText.GetComponent<TweenColor>() as TweenColor;
+		timeTextColor = timeText.GetComponent<TweenColor>();
 		if (timeTextColor) {
 			timeTextColor.enabled = false;
 			timeDefaultColor = timeTextColor.from;
