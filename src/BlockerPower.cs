@@ -32,15 +32,15 @@ public class BlockerPower : SpecialPower
         	Quaternion turning = puzzle.Lanes[column].transform.rotation;
 
 	        float angle;
-	        Vector3 pos;
+	        Vector3 axis;
 				
-	        turning.ToAngleAxis( out angle, out pos );
+	        turning.ToAngleAxis( out angle, out axis );
 
 	        // Adds half a turn about the same axis, so the effect faces away from the lane's
 	        // rotation.
 	        angle += 180;
 
-	        turning = Quaternion.AngleAxis(angle, pos);
+	        turning = Quaternion.AngleAxis(angle, axis);
 
             Instantiate(suckedOutFX, this.transform.position, turning);
         }

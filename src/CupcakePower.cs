@@ -9,7 +9,7 @@ public class CupcakePower : SpecialPower
     public GameObject scorePrefab;
 
     /**
-     * We dont want cupcakes poppable by swaps
+     * We don't want cupcakes poppable by swaps
      */
     public override void Activate(Puzzle puzzle, int row, int column)
     {
@@ -31,7 +31,7 @@ public class CupcakePower : SpecialPower
             Vector3 screenPos = puzzle.MainCamera.camera.WorldToScreenPoint (gameObject.transform.position);
             Camera targetCamera = NGUITools.FindCameraForLayer(scorePrefab.layer);
 
-            //create the prefab game object and position is over the screen point
+            //create the prefab game object and position it over the screen point
             GameObject go = NGUITools.AddChild(puzzle.Score.scoreAddedParent,scorePrefab);  
             // Depth is zeroed before converting into the UI camera's space so the popup sits on
             // the UI plane.
@@ -40,12 +40,12 @@ public class CupcakePower : SpecialPower
             go.transform.position = worldPos;
 
             // The prefab must contain SpawnScoreAfterSeconds, otherwise the calls below throw.
-            SpawnScoreAfterSeconds fxPrefab = go.GetComponentInChildren<SpawnScoreAfterSeconds>();
+            SpawnScoreAfterSeconds scoreDisplay = go.GetComponentInChildren<SpawnScoreAfterSeconds>();
 
-            fxPrefab.SetTextOfThis("");
-            fxPrefab.SetScoreToShow(rules.startingCupcakeWorth * rules.GetNumCupcakes());
-            fxPrefab.SetParent(puzzle.Score.scoreAddedParent);
-            fxPrefab.SetColor(puzzle.Score.pinkColor);
+            scoreDisplay.SetTextOfThis("");
+            scoreDisplay.SetScoreToShow(rules.startingCupcakeWorth * rules.GetNumCupcakes());
+            scoreDisplay.SetParent(puzzle.Score.scoreAddedParent);
+            scoreDisplay.SetColor(puzzle.Score.pinkColor);
 
         }
 
@@ -73,7 +73,7 @@ public class CupcakePower : SpecialPower
     /// </summary>
     public override void Popped(Puzzle puzzle, int row, int column)
     {
-        // this guy just registers it self to get destroyed
+        // this guy just registers itself to get destroyed
         puzzle.RegisterForRemoval(row, column);
     }
 }

@@ -120,7 +120,7 @@ public class GameRules: MonoBehaviour
         set { gameOverCause = value; }
     }
 
-    public float BombScaleMultiplier
+    public float BombScoreMultiplier
     {
         get { return bombScoreMultiplier; }
         set { bombScoreMultiplier = value; }
@@ -278,7 +278,7 @@ public class GameRules: MonoBehaviour
         //Adjust score if this is a coconut bomb
         if (bombType == SpecialBombType.CoconutBomb && GameFlowController.GetInstance().GetGameMode != GameFlowController.GameModeType.Tutorial)
         {
-            score = (int)(score * bombScoreMultiplier); // Keep your scores multipled by requested amount from design
+            score = (int)(score * bombScoreMultiplier); // Keep your scores multiplied by requested amount from design
             score += (25 - (score % 25)) % 25; //Round up to 25
             score += bombScoreIntial;
         }
@@ -296,10 +296,10 @@ public class GameRules: MonoBehaviour
         {
             if (bonusTextObject != null)
             {
-                GameObject textBouce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
-                textBouce.transform.localPosition += new Vector3(0,90,0);
+                GameObject textBounce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
+                textBounce.transform.localPosition += new Vector3(0,90,0);
             
-                SpawnScoreAfterSeconds textShapeBonus = textBouce.GetComponentInChildren<SpawnScoreAfterSeconds>();
+                SpawnScoreAfterSeconds textShapeBonus = textBounce.GetComponentInChildren<SpawnScoreAfterSeconds>();
                 textShapeBonus.SetTextOfThis("ShapeBonus");
                 textShapeBonus.SetScoreToShow(currentShapeBonus);
                 textShapeBonus.SetParent(puzzle.scoreController.centerParent);
@@ -375,10 +375,10 @@ public class GameRules: MonoBehaviour
             // Bonus text object
             if (bonusTextObject != null)
             {
-                GameObject textBouce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
-                textBouce.transform.localPosition += new Vector3(0,100,0);
+                GameObject textBounce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
+                textBounce.transform.localPosition += new Vector3(0,100,0);
 
-                SpawnScoreAfterSeconds textShapeBonus = textBouce.GetComponentInChildren<SpawnScoreAfterSeconds>();
+                SpawnScoreAfterSeconds textShapeBonus = textBounce.GetComponentInChildren<SpawnScoreAfterSeconds>();
                 textShapeBonus.SetTextOfThis("Lucky7");
                 // The popup value is scaled by the current chain multiplier, so it matches the
                 // mode's bonus scaling.
@@ -398,10 +398,10 @@ public class GameRules: MonoBehaviour
             // Bonus text object
             if (bonusTextObject != null)
             {
-                GameObject textBouce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
-                textBouce.transform.localPosition += new Vector3(0,110,0);
+                GameObject textBounce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
+                textBounce.transform.localPosition += new Vector3(0,110,0);
 
-                SpawnScoreAfterSeconds textShapeBonus = textBouce.GetComponentInChildren<SpawnScoreAfterSeconds>();
+                SpawnScoreAfterSeconds textShapeBonus = textBounce.GetComponentInChildren<SpawnScoreAfterSeconds>();
                 textShapeBonus.SetTextOfThis("SixString");
                 textShapeBonus.SetScoreToShow(sixStringScore * chainBonusMult);
                 textShapeBonus.SetParent(puzzle.scoreController.centerParent);
@@ -419,10 +419,10 @@ public class GameRules: MonoBehaviour
             // Bonus text object
             if (bonusTextObject != null)
             {
-                GameObject textBouce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
-                textBouce.transform.localPosition += new Vector3(0,120,0);
+                GameObject textBounce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
+                textBounce.transform.localPosition += new Vector3(0,120,0);
 
-                SpawnScoreAfterSeconds textShapeBonus = textBouce.GetComponentInChildren<SpawnScoreAfterSeconds>();
+                SpawnScoreAfterSeconds textShapeBonus = textBounce.GetComponentInChildren<SpawnScoreAfterSeconds>();
                 textShapeBonus.SetTextOfThis("Magic8");
                 textShapeBonus.SetScoreToShow(magicEightScore * chainBonusMult);
                 textShapeBonus.SetParent(puzzle.scoreController.centerParent);
@@ -440,10 +440,10 @@ public class GameRules: MonoBehaviour
             // Bonus text object
             if (bonusTextObject != null)
             {
-                GameObject textBouce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
-                textBouce.transform.localPosition += new Vector3(0,130,0);
+                GameObject textBounce = NGUITools.AddChild(puzzle.scoreController.centerParent, bonusTextObject);
+                textBounce.transform.localPosition += new Vector3(0,130,0);
 
-                SpawnScoreAfterSeconds textShapeBonus = textBouce.GetComponentInChildren<SpawnScoreAfterSeconds>();
+                SpawnScoreAfterSeconds textShapeBonus = textBounce.GetComponentInChildren<SpawnScoreAfterSeconds>();
                 textShapeBonus.SetTextOfThis("Blackjack");
                 textShapeBonus.SetScoreToShow(blackJackScore * chainBonusMult);
                 textShapeBonus.SetParent(puzzle.scoreController.centerParent);

@@ -99,14 +99,14 @@ public class PuzzleUtils
 				}
 
 				// test left and right of this too
-				BoardObject obj2 = puzzle.GetObject( upperRow, leftColumn );
-				if( obj2 && obj2.gameObject.tag.Equals( searchTag ) )
+				BoardObject leftObj = puzzle.GetObject( upperRow, leftColumn );
+				if( leftObj && leftObj.gameObject.tag.Equals( searchTag ) )
 				{
 					qualityFactor -= 0.4f / rowOffset;
 				}
 
-				BoardObject obj3 = puzzle.GetObject( upperRow, rightColumn );
-				if( obj3 && obj3.gameObject.tag.Equals( searchTag ) )
+				BoardObject rightObj = puzzle.GetObject( upperRow, rightColumn );
+				if( rightObj && rightObj.gameObject.tag.Equals( searchTag ) )
 				{
 					qualityFactor -= 0.4f / rowOffset;
 				}
@@ -120,14 +120,14 @@ public class PuzzleUtils
 				}
 
 				// test left and right of this too
-				BoardObject obj2 = puzzle.GetObject( lowerRow, leftColumn );
-				if( obj2 && obj2.gameObject.tag.Equals( searchTag ) )
+				BoardObject leftObj = puzzle.GetObject( lowerRow, leftColumn );
+				if( leftObj && leftObj.gameObject.tag.Equals( searchTag ) )
 				{
 					qualityFactor -= 0.4f / rowOffset;
 				}
 
-				BoardObject obj3 = puzzle.GetObject( lowerRow, rightColumn );
-				if( obj3 && obj3.gameObject.tag.Equals( searchTag ) )
+				BoardObject rightObj = puzzle.GetObject( lowerRow, rightColumn );
+				if( rightObj && rightObj.gameObject.tag.Equals( searchTag ) )
 				{
 					qualityFactor -= 0.4f / rowOffset;
 				}

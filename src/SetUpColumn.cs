@@ -32,44 +32,44 @@ public class SetUpColumn : MonoBehaviour {
   }
 
   private void SpawnColumn() {
-    GameObject spawnClass;
+    GameObject columnPrefab;
     // The tutorial always uses the island column whatever environment is selected.
     if (GameFlowController.GetInstance().GameMode == GameFlowController.GameModeType.Tutorial) {
-      spawnClass = islandColumn;
+      columnPrefab = islandColumn;
     } else {
       string environment = LevelSelect.GetInstance().GetSelectedEnvironment();
       switch (environment) {
       case "Arctic":
-        spawnClass = arcticColumn;
+        columnPrefab = arcticColumn;
         break;
       case "Candyland":
-        spawnClass = candyColumn;
+        columnPrefab = candyColumn;
         break;
       case "Forest":
-        spawnClass = forestColumn;
+        columnPrefab = forestColumn;
         break;
       case "Island":
-        spawnClass = islandColumn;
+        columnPrefab = islandColumn;
         break;
       case "Moon":
-        spawnClass = moonColumn;
+        columnPrefab = moonColumn;
         break;
       case "WukArea":
-        spawnClass = wukColumn;
+        columnPrefab = wukColumn;
         break;
       case "Swamp":
-        spawnClass = swampColumn;
+        columnPrefab = swampColumn;
         break;
       case "Desert Canyon":
-        spawnClass = desertColumn;
+        columnPrefab = desertColumn;
         break;
       // Unknown environment names fall back to the island column.
       default:
-        spawnClass = islandColumn;
+        columnPrefab = islandColumn;
         break;
       }
     }
-    column = Instantiate(spawnClass, new Vector3(0f,0f,0f), Quaternion.identity) as GameObject;
+    column = Instantiate(columnPrefab, new Vector3(0f,0f,0f), Quaternion.identity) as GameObject;
     column.transform.parent = parentRoot.transform;
     // Set after parenting so the offset is relative to parentRoot.
     column.transform.localPosition = new Vector3(0f,-12f,0f);

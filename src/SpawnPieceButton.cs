@@ -32,7 +32,7 @@ public class SpawnPieceButton : ButtonBehavior
 		// scales the multiplier but adds no flat increment.
 		long bombLevel = Statistics.GetInstance().GetTransactional(stat);
 		
-		float bombScoreMultiplier = Puzzle.GetPuzzle().Rules.BombScaleMultiplier;
+		float bombScoreMultiplier = Puzzle.GetPuzzle().Rules.BombScoreMultiplier;
 		int bombScoreAdd = Puzzle.GetPuzzle().Rules.bombScoreIntial;
 		switch(bombLevel)
 		{
@@ -60,7 +60,7 @@ public class SpawnPieceButton : ButtonBehavior
 		}
 		// The values are written back into the shared puzzle rules. Running this Start again would
 		// compound the scaling.
-		Puzzle.GetPuzzle().Rules.BombScaleMultiplier = bombScoreMultiplier;
+		Puzzle.GetPuzzle().Rules.BombScoreMultiplier = bombScoreMultiplier;
 		Puzzle.GetPuzzle().Rules.bombScoreIntial = bombScoreAdd;
 	}
 

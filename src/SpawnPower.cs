@@ -12,11 +12,11 @@ public class SpawnPower : SpecialPower {
     Spawn(puzzle, row, column);
   }
   private void Spawn(Puzzle puzzle, int row, int column) {
-    GameObject toReturn = Instantiate(objectToSpawn, transform.position, transform.rotation) as GameObject;
+    GameObject spawned = Instantiate(objectToSpawn, transform.position, transform.rotation) as GameObject;
     // Parented to the lane of the popped cell so it moves with that lane.
-    toReturn.transform.parent = puzzle.Lanes[column];
+    spawned.transform.parent = puzzle.Lanes[column];
     
-    BoardObject boardObject = toReturn.GetComponent<BoardObject>();
+    BoardObject boardObject = spawned.GetComponent<BoardObject>();
     if(boardObject) {
       puzzle.AddObject(boardObject, row, column);
       boardObject.Place();

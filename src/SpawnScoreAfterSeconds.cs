@@ -24,16 +24,16 @@ public class SpawnScoreAfterSeconds : MonoBehaviour {
       if(scoreParent == null){
         scoreParent = puzzle.Score.scoreAddedParent;
       }
-      GameObject toReturn = NGUITools.AddChild(scoreParent, scoreText);
-      toReturn.transform.localPosition = transform.localPosition; 
-      TweenPosition tweenPos = toReturn.GetComponentInChildren<TweenPosition>();
+      GameObject popup = NGUITools.AddChild(scoreParent, scoreText);
+      popup.transform.localPosition = transform.localPosition; 
+      TweenPosition tweenPos = popup.GetComponentInChildren<TweenPosition>();
       if(tweenPos != null){
         tweenPos.from = transform.localPosition;
         // The tween target is an offset from this object's position, so the prefab's "to" is
         // treated as relative.
         tweenPos.to = new Vector3(transform.localPosition.x + tweenPos.to.x, transform.localPosition.y + tweenPos.to.y, transform.localPosition.z + tweenPos.to.z);
       }
-      UILabel scoreLabel = toReturn.GetComponentInChildren<UILabel>();
+      UILabel scoreLabel = popup.GetComponentInChildren<UILabel>();
       if(scoreLabel){
         scoreLabel.text =  "+" + Utils.FormatNumber(score);
         scoreLabel.color = mainText.color;
@@ -43,8 +43,8 @@ public class SpawnScoreAfterSeconds : MonoBehaviour {
   }
   
   public void SetTextOfThis(string text){
-    UILabel scoreText = GetComponentInChildren<UILabel>();
-    scoreText.text = Localization.instance.Get(text);
+    UILabel label = GetComponentInChildren<UILabel>();
+    label.text = Localization.instance.Get(text);
   }
   
   public void SetScoreToShow(float scoreAmount){

@@ -89,13 +89,13 @@ public class TNTPower : SpecialPower
                 float dist = c * c + r * r;
                 if (dist <= explosionRadius * explosionRadius)
                 {
-                    int localColumn = -1;
                     int localRow = -1;
+                    int localColumn = -1;
                     // Offsets are passed as row + c and column + r; ValidateCell returns the
                     // actual cell through its out values.
-                    if (puzzle.ValidateCell(row + c, column + r, out localColumn, out localRow))
+                    if (puzzle.ValidateCell(row + c, column + r, out localRow, out localColumn))
                     {
-                        BoardObject obj = puzzle.GetObject(localColumn, localRow);
+                        BoardObject obj = puzzle.GetObject(localRow, localColumn);
                         if (obj != null)
                         {
                             if (obj.isFruit)
@@ -109,9 +109,9 @@ public class TNTPower : SpecialPower
 
                             // Cells already queued for activation are left to that activation
                             // instead of being popped twice.
-                            if (!puzzle.IsRegisteredForActivation(localColumn, localRow))
+                            if (!puzzle.IsRegisteredForActivation(localRow, localColumn))
                             {
-                                puzzle.RegisterForPop(localColumn, localRow, 0f, 0);
+                                puzzle.RegisterForPop(localRow, localColumn, 0f, 0);
                             }
                         }
                     }
