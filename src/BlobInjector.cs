@@ -16,8 +16,7 @@ public class BlobInjector : MonoBehaviour
 
     void Start () 
 	{
-        Puzzle p = Puzzle.GetPuzzle();
-        p.RegisterTurnCompleteCallback(Turn);
+        Puzzle.GetPuzzle().RegisterTurnCompleteCallback(Turn);
         turnCount = 0;
 		ComputeNextInjectTurn();
     }
@@ -131,7 +130,7 @@ public class BlobInjector : MonoBehaviour
             }
         }
 
-        if(allowedToSpawn == true && nextInjectTurn >= 0 && turnCount >= nextInjectTurn)
+        if(allowedToSpawn && nextInjectTurn >= 0 && turnCount >= nextInjectTurn)
         {
             Inject(puzzle);
         }

@@ -19,9 +19,8 @@ public class ChainBoosterPowerup : MonoBehaviour
     Puzzle.NewGameCallback newGameCallback;
     void Start()
     {
-        Puzzle puzzle = Puzzle.GetPuzzle();
         newGameCallback = new Puzzle.NewGameCallback(NewGame);
-        puzzle.RegisterNewGameCallback(newGameCallback);
+        Puzzle.GetPuzzle().RegisterNewGameCallback(newGameCallback);
         chainBonus = 0.0f;
         rules = Puzzle.GetPuzzle().Rules;
         upgradeLevel = Statistics.GetInstance().GetTransactional(stat);

@@ -28,9 +28,8 @@ public class ColorPatternMatcher : MonoBehaviour
 
     void Start()
     {
-        Puzzle currentPuzzle = Puzzle.GetPuzzle();
         newGameCallback = new Puzzle.NewGameCallback(NewGame);
-        currentPuzzle.RegisterNewGameCallback(newGameCallback);
+        Puzzle.GetPuzzle().RegisterNewGameCallback(newGameCallback);
     }
 
     void NewGame(Puzzle puzzle)

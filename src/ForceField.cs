@@ -22,10 +22,6 @@ public class ForceField : MonoBehaviour
     public GameObject deathFX;
     public new Animation animator;
 
-    public ForceField()
-    {
-    }
-
     /// <summary>
     /// Must be called before Start runs, since the first turn already uses these values; left
     /// unset, both are zero.

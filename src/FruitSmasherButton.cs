@@ -89,12 +89,12 @@ public class FruitSmasherButton : ButtonBehavior
 	private IEnumerator HammerSmash()
 	{
 		Utils.SetActiveRecursively(this.fruitSmasherHammer, true);
-		UnityEngine.Animation animation = this.fruitSmasherHammer.GetComponentInChildren<UnityEngine.Animation>();
+		Animation animation = this.fruitSmasherHammer.GetComponentInChildren<Animation>();
 		animation.Play("smash");
 		// The effect, sound and pops wait until the hammer animation has had time to land.
 		yield return new WaitForSeconds(this.timeBeforeSmashFX);
 		AudioDirector.GetDirector().PlayOneShot(this.fruitSmashSFX, true);
-		UnityEngine.Object.Instantiate(this.fruitSmashFX, this.fruitSmashFX.transform.position, Quaternion.identity);
+		Instantiate(this.fruitSmashFX, this.fruitSmashFX.transform.position, Quaternion.identity);
 		Statistics.GetInstance().RecordAdditive(StatNames.FruitSmashersUsed, 1L);
 		int numPopped = 0;
 		// Scans from the last row back to row 0, taking fruit left to right and skipping bombs.
@@ -114,7 +114,6 @@ public class FruitSmasherButton : ButtonBehavior
 		}
 		yield return new WaitForSeconds(this.hammerDownTime);
 		Utils.SetActiveRecursively(this.fruitSmasherHammer, false);
-		yield break;
 	}
 	public override void NewGame(Puzzle puzzle)
 	{
@@ -123,13 +122,13 @@ public class FruitSmasherButton : ButtonBehavior
 	public override void GameOver(Puzzle puzzle)
 	{
 		base.GameOver(puzzle);
-		Analytics.LogEventWithValue(Analytics.Event.FruitSmashersUsed, (long)this.numFruitSmashers);
+		Analytics.LogEventWithValue(Analytics.Event.FruitSmashersUsed, this.numFruitSmashers);
 	}
 	public override void ButtonAction()
 	{
 		// Started by name, so it can also be stopped by name; the use count is logged at game
 		// over.
-		base.StartCoroutine("HammerSmash");
+		StartCoroutine("HammerSmash");
 		this.numFruitSmashers++;
 	}
 }

@@ -67,14 +67,12 @@ public class FungusGameRules : DefaultGameRules {
      * For fungus mode, we also need to show the number of fungus collected.
 	 */
 	public override void ShowFinalResults() {
-		long s = this.PuzzleController.Score.Combo;
 		// The final result shown is the best combo, not the score.
-		this.PuzzleController.Score.ShowFinalResults(Localization.instance.Get("BestChainFormat"), s, Localization.instance.Get("Fungus"), StatNames.RecentHighScoreFungus);
+		this.PuzzleController.Score.ShowFinalResults(Localization.instance.Get("BestChainFormat"), this.PuzzleController.Score.Combo, Localization.instance.Get("Fungus"), StatNames.RecentHighScoreFungus);
     }
 
 	public override long GetHighScore() {
-		long hs = Statistics.GetInstance().GetLong(StatNames.HighScoreFungus);
-		return hs;
+		return Statistics.GetInstance().GetLong(StatNames.HighScoreFungus);
 	}
 
 	public override long GetWeeklyHighScore() {

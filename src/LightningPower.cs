@@ -51,18 +51,18 @@ public class LightningPower : SpecialPower {
     int right = (int)Mathf.Repeat(column + 1, puzzle.columnCount);
     puzzle.Explode(row, right);
     if ((row + 1) < puzzle.RowCount) {
-      int up = (int)(row + 1);
+      int up = row + 1;
       puzzle.Explode(up, column);
     }
     if ((row - 1) >= 0) {
-      int down = (int)(row - 1);
+      int down = row - 1;
       puzzle.Explode(down, column);
     }
 
     // Explode self
     puzzle.Explode(row, column);
 
-    // Destory the lightning FX, it is no longer needed
+    // Destroy the lightning FX, it is no longer needed
     Object.Destroy(gameObject);
   }
 

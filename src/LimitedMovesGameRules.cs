@@ -100,8 +100,7 @@ public class LimitedMovesGameRules : DefaultGameRules {
 
   /// @see GameRules::GetHighScore
   public override long GetHighScore() {
-    long highScore = Statistics.GetInstance().GetLong(StatNames.HighScoreQuickplay);
-    return highScore;
+    return Statistics.GetInstance().GetLong(StatNames.HighScoreQuickplay);
   }
 
   public override long GetWeeklyHighScore() {
@@ -114,7 +113,7 @@ public class LimitedMovesGameRules : DefaultGameRules {
     PuzzleController.Score.ShowFinalResults(Localization.instance.Get("BestChainFormat"),
         currentCombo, Localization.instance.Get("Quickplay"), StatNames.RecentHighScoreQuickplay );
     Statistics.GetInstance().Record(StatNames.LastFruitLeft, (levelUpTurns - numFruitDropped));
-    Analytics.LogEventWithValue(Analytics.Event.FruitLeftInQuickplay, (long)(levelUpTurns - numFruitDropped));
+    Analytics.LogEventWithValue(Analytics.Event.FruitLeftInQuickplay, levelUpTurns - numFruitDropped);
   }
 
   /// @see GameRules::SaveHighScore

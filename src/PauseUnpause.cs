@@ -8,7 +8,7 @@ using System;
 public class PauseUnpause : MonoBehaviour
 {
 	public enum Action { Pause, Unpause };
-	public PauseUnpause.Action action;
+	public Action action;
 	void OnClick()
 	{
 		if(!ClickFocusManager.GetInstance().ProposeClick(gameObject.collider))
@@ -21,11 +21,11 @@ public class PauseUnpause : MonoBehaviour
 		if(Puzzle.GetPuzzle().GameInProgress && !GameFlowController.GetInstance().TutorialRunning && GameFlowController.GetInstance().CanChangeMenu)
 		{
 			GameFlowController gameFlow=GameFlowController.GetInstance();
-			if(action==PauseUnpause.Action.Pause && !gameFlow.IsPauseShowing())
+			if(action==Action.Pause && !gameFlow.IsPauseShowing())
 			{
 				gameFlow.GoToPauseMenu(null);
 			}
-			else if(action==PauseUnpause.Action.Unpause && gameFlow.IsPauseShowing())
+			else if(action==Action.Unpause && gameFlow.IsPauseShowing())
 			{
 				gameFlow.ClosePauseMenu();
 			}
@@ -56,7 +56,7 @@ public class PauseUnpause : MonoBehaviour
 		{
 			// Escape toggles: the Pause instance opens the menu, the Unpause instance closes it.
 			if((action==Action.Pause && !gameFlow.IsPauseShowing() && !gameFlow.PopupShowing)
-			   || (action==PauseUnpause.Action.Unpause && gameFlow.IsPauseShowing()))
+			   || (action==Action.Unpause && gameFlow.IsPauseShowing()))
 			{
 				OnClick();
 			}

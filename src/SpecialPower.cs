@@ -73,7 +73,6 @@ public class SpecialPower : MonoBehaviour {
 	}
 
 	public GameObject GetBlobPopFX(BoardObject.BoardColor color){
-		GameObject toReturn = GetFxForColor(color, blobPopEffects);
-    return toReturn;
+		return GetFxForColor(color, blobPopEffects);
 	}
 }

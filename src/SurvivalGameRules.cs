@@ -138,8 +138,7 @@ public class SurvivalGameRules : DefaultGameRules
 
     public override long GetHighScore()
     {
-        long vanilla = Statistics.GetInstance().GetLong(StatNames.HighScoreCountdown);
-        return vanilla;
+        return Statistics.GetInstance().GetLong(StatNames.HighScoreCountdown);
     }
 
     public override long GetWeeklyHighScore()

@@ -13,9 +13,8 @@ public class TouchController : MonoBehaviour
     {
         InputManager inputManager = InputManager.Instance;
 
-        bool isEditor = Application.isEditor;
         int touchCount = 0;
-        if (isEditor)
+        if (Application.isEditor)
         {
             bool isPressed = Input.GetMouseButton(0);
             bool isDown = Input.GetMouseButtonDown(0);
@@ -30,9 +29,9 @@ public class TouchController : MonoBehaviour
             for (int i = 0; i < Input.touchCount; ++i)
             {
                 Touch touch = Input.GetTouch(i);
-                bool isPressed = touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary ? true : false;
-                bool isDown = touch.phase == TouchPhase.Began ? true : false;
-                bool isUp = touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended ? true : false;
+                bool isPressed = touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary;
+                bool isDown = touch.phase == TouchPhase.Began;
+                bool isUp = touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended;
                 inputManager.RecordTouch(touch.position, KeyEventFromBools(isPressed, isDown, isUp));
             }
             touchCount = Input.touchCount;
