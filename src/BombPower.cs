@@ -160,7 +160,7 @@ public class BombPower : SpecialPower
 
     public override void Placed (Puzzle puzzle, BoardObject newParent)
     {
-        // Hack: Coconut Emergency's Power Up does not end the game, so in order to prevent bomb-detonations each turn exended from zero we need to ignore the placed event.
+        // Hack: Coconut Emergency's Power Up does not end the game, so in order to prevent bomb-detonations each turn extended from zero we need to ignore the placed event.
         if (puzzle.Rules.IsCoconutEmergency())
         {
             boardObject = newParent;

@@ -27,7 +27,7 @@ public class CoinPower : SpecialPower
     }
 
     /**
-     * we don't want coins to poppable by swaps
+     * we don't want coins to be poppable by swaps
      */
     public override void Activate(Puzzle puzzle, int row, int column)
     {
@@ -78,7 +78,7 @@ public class CoinPower : SpecialPower
     /// </summary>
     public override void Popped(Puzzle puzzle, int row, int column)
     {
-        // this guy just registers it self to get destroyed
+        // this guy just registers itself to get destroyed
         puzzle.RegisterForRemoval(row, column);
     }
 }

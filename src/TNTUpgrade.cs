@@ -29,7 +29,7 @@ public class TNTUpgrade : MonoBehaviour {
 		// Level 1 and levels outside 2 to 5 leave the rules unchanged.
 		switch (upgradeLevel)
 		{
-			// When its level 1 dont change the values
+			// When it's level 1, don't change the values
 			case 1:
 				break;
 			case 2:
