@@ -102,13 +102,13 @@ public class BuyInventoryButton : MonoBehaviour
 					pulseAnimation.Play();
 		
 		
-				int saleCost = storeManager.GetOriginalPrice(stat, costIndex);
+				int originalPrice = storeManager.GetOriginalPrice(stat, costIndex);
 			
 		
 				// No old price above zero means nothing to swap to, so the fade stays halted.
-				if (saleCost > 0)
+				if (originalPrice > 0)
 				{
-					string formattedOldPrice = Utils.FormatNumber(saleCost);
+					string formattedOldPrice = Utils.FormatNumber(originalPrice);
 					fadeSwapText.alternativeText = formattedOldPrice;
 					fadeSwapText.Run();
 					shouldFade = true;

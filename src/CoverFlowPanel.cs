@@ -53,14 +53,14 @@ public class CoverFlowPanel : ScrollingPanel
 	protected override void ChildrenRearranged()
 	{
 		//if this is the first time we are rearranging the children then save colors AND positions
-		bool saveColor = (initialPositions.Count != 0);
+		bool alreadySaved = (initialPositions.Count != 0);
 		
 		//rearranging the children means we need to be ready to resave our positions
 		initialPositions.Clear();
 		
 		// Colors are resaved only on the first arrangement; later rearranges keep the untinted
 		// colors saved earlier.
-		SaveInitialPositions(!saveColor);
+		SaveInitialPositions(!alreadySaved);
 	}
 	
 	protected override void SortChildren()
@@ -99,8 +99,8 @@ public class CoverFlowPanel : ScrollingPanel
 			
 			float yDDiff = Mathf.Min(Mathf.Abs(diff.y/amount), 0.5f);
 			float yDCosine = Mathf.Cos(yDDiff/2f*Mathf.PI);
-			float yDShiftX = yDCosine*diff.y;
-			newPosition.y = pos.y + yDShiftX;
+			float yDShift = yDCosine*diff.y;
+			newPosition.y = pos.y + yDShift;
 			
 			child.transform.localPosition = newPosition;
 			

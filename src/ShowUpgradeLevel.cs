@@ -28,9 +28,9 @@ public class ShowUpgradeLevel : MonoBehaviour
         {
             // One empty divot is created per cost slot. The count is fixed at Start, so OnEnable
             // never rebuilds the bar.
-            GameObject obj = (GameObject)NGUITools.AddChild(upgradeBarAnchor, upgradeBarEmpty);
-            obj.transform.localScale = new Vector3(15f, 15f, 1f);
-            upgradeDivotsList.Add(obj);
+            GameObject divot = NGUITools.AddChild(upgradeBarAnchor, upgradeBarEmpty);
+            divot.transform.localScale = new Vector3(15f, 15f, 1f);
+            upgradeDivotsList.Add(divot);
         }
         
         upgradeBarAnchorGrid = upgradeBarAnchor.GetComponent<UIGrid>();
@@ -40,8 +40,7 @@ public class ShowUpgradeLevel : MonoBehaviour
         // indices 4 and 3 are filled. A level above the slot count would index out of range.
         for (int i = 0; i < upgradeLevel; ++i)
         {
-            TweenColor tc = upgradeDivotsList[(upgradeDivotsList.Count-1) - i].GetComponent<TweenColor>();
-            tc.Play(false);
+            upgradeDivotsList[(upgradeDivotsList.Count-1) - i].GetComponent<TweenColor>().Play(false);
         }
 
 		upgradeBarAnchorGrid.Reposition();
@@ -67,8 +66,7 @@ public class ShowUpgradeLevel : MonoBehaviour
 	        {
 		        for (int i = 0; i < upgradeLevel; ++i)
 		        {
-		            TweenColor tc = upgradeDivotsList[(upgradeDivotsList.Count-1) - i].GetComponent<TweenColor>();
-		            tc.Play(false);
+		            upgradeDivotsList[(upgradeDivotsList.Count-1) - i].GetComponent<TweenColor>().Play(false);
 		        }
 			}
 		}		

@@ -183,7 +183,7 @@ public class UpgradeButton : MonoBehaviour {
 			showUpgradeButton = true;
 		}
 		
-		bool haltFadeText = false;
+		bool fadeRunning = false;
 		
 		//update upgrade cost text
 		if(coinImage.enabled) {
@@ -206,17 +206,16 @@ public class UpgradeButton : MonoBehaviour {
 						// With no positive original price there is nothing to alternate with, so
 						// the fade is halted below.
 						if(originalPrice > 0) {
-							string fadeText = Utils.FormatNumber(originalPrice);
-							fadeSwapText.alternativeText = fadeText;
+							fadeSwapText.alternativeText = Utils.FormatNumber(originalPrice);
 
 							fadeSwapText.Run();
 							
-							haltFadeText = true;
+							fadeRunning = true;
 						}
 					}
 		}
 		
-		if(!haltFadeText) {
+		if(!fadeRunning) {
 			fadeSwapText.Halt();
 		}
 
@@ -231,20 +230,16 @@ public class UpgradeButton : MonoBehaviour {
 			//hide
 			
 			for(int i = 0; i < upgradeDivots.Length; i++) {
-				TweenColor tweenColor = upgradeDivots[i].GetComponent<TweenColor>();
-
-				tweenColor.Play(true);
+				upgradeDivots[i].GetComponent<TweenColor>().Play(true);
 			}
 			
 			// Filled divots are capped at the number of divots. For level 7 with 5 divots, all 5
 			// are filled.
-			int levelsToFill = (int)Mathf.Min((float)upgradeLevel, (float)upgradeDivots.Length);
+			int levelsToFill = (int)Mathf.Min(upgradeLevel, upgradeDivots.Length);
 			
 			//fill
 			for(int i = 0; i < levelsToFill; i++) {
-				TweenColor tweenColor = upgradeDivots[i].GetComponent<TweenColor>();
-				
-				tweenColor.Play(false);
+				upgradeDivots[i].GetComponent<TweenColor>().Play(false);
 			}
 		}
 
