@@ -10,7 +10,7 @@ public class ChangeBalloonText : MonoBehaviour
 	/// </summary>
 	public WordBalloonController.MenuType menuType;
 	/// <summary>
-	/// Target object. We will SendMessageto this object
+	/// Target object. We will SendMessage to this object
 	/// </summary>
 	public GameObject target;
 	/// <summary>
@@ -19,7 +19,7 @@ public class ChangeBalloonText : MonoBehaviour
 	public string functionName;
 
 	/// <summary>
-	/// Handlers the OnClick event
+	/// Handles the OnClick event
 	/// </summary>
 	public void OnClick()
 	{

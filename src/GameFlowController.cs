@@ -429,8 +429,7 @@ public class GameFlowController : MonoBehaviour {
 		Utils.SetActiveRecursively( puzzle.gameObject, false );
 		Utils.SetActiveRecursively( gameCamera, false );
 
-		MusicDirector musicDirector = MusicDirector.GetInstance();
-		musicDirector.Play( titleMusic );
+		MusicDirector.GetInstance().Play( titleMusic );
 		// The main menu goes on the stack as the base screen but is not activated here. Only the
 		// last branch below shows it.
 		screenStack.Push( mainMenuUI );
@@ -566,8 +565,7 @@ public class GameFlowController : MonoBehaviour {
 			}
 
 			ShowBackgroundTiles( true );
-			MusicDirector musicDirector = MusicDirector.GetInstance();
-			musicDirector.Play( titleMusic );
+			MusicDirector.GetInstance().Play( titleMusic );
 			NotificationsAllowed = NotificationLevel.Everything;
 		} );    	
 	}
@@ -775,8 +773,7 @@ public class GameFlowController : MonoBehaviour {
 				}
 				stackTopIsPopup = false;
 		        Utils.SetActiveRecursively( backgroundUI, true);
-		        MusicDirector musicDirector = MusicDirector.GetInstance();
-		        musicDirector.Play(titleMusic);
+		        MusicDirector.GetInstance().Play(titleMusic);
 			});
 		}
 	}
@@ -905,8 +902,7 @@ public class GameFlowController : MonoBehaviour {
 		for(int x = 0, delCount = gameOverReadyDelegates.Count; x < delCount; x++)
 			gameOverReadyDelegates[x]();
 
-		MusicDirector musicDirector = MusicDirector.GetInstance();
-		musicDirector.Play(titleMusic);
+		MusicDirector.GetInstance().Play(titleMusic);
 
 		while( transitionController.TransitionInProgress ) yield return null;
 
@@ -921,7 +917,7 @@ public class GameFlowController : MonoBehaviour {
 		// leaves it as the base of the stack, and the missions screen goes on top of it.
 		if( MissionManager.GetInstance().GetMissionsComplete() || MissionManager.GetInstance().GetNewMissionsCompleted() )
 		{
-			// this is an aweful hack: in order for the notif to happen before the screen is up, I need to pop the screen
+			// this is an awful hack: in order for the notif to happen before the screen is up, I need to pop the screen
 			// onto the stack early so it doesn't pop up at the unmatched time, during the fade in. Then the notif can clear itself.
 			// but this is an awful hack for all the reasons you can think of.
 			PushMenuImmediate( gameOverUI, true );
@@ -1099,8 +1095,7 @@ public class GameFlowController : MonoBehaviour {
 						}
 						PopMenu( delegate()
 						{
-							MusicDirector musicDirector = MusicDirector.GetInstance();
-							musicDirector.Play( titleMusic );
+							MusicDirector.GetInstance().Play( titleMusic );
 
 							ShowBackgroundTiles( true );
 							NotificationsAllowed = NotificationLevel.Everything;

@@ -101,7 +101,7 @@ public class SetupSelectItem : MonoBehaviour
     /// </summary>
     protected virtual void ApplySelection()
     {
-        // Overriden by children
+        // Overridden by children
     }
     
     /// <summary>
@@ -109,7 +109,7 @@ public class SetupSelectItem : MonoBehaviour
     /// </summary>
     protected virtual void ClearSelection()
     {
-        // Overriden by children
+        // Overridden by children
     }
 
     /// <summary>
