@@ -104,7 +104,7 @@ public class BuyFreezeDrop : MonoBehaviour
 
     void OnClick()
     {
-        if ((!ClickFocusManager.GetInstance().ProposeClick( gameObject.collider )))
+        if (!ClickFocusManager.GetInstance().ProposeClick( gameObject.collider ))
         {
             return;
         }

@@ -92,9 +92,7 @@ public class BuyPurchaseItemWithCoins : MonoBehaviour
 				// otherwise the fade is halted below.
 				if (originalCost > 0)
 				{
-					string range = Utils.FormatNumber(originalCost);
-
-					fadeSwapText.alternativeText = range;
+					fadeSwapText.alternativeText = Utils.FormatNumber(originalCost);
 					fadeSwapText.Run();
 					fadeSwapActive = true;
 				}
@@ -126,7 +124,7 @@ public class BuyPurchaseItemWithCoins : MonoBehaviour
 		{
 			Localization loc = Localization.instance;
 			// The upper bound is exclusive, so this picks one of the four dialog sections, 0 to 3.
-			int index = UnityEngine.Random.Range(0, 4);
+			int index = Random.Range(0, 4);
 			string section = string.Empty;
 			switch (index)
 			{

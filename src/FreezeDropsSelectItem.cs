@@ -54,8 +54,7 @@ public class FreezeDropsSelectItem : SaleSelectItem {
 
 		descriptionLabel.text = Localization.instance.Get(this.description);
 		
-		long amountGained = 0;
-		amountGained = PurchaseManager.GetInstance().GetAmountGained(this.sku);
+		long amountGained = PurchaseManager.GetInstance().GetAmountGained(this.sku);
 		
 		Color32 amountColor = new Color32(60, 175, 225, 255);
 		string amountColorCode = string.Format("{0:X2}{1:X2}{2:X2}", amountColor.r, amountColor.g, amountColor.b);

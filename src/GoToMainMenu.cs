@@ -31,13 +31,11 @@ public class GoToMainMenu : MonoBehaviour
         if(this.showInterstitial && ChartboostInterface.GetInstance().InterstitialLoaded()) {
             ChartboostInterface.GetInstance().ShowInterstitial (
                 delegate (bool showedInterstitial) {
-                    GameFlowController instance = GameFlowController.GetInstance();
-                    instance.GoToMainMenu();
+                    GameFlowController.GetInstance().GoToMainMenu();
                 }
             );
         } else {
-            GameFlowController instance = GameFlowController.GetInstance();
-            instance.GoToMainMenu();
+            GameFlowController.GetInstance().GoToMainMenu();
         }
 
     }    

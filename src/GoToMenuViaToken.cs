@@ -7,7 +7,7 @@ public class GoToMenuViaToken : MonoBehaviour
 	private bool selected;
 	private void OnClick()
 	{
-		if (!ClickFocusManager.GetInstance().ProposeClick(base.gameObject.collider))
+		if (!ClickFocusManager.GetInstance().ProposeClick(gameObject.collider))
 		{
 			return;
 		}

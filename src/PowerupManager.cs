@@ -51,10 +51,6 @@ public class PowerupManager : MonoBehaviour
 	public GameObject powerupParent;
 	public GameObject powerupParentLeftSide;
 
-	public PowerupManager()
-	{
-	}
-	
 	private void Awake()
 	{
 		// A second instance fails the assert but is still stored, so the last Awake wins.
@@ -299,10 +295,9 @@ public class PowerupManager : MonoBehaviour
 		{
 			// A perk spawns only when its stat is above zero. Each spawned perk is tracked so
 			// ResetGame can destroy it.
-			long num = Statistics.GetInstance().GetTransactional(list[i].perkStat);
-			if (num > 0)
+			if (Statistics.GetInstance().GetTransactional(list[i].perkStat) > 0)
 			{
-				GameObject perkObject = (UnityEngine.Object.Instantiate(list[i].powerupPerk, transform.position, Quaternion.identity) as GameObject);
+				GameObject perkObject = Instantiate(list[i].powerupPerk, transform.position, Quaternion.identity) as GameObject;
 				spawnedPerks.Add(perkObject);
 			}
 		}

@@ -253,8 +253,7 @@ public class PowerupParameters : MonoBehaviour
 		var max = Mathf.Min(upgradeLevel, upgradeDivots.Length);
 		for (int n=0; n<upgradeDivots.Length; ++n)
 		{
-			TweenColor tw = upgradeDivots[n].GetComponent<TweenColor>();
-			tw.Play(n >= max);
+			upgradeDivots[n].GetComponent<TweenColor>().Play(n >= max);
 		}
 	}	
 }

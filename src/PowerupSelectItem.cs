@@ -42,8 +42,7 @@ public class PowerupSelectItem : SaleSelectItem
 		upgradeButton.stat = stat;
 		upgradeButton.locked = lockFlag;
 		upgradeButton.boughtEarlyStat = boughtEarlyStat;
-		var upgradeNew = upgradeButton.SetupButton();
-		Utils.SetActiveRecursively(upgradeButton.gameObject, upgradeNew);
+		Utils.SetActiveRecursively(upgradeButton.gameObject, upgradeButton.SetupButton());
 		
 		buyInv1.upgradeStat = stat;
 		buyInv1.stat = inventoryStat;

@@ -104,8 +104,7 @@ public class PowerupStorePopUp : MonoBehaviour
 		
 		powerupParams.Refresh();
 	
-		var upgradeNew = upgradeButton.SetupButton();
-		Utils.SetActiveRecursively(upgradeButton.gameObject, upgradeNew);
+		Utils.SetActiveRecursively(upgradeButton.gameObject, upgradeButton.SetupButton());
 	}
 	#endregion
 }

@@ -10,12 +10,12 @@ public class QuitGame : MonoBehaviour {
 		// menus does nothing here.
 		if (Input.GetKeyUp(KeyCode.Escape))
         {
-			if (GameFlowController.GetInstance().IsMenuCurrentTop(mainMenuRoot) == true)
+			if (GameFlowController.GetInstance().IsMenuCurrentTop(mainMenuRoot))
 			{
 				Localization loc = Localization.instance;
 				ConfirmationDialog.GetInstance().Show(loc.Get("QuitGameDialog"), loc.Get ("QuitGameDialogAccept"), loc.Get ("QuitGameDialogReject"),
 					delegate (bool accepted){
-					if (accepted == true)
+					if (accepted)
 					{
 						Application.Quit ();
 					}});

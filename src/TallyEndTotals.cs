@@ -136,8 +136,7 @@ public class TallyEndTotals : MonoBehaviour
 
         if (!showTally)
         {
-            long coins = Statistics.GetInstance().GetTransactional(TransactionalNames.CoinCount);
-            totalCoins.text = Utils.FormatNumber(coins);
+            totalCoins.text = Utils.FormatNumber(Statistics.GetInstance().GetTransactional(TransactionalNames.CoinCount));
             ShowRank(Statistics.GetInstance().GetLong(StatNames.GameRank));
         }
         else

@@ -27,7 +27,7 @@ public class Utils
 	{
 		// Subtracts the tick count at the Unix epoch and divides by ten million ticks per second,
 		// giving whole UTC seconds.
-		return (System.DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
+		return (DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
 	}
 
     public delegate void ChildHandler(GameObject child);

@@ -246,7 +246,7 @@ public class WordBalloonController : MonoBehaviour
 	
 	void StopSpeech()
 	{
-		if (speechInProgress == true)
+		if (speechInProgress)
 		{
 			// Uses the string form so it matches the string-started coroutine; a coroutine started
 			// by reference would not stop this way.
