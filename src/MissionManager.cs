@@ -86,7 +86,7 @@ public class MissionManager : MonoBehaviour{
     private UnlockManager unlockManager;
     private Puzzle puzzle;
     
-    static private readonly int MAX_SIMULTANIOUS_MISSIONS = 3;
+    static private readonly int MAX_SIMULTANEOUS_MISSIONS = 3;
 
     
     public bool MissionsLoaded { get { return missionsLoaded; } }
@@ -129,7 +129,7 @@ public class MissionManager : MonoBehaviour{
         }
         else
         {
-            float rand = UnityEngine.Random.Range( 0f, 1f );
+            float rand = Random.Range( 0f, 1f );
             // Ranks are tested highest-threshold first with the same roll, so when rand is below
             // percentChanceOfHard the player's rank picks the hardest phase it has reached.
             if( Statistics.GetInstance().GetLong(StatNames.GameRank) >= 20 && rand < percentChanceOfHard ) {
@@ -151,7 +151,7 @@ public class MissionManager : MonoBehaviour{
         // order wins.
         List<int> missionIndices = Utils.RandomNonRepeatingValues(0, missionList.Length, missionList.Length);
         int startIndex = Random.Range(0, missionIndices.Count);
-        int validMissionFound = -1;
+        int validMissionIndex = -1;
         
         for (i = 0; i < missionList.Length; i++)
         {
@@ -209,26 +209,26 @@ public class MissionManager : MonoBehaviour{
                             continue;
                         }
                     }
-                    validMissionFound = missionToSelect;
+                    validMissionIndex = missionToSelect;
                     break;
                 }
             }
         }        
         
         // If no definition passes every filter this returns null, and callers stop filling slots.
-        if(validMissionFound > -1)
+        if(validMissionIndex > -1)
         {
-            MissionDefinition uniqueMission = missionList[validMissionFound];
+            MissionDefinition uniqueMission = missionList[validMissionIndex];
             missionToReturn = new Mission();
-            missionToReturn.baseDefinitionIndex = validMissionFound;
-            missionToReturn.stat = uniqueMission.stats[UnityEngine.Random.Range(0, uniqueMission.stats.Length)];
+            missionToReturn.baseDefinitionIndex = validMissionIndex;
+            missionToReturn.stat = uniqueMission.stats[Random.Range(0, uniqueMission.stats.Length)];
             
             // Progress is measured as the stat's growth from this snapshot, not its absolute
             // value.
             missionToReturn.valueAtMissionStart = Statistics.GetInstance().GetLong(missionToReturn.stat);
             // Goal is drawn inclusive of maximumGoal, since the integer Range excludes its upper
             // bound.
-            int tentativeGoal = UnityEngine.Random.Range(uniqueMission.minimumGoal, uniqueMission.maximumGoal + 1);
+            int tentativeGoal = Random.Range(uniqueMission.minimumGoal, uniqueMission.maximumGoal + 1);
 
             int finalGoal;
             // Goals are rounded down to a tidy step by size, e.g. 123456 becomes 120000, 23456
@@ -254,8 +254,7 @@ public class MissionManager : MonoBehaviour{
                 finalGoal = tentativeGoal;
             }
             missionToReturn.goal = finalGoal;
-            LevelSelect.Area tempArea = LevelSelect.Area.Island;
-            missionToReturn.requiredArea = tempArea;
+            missionToReturn.requiredArea = LevelSelect.Area.Island;
 
             missionToReturn.showProgress = uniqueMission.showProgress;
             missionToReturn.completed = false;
@@ -302,13 +301,13 @@ public class MissionManager : MonoBehaviour{
     void Update()
     {       
         // Reload runs before the completion check so the check sees freshly loaded missions.
-        if (reloadMissions == true)
+        if (reloadMissions)
         {
             ReloadMissions();
             reloadMissions = false;
         }
 
-        if (stateDirty == true)
+        if (stateDirty)
         {
             // The flag is cleared before checking, so a stat change raised during the check
             // schedules another check next frame.
@@ -320,7 +319,7 @@ public class MissionManager : MonoBehaviour{
     public void CheckForCompletion()
     {
         
-        Logger.Assert( missions.Count <= MAX_SIMULTANIOUS_MISSIONS, "More than 3 missions in flight!" );
+        Logger.Assert( missions.Count <= MAX_SIMULTANEOUS_MISSIONS, "More than 3 missions in flight!" );
         
         // Once every mission is complete nothing is rechecked, which keeps MissionsCompleted from
         // being counted again for the same set.
@@ -487,7 +486,7 @@ public class MissionManager : MonoBehaviour{
     {
         bool returnVal = false;
         for (int i = 0; i < missions.Count; i++) {
-            if (missions[i].justCompleted == true) {
+            if (missions[i].justCompleted) {
                 returnVal = true;
             }
         }
@@ -515,7 +514,7 @@ public class MissionManager : MonoBehaviour{
         Statistics.GetInstance().Record( StatNames.Mission1Valid, 0 );
         Statistics.GetInstance().Record( StatNames.Mission2Valid, 0 );
         Statistics.GetInstance().Record( StatNames.Mission3Valid, 0 );
-        for(int i = 0; i <  MAX_SIMULTANIOUS_MISSIONS; i++)
+        for(int i = 0; i <  MAX_SIMULTANEOUS_MISSIONS; i++)
         {
             Mission newMission = SelectNewMission(missions);
             if( newMission != null ) {
@@ -612,13 +611,13 @@ public class MissionManager : MonoBehaviour{
         } 
         
         Statistics stats = Statistics.GetInstance();
-        stats.Record( baseIndexStat, (int)missionToSave.baseDefinitionIndex );
+        stats.Record( baseIndexStat, missionToSave.baseDefinitionIndex );
         stats.Record( statIndexStat, (int)missionToSave.stat );
-        stats.Record( goalStat, (long)missionToSave.goal );
-        stats.Record( valueAtBeginStat, (long)missionToSave.valueAtMissionStart );
+        stats.Record( goalStat, missionToSave.goal );
+        stats.Record( valueAtBeginStat, missionToSave.valueAtMissionStart );
         stats.Record( areaStat, (int)missionToSave.requiredArea );
         stats.Record( completeStat, missionToSave.completed ? 1 : 0 );
-        stats.Record( validStat, (long)1 );
+        stats.Record( validStat, 1 );
         // The timestamp is written on every save.
         stats.Record( timestampStat, Utils.TimeSinceEpoch() );
     }
@@ -676,7 +675,7 @@ public class MissionManager : MonoBehaviour{
                 mission.goal                = stats.GetLong( goalStat );
                 mission.valueAtMissionStart = stats.GetLong( valueAtBeginStat );
                 mission.requiredArea        = (LevelSelect.Area)stats.GetLong( areaStat );
-                mission.completed           = stats.GetLong( completeStat ) == 1 ? true : false;
+                mission.completed           = stats.GetLong( completeStat ) == 1;
                 // showProgress is not saved and is taken from the current definition.
                 mission.showProgress        = missionList[mission.baseDefinitionIndex].showProgress;
                 // justCompleted is never restored, so notifications from an earlier session are

@@ -135,15 +135,14 @@ public class UnlockManager : MonoBehaviour
 	
 	public int GetHighestUpgradeLevel(long upgradeLevel)
 	{
-		long maxLevelPerk = StoreManager.GetInstance().GetHighestUpgradeLevel(StoreManager.StoreItemTypes.StoreUpgrade);
-		long maxLevelUpgrade = StoreManager.GetInstance().GetHighestUpgradeLevel(StoreManager.StoreItemTypes.StorePerk);
-		return Mathf.Max((int)maxLevelPerk, (int)maxLevelUpgrade);
+		long maxLevelUpgrade = StoreManager.GetInstance().GetHighestUpgradeLevel(StoreManager.StoreItemTypes.StoreUpgrade);
+		long maxLevelPerk = StoreManager.GetInstance().GetHighestUpgradeLevel(StoreManager.StoreItemTypes.StorePerk);
+		return Mathf.Max((int)maxLevelUpgrade, (int)maxLevelPerk);
 	}
 	
 	public long GotNumberOfMalwear(long goal)
 	{
-		int total = StoreManager.GetInstance().GetNumberOfMalwear();
-		return total;
+		return StoreManager.GetInstance().GetNumberOfMalwear();
 	}
 	
 	public long GotNumberOfLevelsUnlocked(long goal)
@@ -339,18 +338,18 @@ public class UnlockManager : MonoBehaviour
 			else
 			{
 				completed = false;
-				string formattedProgess = Utils.FormatNumber(stat);
+				string formattedProgress = Utils.FormatNumber(stat);
 				// Ratio of progress to target, e.g. 40 of 160 gives 0.25; a stat of zero or below
 				// keeps 0 and shows "0".
 				if (stat > 0)
 					percentage = (float)stat / (float)unlockObject.unlockParameters[index].statParameters;
 				else
-					formattedProgess = "0";
+					formattedProgress = "0";
 				
 				if (unlockObject.unlockParameters[index].showProgress)
 				{
 					string progressFormat = Localization.instance.Get("UnlockProgressFormat");
-					instructions += " " + string.Format(progressFormat, formattedProgess, Utils.FormatNumber(unlockObject.unlockParameters[index].statParameters));
+					instructions += " " + string.Format(progressFormat, formattedProgress, Utils.FormatNumber(unlockObject.unlockParameters[index].statParameters));
 				}
 			}
 		}
@@ -517,7 +516,7 @@ public class UnlockManager : MonoBehaviour
 		// narrowed to int for the transaction.
 		if (reward.addCumulatively)
 		{
-			Statistics.GetInstance().AddAnonymousPurchaseTransaction(reward.transactionalStat, (int)reward.amount);
+			Statistics.GetInstance().AddAnonymousPurchaseTransaction(reward.transactionalStat, reward.amount);
 		}
 		else
 		{
