@@ -11,7 +11,7 @@ public class Logger {
     None,
   }
 
-  public static User logUser = Logger.User.NonUser;
+  public static User logUser = User.NonUser;
 
   /// <summary>
   /// Every user currently passes this filter, including None; logUser is not consulted.
@@ -22,7 +22,7 @@ public class Logger {
 
   public static void UserLog( User user, object args ) {
     if ( Debug.isDebugBuild && ShouldLog( user ) ) {
-      Debug.Log( args as object );
+      Debug.Log( args );
     }
   }
   

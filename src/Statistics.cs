@@ -80,10 +80,6 @@ public class Statistics : MonoBehaviour
 
     #endregion fields
     
-    public Statistics()
-    {
-    }
-    
     #region Methods
     
     /// <returns>the single instance of the Statistics class.</returns>
@@ -93,7 +89,7 @@ public class Statistics : MonoBehaviour
     }
 
     /// <summary>
-    /// Convert a StatsNames enum to its string key.
+    /// Convert a StatNames enum to its string key.
     /// The enum allows for easier refactoring, and prevents needing a
     /// backend deployment to add new keys.
     /// </summary>
@@ -295,7 +291,7 @@ public class Statistics : MonoBehaviour
 		string configStr;
 		// Config loads before stats, so a saved saveWriteFrequency applies from launch.
 		if (LocalStorage.Load(configFileName, out configStr)) {
-			JsonFx.Json.JsonReader jsonRead = new JsonFx.Json.JsonReader(configStr);
+			JsonReader jsonRead = new JsonReader(configStr);
 			currentConfig = jsonRead.Deserialize<Dictionary<string, object>>();
 			UpdateConfig(currentConfig);
             Logger.Log("Config loaded: " + configStr);
@@ -321,11 +317,11 @@ public class Statistics : MonoBehaviour
 	}
 	
 	private void OnApplicationPause(bool pause) {
-		if (pause == true) {
+		if (pause) {
 			Save(); // this is just a safety save in case we get killed while in the background
 		}
 		else {
-			SaveToBackend(); // refresh state when retuning to game from background
+			SaveToBackend(); // refresh state when returning to game from background
 		}
 	}
 
@@ -348,12 +344,12 @@ public class Statistics : MonoBehaviour
 	// Save locally immediately, and schedule a save to the web as soon as possible
     private void SaveLater(bool immediateNetworkWrite)
     {
-		// save state to disk very soon so we don't loose data if Unity gets killed
+		// save state to disk very soon so we don't lose data if Unity gets killed
     	savePending = true;
     	networkWritePending = true;
 
 		// if the stats require immediate saving, schedule a network write for the next update
-		if (immediateNetworkWrite == true) {
+		if (immediateNetworkWrite) {
 			// This forces the next eligible Update to write. At 5s, for example, 5 - (-30) = 35 >
 			// 30, though the write still waits on WaitingForSaveResult.
 			lastNetworkWrite = -networkWriteDelay;
@@ -510,8 +506,7 @@ public class Statistics : MonoBehaviour
 			Load();
 		}
 		
-        string jsonOutput = JsonWriter.Serialize(stats);
-        return jsonOutput;
+        return JsonWriter.Serialize(stats);
     }
 
     /// <summary>
@@ -561,7 +556,7 @@ public class Statistics : MonoBehaviour
         return result;
     }
     
-    // makes transaction log more managable on the server
+    // makes transaction log more manageable on the server
     private void CollapseTransactions()
     {
         // Consecutive anonymous entries of one currency merge into one, and a stat entry or a
@@ -632,8 +627,7 @@ public class Statistics : MonoBehaviour
 	public string SerializeTransactions()
 	{
         CollapseTransactions();
-		string jsonOutput = JsonWriter.Serialize(transactions);
-		return jsonOutput;
+		return JsonWriter.Serialize(transactions);
 	}
 	
 	public void DeserializeTransactions(string input)
@@ -660,7 +654,7 @@ public class Statistics : MonoBehaviour
 		JsonReader jsonRead = new JsonReader(newConfig);
 		currentConfig = jsonRead.Deserialize<Dictionary<string, object>>();
 		
-		// safe out to disk
+		// save out to disk
 		LocalStorage.Save(configFileName, newConfig);
 		
 		// attempt to parse it now
