@@ -212,9 +212,7 @@ public class BooleanStore : MonoBehaviour
     private bool Read(ulong bitfield, int bit)
     {
         ulong flag = 1UL << bit;
-        bool value = (bitfield & flag) != 0;
-
-        return value;
+        return (bitfield & flag) != 0;
     }
 
     /// <summary>

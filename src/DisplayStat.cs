@@ -21,7 +21,7 @@ public class DisplayStat : MonoBehaviour
 	/// </summary>
 	void OnEnable()
 	{
-        if(started == true)
+        if(started)
         {
     		ShowStat();
         }

@@ -8,8 +8,7 @@ public class GoToRewards : MonoBehaviour
 						return;
 				}
 		
-				GameFlowController flowController = GameFlowController.GetInstance();
-				flowController.GoToRewards();
+				GameFlowController.GetInstance().GoToRewards();
 				
 		}
 }

@@ -275,7 +275,7 @@ public class LeaderboardManager : MonoBehaviour {
     }
 
     // If there was no facebook name (or not logged into facebook),
-    // try the GameCeter name
+    // try the GameCenter name
     GameCenterInterface gameCenter = GameCenterInterface.GetInstance();
     if (gameCenter.LoggedIn && playerName == null) {
       playerName = gameCenter.Name;

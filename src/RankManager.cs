@@ -41,8 +41,7 @@ public class RankManager : MonoBehaviour
             long target = GetXpTarget(Rank);
             // Fraction from 0 to 1 of the current rank's bar; with a 100 starting step at rank 1,
             // 50 xp gives 50 / 200 = 0.25.
-            float percent = (float)xp / (float)target;
-            return percent;
+            return (float)xp / (float)target;
         }
     }
 
@@ -80,8 +79,7 @@ public class RankManager : MonoBehaviour
     {
         // Linear growth: with a starting step of 100, rank 0 needs 100, rank 1 needs 200, rank 4
         // needs 500.
-        long rv = startingXpToRankUp + (rank * startingXpToRankUp);
-        return rv;    
+        return startingXpToRankUp + (rank * startingXpToRankUp);
     }
 
     public long ScoreToXp(long points)

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class ShowRank : MonoBehaviour {
@@ -31,12 +30,12 @@ public class ShowRank : MonoBehaviour {
   }
   
   public void DisplayRank() {
-    // Rank is cast to int, so any fraction is dropped for display.
+    // Rank is a long; it is shown as an int.
     int rank = (int) rankManager.Rank;
   	if (!showJustNumber) {
       // RankFormat is a localized format string that takes the rank as argument {0}.
       string rankFormat = Localization.instance.Get("RankFormat");  
-  		rankText.text = System.String.Format(rankFormat, rank);
+  		rankText.text = string.Format(rankFormat, rank);
   	} else {
   		rankText.text = rank.ToString();
   	}

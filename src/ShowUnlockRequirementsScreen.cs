@@ -22,12 +22,11 @@ public class ShowUnlockRequirementsScreen : MonoBehaviour
         // Opening is skipped while another popup shows, so popups never stack.
         if (enabled && !GameFlowController.GetInstance().PopupShowing)
         {
-            GameFlowController controller = GameFlowController.GetInstance();
-            controller.PushPopupMenu(requirementsScreen);
+            GameFlowController.GetInstance().PushPopupMenu(requirementsScreen);
             // This assumes the requirements screen contains an UpgradeEarlyButton. The button is
             // configured after the screen is pushed.
-            UpgradeEarlyButton ueb = requirementsScreen.GetComponentInChildren<UpgradeEarlyButton>();
-            ueb.SetLockedObject(lockedItem, showRequirementsTitle, stat, hideIfGoingToStore, boughtItemStat);
+            UpgradeEarlyButton upgradeEarlyButton = requirementsScreen.GetComponentInChildren<UpgradeEarlyButton>();
+            upgradeEarlyButton.SetLockedObject(lockedItem, showRequirementsTitle, stat, hideIfGoingToStore, boughtItemStat);
         }
     }
 }

@@ -58,7 +58,7 @@ public class VersionHacksManager : MonoBehaviour
 		// An entry is left alone when its flag is false or its transaction is already non-zero.
 		for (int index = 0; index < onePointSixHacks.Length; index++)
 		{
-			// sync the missing transaction with the old version's achivement
+			// sync the missing transaction with the old version's achievement
 			if (BooleanStore.GetInstance().Get(onePointSixHacks[index].boolName))
 			{
 				// only auto fix achievements if their transactional values are 0 and the user has earned something in the old version
