@@ -509,8 +509,8 @@ public class Puzzle : MonoBehaviour
         }
 
         board = new BoardObject[columnCount * rowCount];
-        // bottomRow must stay rowCount - 1 for the index mapping in CellToBoardIndex. Awake sizes the board
-        // once, so changing rowCount or columnCount later will not resize it.
+        // bottomRow must stay rowCount - 1 for the index mapping in CellToBoardIndex. Awake sizes
+        // the board once, so changing rowCount or columnCount later will not resize it.
         bottomRow = rowCount - 1;
     }
 
